@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class DebugInfo : MonoBehaviour
+{
+	private string[] str = new string[4];
+
+	void Start ()
+	{
+
+	}
+
+	void Update ()
+	{
+		if (Input.touchCount > 0 && Input.GetTouch (0).phase == TouchPhase.Began) {
+			str [0] = string.Empty + Input.GetTouch (0).position.x;
+			str [1] = string.Empty + Input.GetTouch (0).position.y;
+		}
+		if (Input.touchCount > 1 && Input.GetTouch (1).phase == TouchPhase.Began) {
+			str [2] = string.Empty + Input.GetTouch (1).position.x;
+			str [3] = string.Empty + Input.GetTouch (1).position.y;
+		}
+	}
+
+	void OnGUI ()
+	{
+		GUI.Label (new Rect (Screen.width - 200, 10, 200, 20), str [0]);
+		GUI.Label (new Rect (Screen.width - 200, 30, 200, 20), str [1]);
+		GUI.Label (new Rect (Screen.width - 200, 50, 200, 20), str [2]);
+		GUI.Label (new Rect (Screen.width - 200, 70, 200, 20), str [3]);
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using LitJSON;
+
+public class DataPrefsSerializer
+{
+
+}
