@@ -12,7 +12,7 @@ public partial class UIShop : MonoBehaviour {
             return true;
         }
         //新手引导还没结束
-        if (!DataCache.CurrentPlayerInfo.m_shopGuideStatus[(int)ShopGuideManager.ShopGuideIndex.ShopGuide]) {
+        if (!DataCache.CurrentPlayerInfo.m_shopGuideStatus[(int)ShopGuideManager.ShopGuideIndex.ShopGuide_General]) {
             return true;
         }
 

@@ -6,11 +6,11 @@ public partial class UIShop : MonoBehaviour {
 	public void TapBankButton(int type) {
 		FlurryManager.LogEventWithPara( "TapBankButton", ( (BankButtonType) type ).ToString(), "BankButton" );
 		
-		if ((BankButtonType)type == BankButtonType.Nebyoon) {
+		if ((BankButtonType)type == BankButtonType.NONE) {
 			m_curSelectBankButtonType = (BankButtonType)type;
 			return;
 		}
-		else if ((BankButtonType)type == BankButtonType.Nugsch) {
+		else if ((BankButtonType)type == BankButtonType.EXCHANGE) {
 			ShowBankSubMenuExchange();
 			m_curSelectBankButtonType = (BankButtonType)type;
 			return;

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's legacy Animation and audio: clips kept by name (any name plays, one second
-// long unless a prefab file gives its length), states that advance each frame and stop at their end
+// long unless a prefab file gives its length; asking for a clip that was never added or played gives null), states that advance each frame and stop at their end
 // unless they loop; audio sources that keep what they play. Nothing is drawn or heard.
 using System;
 using System.Collections;
@@ -33,6 +33,7 @@ namespace UnityEngine
 		public float length { get { return m_length; } }
 		public float normalizedTime { get { return m_length > 0f ? time / m_length : 0f; } set { time = value * m_length; } }
 		public AnimationClip clip { get { return new AnimationClip { name = name, length = m_length, wrapMode = wrapMode }; } }
+		public static implicit operator bool(AnimationState s) { return s != null; }
 		public void AddMixingTransform(Transform mix) { }
 		public void AddMixingTransform(Transform mix, bool recursive) { }
 	}
@@ -55,7 +56,8 @@ namespace UnityEngine
 			if (!m_states.TryGetValue(name, out s)) m_states[name] = s = new AnimationState { m_animation = this, name = name, m_length = 1f };
 			return s;
 		}
-		public AnimationState this[string name] { get { return State(name); } }
+		// a clip the object's file doesn't hold is null, as in Unity; on a placeholder (missing art) any clip is there
+		public AnimationState this[string name] { get { AnimationState s; return m_states.TryGetValue(name, out s) || !gameObject.m_placeholder ? s : State(name); } }
 		public IEnumerator GetEnumerator() { return m_states.Values.ToList().GetEnumerator(); }
 
 		public bool isPlaying { get { return m_states.Values.Any(s => s.m_playing); } }

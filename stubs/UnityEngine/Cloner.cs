@@ -126,12 +126,14 @@ namespace UnityEngine
 
 		// Serialized fields as Unity leaves them: arrays empty, strings "", serializable classes made;
 		// object fields that the missing scene or art would have set are blank placeholders.
-		internal static void FillSerializedDefaults(Component c, bool placeholders)
+		// A field that a prefab file gives, even as null, keeps what the file says.
+		internal static void FillSerializedDefaults(Component c, bool placeholders, System.Text.Json.JsonElement given = default)
 		{
 			if (!(c is MonoBehaviour) || Engine.IsStandIn(c.GetType())) return;
 			foreach (FieldInfo f in Fields(c.GetType()))
 			{
 				if (f.GetValue(c) is object v && !(v is Object && !(Object)v)) continue;
+				if (given.ValueKind == System.Text.Json.JsonValueKind.Object && given.TryGetProperty(f.Name, out _)) continue;
 				Type t = f.FieldType;
 				object value = null;
 				if (t == typeof(string)) value = "";

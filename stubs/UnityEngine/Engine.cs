@@ -289,7 +289,7 @@ namespace UnityEngine
 		{
 			if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
 			Exceptions.Add(e);
-			Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
+			Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + string.Join("\n", (e.StackTrace ?? "").Split('\n').Where(l => !l.Contains(" System.")).Take(6)));
 		}
 	}
 

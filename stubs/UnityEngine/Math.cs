@@ -94,6 +94,12 @@ namespace UnityEngine
 			float h = angle * Mathf.Deg2Rad * 0.5f, s = MathF.Sin(h);
 			return new Quaternion(axis.x * s, axis.y * s, axis.z * s, MathF.Cos(h));
 		}
+		public static Quaternion FromToRotation(Vector3 from, Vector3 to)
+		{
+			Vector3 a = from.normalized, b = to.normalized, axis = Vector3.Cross(a, b);
+			if (axis.sqrMagnitude < 1e-12f) axis = Mathf.Abs(a.x) < 0.9f ? Vector3.Cross(a, Vector3.right) : Vector3.Cross(a, Vector3.up);
+			return AngleAxis(Vector3.Angle(a, b), axis);
+		}
 		// Unity's order: rotate about z, then x, then y (degrees).
 		public static Quaternion Euler(float x, float y, float z) =>
 			AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
@@ -236,6 +242,10 @@ namespace UnityEngine
 		public static int Abs(int i) => Math.Abs(i);
 		public static float Min(float a, float b) => a < b ? a : b;
 		public static int Min(int a, int b) => a < b ? a : b;
+		public static float Max(float a, float b) => a > b ? a : b;
+		public static int Max(int a, int b) => a > b ? a : b;
+		public static float Ceil(float f) => MathF.Ceiling(f);
+		public static int CeilToInt(float f) => (int)MathF.Ceiling(f);
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
 		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
 		public static float Clamp01(float v) => Clamp(v, 0, 1);
@@ -268,6 +278,10 @@ namespace UnityEngine
 		public float yMin => y;
 		public float xMax => x + width;
 		public float yMax => y + height;
+		public static bool operator ==(Rect a, Rect b) => a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height;
+		public static bool operator !=(Rect a, Rect b) => !(a == b);
+		public override bool Equals(object o) => o is Rect r && this == r;
+		public override int GetHashCode() => (x, y, width, height).GetHashCode();
 	}
 
 	// Axis-aligned box kept as centre and half size (extents), as Unity.

@@ -60,7 +60,7 @@ namespace UnityEngine
 					var pending = new List<KeyValuePair<Component, JsonElement>>();
 					GameObject root = Build(doc.RootElement, null, Path.GetFileName(path), pending);
 					foreach (var p in pending) Assign(p.Key, p.Value, root);
-					foreach (var p in pending) Cloner.FillSerializedDefaults(p.Key, true);
+					foreach (var p in pending) Cloner.FillSerializedDefaults(p.Key, true, p.Value);
 					return root;
 				}
 			}
@@ -78,6 +78,7 @@ namespace UnityEngine
 			if (e.TryGetProperty("tag", out v)) go.tag = v.GetString();
 			if (e.TryGetProperty("layer", out v)) go.layer = v.ValueKind == JsonValueKind.Number ? v.GetInt32() : LayerMask.NameToLayer(v.GetString());
 			if (e.TryGetProperty("active", out v)) go.m_active = v.GetBoolean();
+			if (e.TryGetProperty("complete", out v)) go.m_fromAsset = !v.GetBoolean();	// its children are all written: no placeholders
 			Transform t = go.m_transform;
 			if (parent) { t.m_parent = parent; parent.m_children.Add(t); }
 			if (e.TryGetProperty("position", out v)) t.m_localPosition = (Vector3)Convert(v, typeof(Vector3), null);

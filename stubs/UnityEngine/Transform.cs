@@ -34,7 +34,7 @@ namespace UnityEngine
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
+		public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
 
 		public Transform parent
 		{
@@ -129,6 +129,7 @@ namespace UnityEngine
 			foreach (string part in path.Split('/'))
 			{
 				Transform next = t.FindExisting(part);
+				if (!next && !t.m_gameObject.m_fromAsset) return null;	// a prefab object whose children are all written
 				if (!next)
 				{
 					GameObject go = new GameObject(part, m_gameObject.m_live);

@@ -272,7 +272,7 @@ public class CharacterAi : BaseCharacterAi
                     string animation, animationEnd;
                     if (!this.UseSkillAttackAnim(out animation, out animationEnd))
                     {
-						if (m_Actor.m_characterType == Global.CharIndex.Sword || m_Actor.m_characterType == Global.CharIndex.Gunner )
+						if (m_Actor.m_characterType == Global.CharIndex.Warrior || m_Actor.m_characterType == Global.CharIndex.Gunner )
 						{
 							int attackAnimNum = GetAttackAnimationNum();
 							int choseNum = GetRandomValueWithException(attackAnimNum, m_lastAttackAnimSet);
@@ -281,11 +281,11 @@ public class CharacterAi : BaseCharacterAi
 							string stageSelectString = (choseNum == 0 ? string.Empty : "_" + choseNum);
 
 							string weaponTypeString = string.Empty;
-							if (m_Actor.m_characterType == Global.CharIndex.Sword) 
+							if (m_Actor.m_characterType == Global.CharIndex.Warrior) 
 							{
 								Sword swordType = (Sword)m_Actor.GetEquip(Actor.EquipEnum.Weapon);
 								if (swordType) {
-									weaponTypeString = (swordType.m_type == Sword.SwordType.SWORD1 ? string.Empty : "" + (int)swordType.m_type);
+									weaponTypeString = (swordType.m_type == Sword.Type.Blade ? string.Empty : "" + (int)swordType.m_type);
 								}
 							}
 							else if (m_Actor.m_characterType == Global.CharIndex.Gunner) 
@@ -324,7 +324,7 @@ public class CharacterAi : BaseCharacterAi
 
 					if (m_attackType == AttackType.Melee || m_attackType == AttackType.MultiShot)
 					{
-						if (m_Actor.m_characterType < Global.CharIndex.BossWind)
+						if (m_Actor.m_characterType < Global.CharIndex.CharNum)
 						{
 							float attackTab = m_Actor.GetActorAttr(Attribute.AttributeEnum.ATTACK_TAB);
 							if (attackTab != 0)

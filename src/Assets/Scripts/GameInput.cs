@@ -1,6 +1,13 @@
 using UnityEngine;
 public class GameInput
 {
+	public enum GameInputID { SkillNormalAttack, SkillSpecialAttack }
+
+	public static bool OnPressed(GameInputID id)
+	{
+		return OnPressed((int)id);
+	}
+
 	public static bool OnHeld(int idx)
 	{
 		switch(Application.platform)

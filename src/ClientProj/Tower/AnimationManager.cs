@@ -288,7 +288,7 @@ public class AnimationManager
 	        }
 		}
 		
-		if( type >= Global.CharIndex.Soldier && type <= Global.CharIndex.Boss_ZombieMale)
+		if( type >= Global.CharIndex.Warrior && type <= Global.CharIndex.Giant_Spin)
 		{
 			if( clipTorso!=null && clipTorso != string.Empty )
 			{

@@ -35,6 +35,8 @@ public class Global : MonoBehaviour {
         WeaponTypeNum = 2,
     }
 
+    public enum CampaignID { Gun_Defense = 1, Explode_Defense = 3 }
+
     public static string MESH_CHILD_NAME = "child";
     public static string MESH_CHILD_TORSO_NAME = "childTorso";
     public static int EnemyNum = 16;

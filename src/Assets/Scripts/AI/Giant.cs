@@ -31,7 +31,7 @@ public class GiantSlam : Giant
 		float[] param = new float[Global.CARE_PARAM_NUM];
 		
 		// fix position of ai actor
-		if(m_Actor.BuffCare(Buff.BuffCareEnum.FIX_POS, out selectplayer, out param))
+		if(m_Actor.BuffCare(Buff.BuffCareEnum.FIX_POS, ref selectplayer, ref param))
 		{
 			if(selectplayer)
 			{				
@@ -110,9 +110,9 @@ public class GiantSlam : Giant
 		}
 		
 		
-		GameObject selectObj;
+		GameObject selectObj = null;
 		float[] resultParam = new float[Global.CARE_PARAM_NUM];
-		if( m_Actor.BuffCare(Buff.BuffCareEnum.TARGET_SELECT, out selectObj, out resultParam) )
+		if( m_Actor.BuffCare(Buff.BuffCareEnum.TARGET_SELECT, ref selectObj, ref resultParam) )
 		{
 			if( selectObj && Global.IsValidObject(selectObj) )
 				selectTarget = selectObj;
@@ -164,9 +164,9 @@ public class GiantSlam : Giant
 			
 			float animationSpeed = 1;
 			
-			GameObject selectObj;
+			GameObject selectObj = null;
 			float[] resultParam = new float[Global.CARE_PARAM_NUM];
-			if( m_Actor.BuffCare(Buff.BuffCareEnum.ATTACK_SPEED, out selectObj, out resultParam) )
+			if( m_Actor.BuffCare(Buff.BuffCareEnum.ATTACK_SPEED, ref selectObj, ref resultParam) )
 			{
 				animationSpeed = resultParam[0];
 			}
@@ -197,11 +197,11 @@ public class GiantSlam : Giant
 		// prepare basic damage, need to multiple
 		_weapon.SetDamage(m_Actor.GetActorAttr(Attribute.AttributeEnum.ATTACK_POW));
 		// spawn damage object, which can attack enemy
-		_weapon.PrepareObjectsAttacked();
+		_weapon.PrepareObjectsAttacked(null);
 		
 		_weapon.SetAttackTime(0.001f);
 		m_Actor.PlaySound(m_Actor.m_attackAudio);
-		_weapon.PlayEffect();
+		_weapon.PlayEffect(m_currentAttackAnim, 1);
 	}
 	
 	private void PlayAttackEndAnim()

@@ -348,7 +348,7 @@ public class GiantSpin : Giant
 		float[] param = new float[Global.CARE_PARAM_NUM];
 
 		// fix position of ai actor
-		if(m_Actor.BuffCare(Buff.BuffCareEnum.FIX_POS, out selectplayer, out param))
+		if(m_Actor.BuffCare(Buff.BuffCareEnum.FIX_POS, ref selectplayer, ref param))
 		if(selectplayer)
 		{				
 			Vector3 offset = selectplayer.transform.position - base.gameObject.transform.position;

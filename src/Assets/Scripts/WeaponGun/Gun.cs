@@ -125,7 +125,7 @@ public class Gun : Weapon
 		// 目前有机器人装备能量球
 		GameObject dummyObj = null;
 		float[] effectParamArray = new float[Global.CARE_PARAM_NUM];
-		if(m_owner.GetComponent<Actor>().BuffCare(Buff.BuffCareEnum.FAKE_GUN, out dummyObj, out effectParamArray))
+		if(m_owner.GetComponent<Actor>().BuffCare(Buff.BuffCareEnum.FAKE_GUN, ref dummyObj, ref effectParamArray))
 	    {
 	        m_hasFakeGun = true;
 	    }
@@ -198,7 +198,7 @@ public class Gun : Weapon
 		{
 			GameObject dummyObj = null;
 			float[] effectParamArray = new float[Global.CARE_PARAM_NUM];
-			m_owner.GetComponent<Actor>().BuffCare(Buff.BuffCareEnum.FAKE_GUN, out dummyObj, out effectParamArray);
+			m_owner.GetComponent<Actor>().BuffCare(Buff.BuffCareEnum.FAKE_GUN, ref dummyObj, ref effectParamArray);
 	        
 			for (int i = 0; i < m_EnergyArray.Length; i++)
 			{	

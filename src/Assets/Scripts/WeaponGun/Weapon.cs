@@ -274,7 +274,7 @@ public class Weapon : Equipment
 		Actor owner = m_ownerActor;
 		GameObject dummyObj = null;
 		float[] effectParamArray = new float[Global.CARE_PARAM_NUM];
-		if(owner && owner.BuffCare(Buff.BuffCareEnum.KNOCK_BACK, out dummyObj, out effectParamArray))
+		if(owner && owner.BuffCare(Buff.BuffCareEnum.KNOCK_BACK, ref dummyObj, ref effectParamArray))
 		{
 			if (target.rigidbody != null)
 			{

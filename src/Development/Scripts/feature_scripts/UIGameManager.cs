@@ -164,6 +164,8 @@ public class UIGameManager : MonoBehaviour
     //关卡结束总结相关逻辑
     public GameObject m_WaveEndPerfab;
     public GameObject m_WaveEndPerfabAndroid;
+    public GameObject m_endingPerfab;
+    public GameObject m_rateAppPerfab;
     GameObject m_WaveEnd;
     SpriteText WaveAwardText;
     SpriteText WaveAwardNumText;
@@ -948,6 +950,10 @@ public class UIGameManager : MonoBehaviour
 
         StoreButton = m_WaveEnd.transform.FindChild("StoreButton").GetComponent<UIButton>();
         NextRetryButton = m_WaveEnd.transform.FindChild("NextRetryButton").GetComponent<UIButton>();
+        StoreButton.scriptWithMethodToInvoke = this;
+        StoreButton.methodToInvoke = "GoStore";
+        NextRetryButton.scriptWithMethodToInvoke = this;
+        NextRetryButton.methodToInvoke = "GoNextRetry";
         LockIcon = m_WaveEnd.transform.FindChild("LockIcon").GetComponent<PackedSprite>();
         DownLight = m_WaveEnd.transform.FindChild("DownLight").GetComponent<PackedSprite>();
         UpLight = m_WaveEnd.transform.FindChild("UpLight").GetComponent<PackedSprite>();
@@ -961,6 +967,45 @@ public class UIGameManager : MonoBehaviour
         m_waveIsEnd = false;
         m_waveEndResult = false;
         m_waveEndState = 0;
+    }
+
+    /// <summary>
+    /// wave end buttons: the store, or the next wave (the same wave again after a loss); the ending or rate screen first when due
+    /// </summary>
+    public void GoStore()
+    {
+        LeaveWave(false);
+    }
+
+    public void GoNextRetry()
+    {
+        LeaveWave(true);
+    }
+
+    private void LeaveWave(bool next)
+    {
+        Ending.m_action = next ? Ending.EndingAction.Enter_NextWave : Ending.EndingAction.Enter_Store;
+        RateApp.m_action = next ? RateApp.RateAppAction.Enter_NextWave : RateApp.RateAppAction.Enter_Store;
+        GameObject screen = RateApp.NeedShowRateApp() ? m_rateAppPerfab : null;
+        if (Ending.NeedShowEnding())
+        {
+            screen = m_endingPerfab;
+            DataCache.CurrentPlayerInfo.m_endStatus = true;
+        }
+
+        if (screen)
+        {
+            m_WaveEnd.SetActiveRecursively(false);
+            Instantiate(screen);
+        }
+        else if (next)
+        {
+            Global.LoadNextLevel();
+        }
+        else
+        {
+            Global.LoadScene(Global.ShopSceneName);
+        }
     }
 
     public void InitWaveStarAnimation()
@@ -3265,7 +3310,7 @@ public class UIGameManager : MonoBehaviour
                     {
                         if (!Unlock2Panel.IsTransitioning)
                         {
-                            int textWidth = (int)Unlock3Text.GetScreenWidth(Unlock2Text.Text);
+                            int textWidth = (int)Unlock2Text.GetScreenWidth(Unlock2Text.Text);
                             Vector3 pos = new Vector3(Screen.width / 2 - textWidth / 2 + m_unlockFixX, -(Screen.height / 2 + m_unlockFixY * m_unlockCount), -1.0f);
                             AnimateScreenPosition.Do(Unlock2Text.gameObject, EZAnimation.ANIM_MODE.To,
                                    pos, EZAnimation.GetInterpolator(EZAnimation.EASING_TYPE.Linear), 0.5f, 0.0f, null, Unlock2Text.AnimationFinish);

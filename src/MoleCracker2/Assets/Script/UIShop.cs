@@ -133,39 +133,8 @@ public partial class UIShop : MonoBehaviour
     public GameObject m_bankLoading = null;
     public GameObject m_IapReslut = null;
 
-    private enum BankButtonType
-    {
-        NONE = -1,
-        BUY_20000 = 0,
-        BUY_40000 = 1,
-        BUY_80000 = 2,
-        BUY_160000 = 3,
-        BUY_320000 = 4,
-        BUY_640000 = 5,
-        BUY_1000000 = 6,
-        BUY_2000000 = 7,
-        RESTORE = 8,
-
-        EXCHANG_READEY = 9,
-        EXCHANG_STEP1 = 10,
-        EXCHANG_STEP2 = 11,
-        EXCHANG_STEP3 = 12,
-        EXCHANG_CANCEL = 13
-    }
     private BankButtonType m_curSelectBankButtonType = BankButtonType.NONE;
 
-    private struct BankStruct
-    {
-        public int id;
-        public Global.BankType type;
-        public string display_money;
-        public string display_price;
-        public int money_num;
-        public int price_num;
-        public float display_price_u;
-        public int display_price_u2;
-        public string product_id;
-    }
     private BankStruct[] m_bankList = new BankStruct[14];
 
     //the weapon panel ui object
@@ -196,17 +165,7 @@ public partial class UIShop : MonoBehaviour
     private PackedSprite m_weaponAMoneyIcon = null;
     private PackedSprite m_weaponBMoneyIcon = null;
 
-    private enum UpgradeType
-    {
-        UPGRADE_A = 0,
-        UPGRADE_B = 1,
-        UPGRADE_C = 2,
-
-        UPGRADE_D = 0,
-        UPGRADE_E = 1,
-        UPGRADE_F = 2,
-    }
-    private UpgradeType m_curSelectUpgradeType = UpgradeType.UPGRADE_A;
+    private UpgradeType m_curSelectUpgradeType = UpgradeType.NONE;
     private bool m_isNeedAttack = false;
 
     //weapon preview submenu

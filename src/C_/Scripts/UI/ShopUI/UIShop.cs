@@ -205,6 +205,14 @@ public partial class UIShop : MonoBehaviour {
  
 	}
 
+	// 初始化下级菜单背景光：从左 leftX 处移到右 rightX 处
+	private void InitSubMenuBgLight(GameObject go, ref PackedSprite light, ref Vector3 startV, ref Vector3 endV, int leftX, int rightX)
+	{
+		light = go.transform.FindChild("BgLight").GetComponent<PackedSprite>();
+		startV = light.transform.localPosition - Vector3.right * leftX;
+		endV = light.transform.localPosition + Vector3.right * rightX;
+	}
+
 	private void InitSkill()
 	{
 		m_skillScroll = m_SkillsPanel.transform.FindChild("ScrollList").GetComponent<UIScrollList>();

@@ -48,7 +48,7 @@ public class LifeDrainViaChainAttackBuff : Buff
                     if (affectAck)
                     {
                         Equipment equipment = tmepActor.GetEquip(Actor.EquipEnum.Weapon);
-                        if (equipment is RayWeapon)
+                        if (equipment is RayWeaponOld)
                         {
                             return ((RayWeaponOld)(object)equipment).m_ChainedEnemyTotalNumber;
                         }

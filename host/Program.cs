@@ -1,0 +1,96 @@
+// The start: does what the Unity player would do and no more. It registers the game's scenes, loads
+// LoadingScene, runs frames, and plays the player's part from commands read from standard input or a
+// file, one a line:
+//   frames N              run N frames (1/30 s each)
+//   tap X Y               touch the screen at (X, Y) (origin bottom left, 960 x 640)
+//   hold X Y N            touch and hold for N frames
+//   drag X1 Y1 X2 Y2 N    touch, move to (X2, Y2) and lift over N frames (the joystick)
+//   key NAME [N]          hold a key (Escape, W, A, S, D) for N frames
+//   press OBJECT METHOD [ARG]   an EZ GUI button: METHOD sent to the object, as the scene's button would
+//   gui LABEL             press the OnGUI button with that caption
+//   show                  the scene, its visible texts, and the save's gold, gems and wave level
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+static class Program
+{
+	static int Main(string[] args)
+	{
+		Scenes.Register();
+		Engine.LoadScene(Global.LoadSceneName);
+		TextReader input = args.Length > 0 ? File.OpenText(args[0]) : Console.In;
+		string line;
+		while ((line = input.ReadLine()) != null && !Application.isQuitting)
+		{
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#")) continue;
+			Console.WriteLine("> " + line);
+			try { Run(line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)); }
+			catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException) { Console.WriteLine("Error: bad arguments: " + line); }
+		}
+		PlayerPrefs.Save();
+		return 0;
+	}
+
+	static void Run(string[] a)
+	{
+		switch (a[0])
+		{
+			case "frames": Engine.Frames(int.Parse(a[1])); break;
+			case "tap": Input.QueueTouch(F(a[1]), F(a[2]), F(a[1]), F(a[2]), 2); Engine.Frames(2); break;
+			case "hold": Input.QueueTouch(F(a[1]), F(a[2]), F(a[1]), F(a[2]), int.Parse(a[3])); Engine.Frames(int.Parse(a[3])); break;
+			case "drag": Input.QueueTouch(F(a[1]), F(a[2]), F(a[3]), F(a[4]), int.Parse(a[5])); Engine.Frames(int.Parse(a[5])); break;
+			case "key":
+				KeyCode key;
+				if (!Enum.TryParse(a[1], out key)) { Console.WriteLine("Error: no key " + a[1]); break; }
+				int n = a.Length > 2 ? int.Parse(a[2]) : 1;
+				Input.QueueKey(key, n);
+				Engine.Frames(n);
+				break;
+			case "press": Press(a[1], a[2], a.Length > 3 ? string.Join(" ", a.Skip(3)) : null); break;
+			case "gui":
+				string label = string.Join(" ", a.Skip(1));
+				GUI.Press(label);
+				Engine.Frame();
+				if (!GUI.PressTaken) Console.WriteLine("Error: no GUI button [" + label + "]");
+				break;
+			case "show": Show(); break;
+			default: Console.WriteLine("Error: unknown command " + a[0]); break;
+		}
+	}
+
+	static float F(string s) { return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
+
+	static void Press(string objectName, string method, string arg)
+	{
+		GameObject go = Engine.Objects.FirstOrDefault(g => g.name == objectName && g.active) ?? Engine.Objects.FirstOrDefault(g => g.name == objectName);
+		if (!go) { Console.WriteLine("Error: no object " + objectName); return; }
+		int number;
+		object value = arg == null ? null : int.TryParse(arg, out number) ? (object)number : arg;
+		go.SendMessage(method, value);
+		Engine.Frame();
+	}
+
+	static void Show()
+	{
+		Console.WriteLine("scene " + Application.loadedLevelName);
+		foreach (GameObject go in Engine.Objects.Where(g => g.active))
+		{
+			foreach (SpriteText t in go.GetComponents<SpriteText>())
+				if (!t.IsHidden() && !string.IsNullOrEmpty(t.Text)) Console.WriteLine("text " + PathOf(go) + ": " + t.Text.Replace("\n", "\\n"));
+			foreach (TextMesh t in go.GetComponents<TextMesh>())
+				if (!string.IsNullOrEmpty(t.text)) Console.WriteLine("text " + PathOf(go) + ": " + t.text.Replace("\n", "\\n"));
+		}
+		foreach (string s in GUI.Drawn) Console.WriteLine("gui " + s);
+		PlayerInfo save = DataCache.CurrentPlayerInfo;
+		if (save != null)
+			Console.WriteLine("save gold " + save.Gold + " gems " + save.Silicon + " wave " + save.GetWaveLevel((int)UICharacterSelect.SelectCharacterType));
+	}
+
+	static string PathOf(GameObject go)
+	{
+		return go.transform.parent ? PathOf(go.transform.parent.gameObject) + "/" + go.name : go.name;
+	}
+}

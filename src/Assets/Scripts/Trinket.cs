@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// A trinket: gives its wearer a passive skill.
+public class Trinket : Equipment
+{
+	public GameObject m_passiveSkill;
+}
