@@ -9,6 +9,7 @@
 //   press OBJECT METHOD [ARG]   an EZ GUI button: METHOD sent to the object, as the scene's button would
 //   gui LABEL             press the OnGUI button with that caption
 //   show                  the scene, its visible texts, and the save's gold, gems and wave level
+//                         (in a wave also: hero NAME at X Y hp HP/MAX mp MP enemies NAME at X Y hp HP/MAX[ target], ...)
 using System;
 using System.IO;
 using System.Linq;
@@ -84,9 +85,24 @@ static class Program
 				if (!string.IsNullOrEmpty(t.text)) Console.WriteLine("text " + PathOf(go) + ": " + t.text.Replace("\n", "\\n"));
 		}
 		foreach (string s in GUI.Drawn) Console.WriteLine("gui " + s);
+		// what the wave's art shows (screen positions): the hero, its HP bar, its MP; the enemies, their HP bars, the hero's aim mark
+		if (LevelInfo.Active && Application.loadedLevelName.StartsWith(Global.WaveSceneName))
+			foreach (GameObject h in LevelInfo.Active.m_currentCharObjects)
+			{
+				GameObject t = h.GetComponent<BaseCharacterAi>().m_selectTarget;
+				Console.WriteLine("hero " + Seen(h) + " mp " + (UserPack.Active ? UserPack.Active.GetItemMp() : 0) + " enemies "
+					+ string.Join(", ", LevelInfo.Active.m_currentEnemyObjects.Select(e => Seen(e) + (e == t ? " target" : ""))));
+			}
 		PlayerInfo save = DataCache.CurrentPlayerInfo;
 		if (save != null)
 			Console.WriteLine("save gold " + save.Gold + " gems " + save.Silicon + " wave " + save.GetWaveLevel((int)UICharacterSelect.SelectCharacterType));
+	}
+
+	static string Seen(GameObject go)
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint(go.transform.position);
+		Actor a = go.GetComponent<Actor>();
+		return FormattableString.Invariant($"{go.name} at {p.x:0} {p.y:0} hp {a.Hitpoint:0.#}/{a.GetActorAttr(Attribute.AttributeEnum.MaxHP):0.#}");
 	}
 
 	static string PathOf(GameObject go)

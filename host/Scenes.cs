@@ -41,6 +41,9 @@ static class Scenes
 	static void Wave()
 	{
 		Camera();
+		// a wave's camera looks along +x: the joystick's right moves the hero to -z, its up to +x (CharacterAi.UpdateMove)
+		UnityEngine.Camera.main.transform.position = new Vector3(-12f, 18f, 0f);
+		UnityEngine.Camera.main.transform.rotation = Quaternion.Euler(55f, 90f, 0f);
 		GameObject ground = new GameObject("Background");
 		ground.tag = Global.BACKGROUND_TAG;
 		ground.layer = LayerMask.NameToLayer(Global.Bg_Layer);

@@ -1,8 +1,8 @@
 // Stand-in for the A* Pathfinding Project's AIFollow as this game changed it (Command, target search).
 // The path is a straight line: while the target search is on, it walks its object on the ground plane toward
 // its owner's TargetMovePosition at the owner's move speed (the game's Actor, GetActorAttr(MOVE_SPEED) with
-// its buffs), facing it; command picks the walk or idle animation. It stays on arrival, after Stop() and
-// while LevelInfo.GAME_PAUSE is set (as Actor.Update does).
+// its buffs), facing it; command picks the walk or idle animation. On arrival the path is complete: it tells
+// its owner (Actor.SetActorStop(true)). It stays after Stop() and while LevelInfo.GAME_PAUSE is set (as Actor.Update does).
 using UnityEngine;
 
 public class AIFollow : MonoBehaviour
@@ -35,7 +35,7 @@ public class AIFollow : MonoBehaviour
 			System.Reflection.MethodInfo attr = t.GetMethod("GetActorAttr");
 			object speed = attr != null ? attr.Invoke(owner, new[] { System.Enum.Parse(attr.GetParameters()[0].ParameterType, "MOVE_SPEED") }) : Get(t, "MoveSpeed", owner);
 			float step = System.Convert.ToSingle(speed ?? 0f) * Time.deltaTime;
-			if (to.magnitude < 0.1f) return;
+			if (to.magnitude < 0.1f) { t.GetMethod("SetActorStop")?.Invoke(owner, new object[] { true }); return; }
 			transform.rotation = Quaternion.LookRotation(to);
 			transform.position += to.normalized * Mathf.Min(step, to.magnitude);
 			return;

@@ -23,7 +23,7 @@ namespace UnityEngine
 	{
 		public static RuntimePlatform platform = RuntimePlatform.Android;
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
-		public static NetworkReachability internetReachability = NetworkReachability.NotReachable;
+		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;	// online, no account signed in
 		public static ThreadPriority backgroundLoadingPriority = ThreadPriority.Normal;
 		public static string loadedLevelName { get; internal set; } = "";
 		public static int loadedLevel { get; internal set; } = -1;

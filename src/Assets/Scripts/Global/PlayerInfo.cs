@@ -622,5 +622,11 @@ public class PlayerInfo
         m_rateStatus = true;
         Save();
     }
+
+    public void SetEndStatus()
+    {
+        m_endStatus = true;
+        Save();
+    }
     #endregion
 }

@@ -990,7 +990,7 @@ public class UIGameManager : MonoBehaviour
         if (Ending.NeedShowEnding())
         {
             screen = m_endingPerfab;
-            DataCache.CurrentPlayerInfo.m_endStatus = true;
+            DataCache.CurrentPlayerInfo.SetEndStatus();
         }
 
         if (screen)
