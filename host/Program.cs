@@ -66,8 +66,8 @@ static class Program
 
 	static void Press(string objectName, string method, string arg)
 	{
-		GameObject go = Engine.Objects.FirstOrDefault(g => g.name == objectName && g.active) ?? Engine.Objects.FirstOrDefault(g => g.name == objectName);
-		if (!go) { Console.WriteLine("Error: no object " + objectName); return; }
+		GameObject go = Engine.Objects.FirstOrDefault(g => g.name == objectName && g.active);	// a hidden screen's buttons can't be pressed
+		if (!go) { Console.WriteLine("Error: no active object " + objectName); return; }
 		int number;
 		object value = arg == null ? null : int.TryParse(arg, out number) ? (object)number : arg;
 		go.SendMessage(method, value);
