@@ -23,7 +23,7 @@ static class Program
 		Engine.LoadScene(Global.LoadSceneName);
 		TextReader input = args.Length > 0 ? File.OpenText(args[0]) : Console.In;
 		string line;
-		while ((line = input.ReadLine()) != null && !Application.isQuitting)
+		while ((line = input.ReadLine()) != null)
 		{
 			line = line.Trim();
 			if (line.Length == 0 || line.StartsWith("#")) continue;

@@ -31,11 +31,8 @@ namespace UnityEngine
 		public AnimationBlendMode blendMode;
 		public bool enabled { get { return m_playing; } set { m_playing = value; } }
 		public float length { get { return m_length; } }
-		public float normalizedTime { get { return m_length > 0f ? time / m_length : 0f; } set { time = value * m_length; } }
 		public AnimationClip clip { get { return new AnimationClip { name = name, length = m_length, wrapMode = wrapMode }; } }
 		public static implicit operator bool(AnimationState s) { return s != null; }
-		public void AddMixingTransform(Transform mix) { }
-		public void AddMixingTransform(Transform mix, bool recursive) { }
 	}
 
 	public class Animation : Behaviour, IEnumerable
@@ -43,13 +40,10 @@ namespace UnityEngine
 		internal Dictionary<string, AnimationState> m_states = new Dictionary<string, AnimationState>();
 		readonly List<string> m_queue = new List<string>();
 		public WrapMode wrapMode;
-		public bool playAutomatically = true;
 		public AnimationClip clip;
 
 		internal void AddClip(string name, float length) { State(name).m_length = length; }
 		public void AddClip(AnimationClip clip, string newName) { AddClip(newName, clip ? clip.length : 1f); }
-		public AnimationClip GetClip(string name) { return m_states.ContainsKey(name) ? m_states[name].clip : null; }
-		public int GetClipCount() { return m_states.Count; }
 		AnimationState State(string name)
 		{
 			AnimationState s;
@@ -88,12 +82,8 @@ namespace UnityEngine
 			else m_queue.Add(name);
 			return State(name);
 		}
-		public AnimationState CrossFadeQueued(string name) { return PlayQueued(name); }
 		public void Stop() { foreach (AnimationState s in m_states.Values) { s.m_playing = false; s.time = 0f; } m_queue.Clear(); }
 		public void Stop(string name) { AnimationState s; if (m_states.TryGetValue(name, out s)) { s.m_playing = false; s.time = 0f; } }
-		public void Rewind() { foreach (AnimationState s in m_states.Values) s.time = 0f; }
-		public void Rewind(string name) { State(name).time = 0f; }
-		public void Sample() { }
 
 		internal override bool Ticks { get { return true; } }
 		internal override void Tick()
@@ -127,7 +117,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f, pitch = 1f;
-		public bool loop, mute, playOnAwake = true;
+		public bool loop, mute;
 		internal float m_endTime = -1f;
 		/// <summary>Every clip this source was asked to play (nothing is heard).</summary>
 		public readonly List<AudioClip> Played = new List<AudioClip>();
@@ -144,6 +134,4 @@ namespace UnityEngine
 		public static float volume = 1f;
 		public static bool pause;
 	}
-
-	public class AnimationCurve { }
 }

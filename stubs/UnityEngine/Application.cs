@@ -16,7 +16,6 @@ namespace UnityEngine
 	{
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
-		public int priority { get; set; }
 	}
 
 	public static class Application
@@ -28,9 +27,6 @@ namespace UnityEngine
 		public static string loadedLevelName { get; internal set; } = "";
 		public static int loadedLevel { get; internal set; } = -1;
 		public static int levelCount { get { return Engine.SceneCount; } }
-		public static bool isQuitting { get; private set; }
-		/// <summary>URLs the game asked to open (the host has no browser).</summary>
-		public static readonly List<string> OpenedURLs = new List<string>();
 
 		public static void LoadLevel(string name) { Engine.RequestLevel(name); }
 		public static void LoadLevel(int index) { Engine.RequestLevel(Engine.SceneName(index)); }
@@ -40,8 +36,7 @@ namespace UnityEngine
 			return new AsyncOperation { isDone = true, progress = 1f };
 		}
 		public static AsyncOperation LoadLevelAsync(int index) { return LoadLevelAsync(Engine.SceneName(index)); }
-		public static void OpenURL(string url) { OpenedURLs.Add(url); Debug.Log("OpenURL " + url); }
-		public static void Quit() { isQuitting = true; PlayerPrefs.Save(); Engine.SendToAll("OnApplicationQuit", null); Debug.Log("Application.Quit"); }
+		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 	}
 
 	public static class Time
@@ -62,17 +57,10 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		/// <summary>Where log lines go: standard output unless the host or a test sets it.</summary>
-		public static Action<string> Sink = Console.WriteLine;
-		public static void Log(object message) { Sink(message == null ? "Null" : message.ToString()); }
-		public static void Log(object message, Object context) { Log(message); }
-		public static void LogWarning(object message) { Log("Warning: " + message); }
+		public static void Log(object message) { Console.WriteLine(message == null ? "Null" : message.ToString()); }
 		public static void LogError(object message) { Log("Error: " + message); }
-		public static void LogException(Exception e) { Engine.ReportException(e); }
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 	}
 
 	// Kept in a file (PlayerPrefs.txt) in the folder that GAME_SAVE_DIR names, else the working directory.
@@ -115,9 +103,6 @@ namespace UnityEngine
 		public static float GetFloat(string key, float defaultValue) { object v; return Values.TryGetValue(key, out v) && v is float f ? f : defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { object v; return Values.TryGetValue(key, out v) && v is string s ? s : defaultValue; }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); }
-		public static void DeleteAll() { Values.Clear(); }
 		public static void Save()
 		{
 			string dir = Path.GetDirectoryName(FilePath);

@@ -34,7 +34,7 @@ namespace UnityEngine
 			if (typeof(Object).IsAssignableFrom(t)) return true;
 			if (t.IsArray) return t.GetArrayRank() == 1 && !t.GetElementType().IsArray && IsSerializable(t.GetElementType());
 			if (t.IsGenericType) return t.GetGenericTypeDefinition() == typeof(List<>) && IsSerializable(t.GetGenericArguments()[0]);
-			if (t.Namespace == "UnityEngine") return t.IsValueType || t == typeof(AnimationCurve);
+			if (t.Namespace == "UnityEngine") return t.IsValueType;
 			return t.IsDefined(typeof(SerializableAttribute), false) && !t.Assembly.FullName.StartsWith("System") && !t.IsAbstract;
 		}
 

@@ -68,9 +68,7 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool m_started;
-		public bool useGUILayout = true;
 
-		public static void print(object message) { Debug.Log(message); }
 
 		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
@@ -85,8 +83,6 @@ namespace UnityEngine
 			IEnumerator routine = Messages.Invoke(this, methodName, value, true) as IEnumerator;
 			return routine == null ? null : Engine.StartCoroutine(this, routine, methodName);
 		}
-		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
 	}
 
 	public class YieldInstruction { }

@@ -22,8 +22,6 @@ namespace UnityEngine
 		static string s_pendingLevel;
 		static Dictionary<string, Type> s_types;
 
-		/// <summary>Exceptions thrown by the game's scripts (logged and skipped, as Unity does).</summary>
-		public static readonly List<Exception> Exceptions = new List<Exception>();
 
 		public static void RegisterScene(string name, Action build)
 		{
@@ -39,7 +37,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in s_objects.ToArray()) DestroyNow(go);
 			s_objects.Clear(); s_behaviours.Clear(); s_tickers.Clear(); s_toDestroy.Clear();
-			s_coroutines.Clear(); s_invokes.Clear(); Exceptions.Clear();
+			s_coroutines.Clear(); s_invokes.Clear();
 			s_pendingLevel = null;
 			Time.Reset(); Input.Reset(); GUI.Reset(); Random.seed = 0; Resources.Clear(); PlayerPrefs.Reload();
 			Application.loadedLevelName = ""; Application.loadedLevel = -1;
@@ -52,7 +50,6 @@ namespace UnityEngine
 			if (SceneIndex(name) < 0) { Debug.LogError("Level '" + name + "' couldn't be loaded because it has not been added to the build settings."); return; }
 			s_pendingLevel = name;
 		}
-		public static string PendingLevel { get { return s_pendingLevel; } }
 
 		static void DoLoadLevel(string name)
 		{
@@ -178,11 +175,6 @@ namespace UnityEngine
 			s_objects.RemoveAll(g => g.m_destroyed);
 		}
 
-		internal static void SendToAll(string message, object arg)
-		{
-			foreach (MonoBehaviour b in s_behaviours.ToArray()) if (Eligible(b)) Messages.Call(b, message, arg);
-		}
-
 		// ---- destruction ----
 		internal static void ScheduleDestroy(Object obj, float when)
 		{
@@ -288,7 +280,6 @@ namespace UnityEngine
 		internal static void ReportException(Exception e)
 		{
 			if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
-			Exceptions.Add(e);
 			Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + string.Join("\n", (e.StackTrace ?? "").Split('\n').Where(l => !l.Contains(" System.")).Take(6)));
 		}
 	}

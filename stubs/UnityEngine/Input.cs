@@ -11,11 +11,9 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public Vector2 deltaPosition;
 		public float deltaTime;
-		public int tapCount;
 		public TouchPhase phase;
 	}
 
@@ -44,14 +42,13 @@ namespace UnityEngine
 		public static void QueueTouch(float x0, float y0, float x1, float y1, int frames)
 		{
 			frames = Math.Max(frames, 2);
-			int finger = Ahead(0).touches.Count;
 			Vector2 last = new Vector2(x0, y0);
 			for (int i = 0; i < frames; i++)
 			{
 				float k = frames == 2 ? (i == 0 ? 0f : 1f) : Math.Min(1f, i / (float)(frames - 2));
 				Vector2 p = new Vector2(x0 + (x1 - x0) * k, y0 + (y1 - y0) * k);
 				TouchPhase phase = i == 0 ? TouchPhase.Began : i == frames - 1 ? TouchPhase.Ended : p == last ? TouchPhase.Stationary : TouchPhase.Moved;
-				Ahead(i).touches.Add(new Touch { fingerId = finger, position = p, deltaPosition = p - last, deltaTime = Time.deltaTime, tapCount = 1, phase = phase });
+				Ahead(i).touches.Add(new Touch { position = p, deltaPosition = p - last, deltaTime = Time.deltaTime, phase = phase });
 				last = p;
 			}
 		}
@@ -65,8 +62,6 @@ namespace UnityEngine
 		public static Touch GetTouch(int index) { return s_current.touches[index]; }
 		public static Touch[] touches { get { return s_current.touches.ToArray(); } }
 		public static bool GetKey(KeyCode key) { return s_current.keys.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return s_current.keys.Contains(key) && !s_previous.keys.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return !s_current.keys.Contains(key) && s_previous.keys.Contains(key); }
 		// on a phone Unity makes the mouse out of the first touch
 		public static Vector3 mousePosition { get { return s_mouse; } }
 		public static bool GetMouseButton(int button) { return button == 0 && s_current.touches.Count > 0; }

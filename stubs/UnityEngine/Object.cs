@@ -86,7 +86,6 @@ namespace UnityEngine
 				if (m_live) Engine.ActiveChanged(this);
 			}
 		}
-		public bool activeSelf { get { return m_active; } }
 		public void SetActiveRecursively(bool state)
 		{
 			foreach (Transform t in m_transform.m_children.ToArray()) t.gameObject.SetActiveRecursively(state);
@@ -172,7 +171,6 @@ namespace UnityEngine
 			}
 			return Engine.LiveObjects().FirstOrDefault(g => g.m_active && g.name == name);
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag) { return Engine.LiveObjects().FirstOrDefault(g => g.m_active && g.tag == tag); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.LiveObjects().Where(g => g.m_active && g.tag == tag).ToArray(); }
 		public static GameObject CreatePrimitive(PrimitiveType type)
@@ -198,5 +196,4 @@ namespace UnityEngine
 
 	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum HideFlags { None, HideInHierarchy, HideInInspector, DontSave, NotEditable, HideAndDontSave }
 }

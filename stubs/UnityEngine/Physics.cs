@@ -14,7 +14,6 @@ namespace UnityEngine
 		static readonly string[] s_names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "", "", "", "Walls", "Enemy", "Background", "UI", "Character", "FootPoint", "CameraLimit", "Blocker", "EnemyMesh", "UIBG", "UIFG", "UIShopGuide" };
 		public int value;
 		public static int NameToLayer(string name) { return string.IsNullOrEmpty(name) ? -1 : Array.IndexOf(s_names, name); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < s_names.Length ? s_names[layer] : ""; }
 		public static implicit operator int(LayerMask m) { return m.value; }
 		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
 	}
@@ -28,17 +27,9 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return collider ? collider.attachedRigidbody : null; } }
 	}
 
-	public struct ContactPoint
-	{
-		public Vector3 point, normal;
-		public Collider thisCollider, otherCollider;
-	}
-
 	public class Collision
 	{
 		public Collider collider;
-		public Vector3 relativeVelocity;
-		public ContactPoint[] contacts;
 		public GameObject gameObject { get { return collider.gameObject; } }
 		public Transform transform { get { return collider.transform; } }
 		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
@@ -113,9 +104,9 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity, angularVelocity;
+		public Vector3 velocity;
 		public float mass = 1f, drag, angularDrag = 0.05f;
-		public bool isKinematic, useGravity = true, freezeRotation, detectCollisions = true;
+		public bool isKinematic, freezeRotation, detectCollisions = true;
 		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
@@ -128,9 +119,6 @@ namespace UnityEngine
 				default: velocity += force; break;
 			}
 		}
-		public void MovePosition(Vector3 position) { transform.position = position; }
-		public void Sleep() { velocity = Vector3.zero; }
-		public void WakeUp() { }
 		// moves the body over the flat ground of the levels: no gravity pulls it through the floor
 		internal void Integrate()
 		{
@@ -255,20 +243,9 @@ namespace UnityEngine
 			}
 			else
 			{
-				Messages.Send(a.gameObject, "OnCollision" + phase, MakeCollision(a, b));
-				Messages.Send(b.gameObject, "OnCollision" + phase, MakeCollision(b, a));
+				Messages.Send(a.gameObject, "OnCollision" + phase, new Collision { collider = b });
+				Messages.Send(b.gameObject, "OnCollision" + phase, new Collision { collider = a });
 			}
-		}
-		static Collision MakeCollision(Collider self, Collider other)
-		{
-			Vector3 p = other.ClosestPointOnBounds(self.bounds.center);
-			Rigidbody ra = self.attachedRigidbody, rb = other.attachedRigidbody;
-			return new Collision
-			{
-				collider = other,
-				relativeVelocity = (rb ? rb.velocity : Vector3.zero) - (ra ? ra.velocity : Vector3.zero),
-				contacts = new[] { new ContactPoint { point = p, normal = (self.bounds.center - p).normalized, thisCollider = self, otherCollider = other } }
-			};
 		}
 	}
 }

@@ -11,11 +11,7 @@ namespace UnityEngine
 	{
 		public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, orthographicSize = 5f, depth;
 		public bool orthographic;
-		public int cullingMask = -1;
-		public Color backgroundColor = Color.black;
 		public float aspect { get { return Screen.width / (float)Screen.height; } }
-		public float pixelWidth { get { return Screen.width; } }
-		public float pixelHeight { get { return Screen.height; } }
 
 		public static Camera main
 		{
@@ -86,8 +82,6 @@ namespace UnityEngine
 		public Color GetColor(string property) { object v; return property == "_Color" ? color : m_props.TryGetValue(property, out v) ? (Color)v : Color.black; }
 		public void SetFloat(string property, float value) { m_props[property] = value; }
 		public float GetFloat(string property) { object v; return m_props.TryGetValue(property, out v) ? (float)v : 0f; }
-		public void SetTexture(string property, Texture value) { if (property == "_MainTex") mainTexture = value; else m_props[property] = value; }
-		public void SetTextureOffset(string property, Vector2 value) { mainTextureOffset = value; }
 		public bool HasProperty(string property) { return property == "_Color" || m_props.ContainsKey(property); }
 	}
 
@@ -100,15 +94,12 @@ namespace UnityEngine
 		public Material sharedMaterial { get { return sharedMaterials.Length > 0 ? sharedMaterials[0] : null; } set { sharedMaterials = new[] { value }; } }
 		public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
-		public bool isVisible { get { return enabled && gameObject.active; } }
 		internal override void OnCloned() { if (m_materials != null) m_materials = m_materials.Select(m => m ? new Material(m) : m).ToArray(); }
 	}
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer
 	{
 		public Mesh sharedMesh;
-		public Transform[] bones = new Transform[0];
-		public Transform rootBone;
 	}
 	public class LineRenderer : Renderer
 	{
@@ -124,17 +115,11 @@ namespace UnityEngine
 	public class Mesh : Object
 	{
 		public Vector3[] vertices = new Vector3[0], normals = new Vector3[0];
-		public Vector2[] uv = new Vector2[0], uv2 = new Vector2[0];
-		public Color[] colors = new Color[0];
 		public int[] triangles = new int[0];
 		public int subMeshCount = 1;
 		public Bounds bounds;
-		public int vertexCount { get { return vertices.Length; } }
 		public int[] GetTriangles(int submesh) { return triangles; }
-		public void SetTriangles(int[] triangles, int submesh) { this.triangles = triangles; }
 		public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; }
-		public void RecalculateBounds() { }
-		public void RecalculateNormals() { }
 	}
 	public class MeshFilter : Component
 	{
@@ -149,11 +134,10 @@ namespace UnityEngine
 	public class Light : Behaviour
 	{
 		public Color color = Color.white;
-		public float intensity = 1f, range = 10f;
+		public float range = 10f;
 	}
 	public class GUITexture : Behaviour
 	{
-		public Texture texture;
 		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
 		public Rect pixelInset;
 	}
@@ -161,7 +145,7 @@ namespace UnityEngine
 	public struct Particle
 	{
 		public Vector3 position, velocity;
-		public float energy, startEnergy, size, rotation, angularVelocity;
+		public float energy, startEnergy, size, rotation;
 		public Color color;
 	}
 	// The legacy particle emitter: emits particles that live out their energy.
@@ -172,7 +156,6 @@ namespace UnityEngine
 		public Vector3 worldVelocity, localVelocity;
 		Particle[] m_particles = new Particle[0];
 		public Particle[] particles { get { return (Particle[])m_particles.Clone(); } set { m_particles = value ?? new Particle[0]; } }
-		public int particleCount { get { return m_particles.Length; } }
 		public void Emit() { Emit((int)((minEmission + maxEmission) / 2f)); }
 		public void Emit(int count)
 		{
@@ -190,7 +173,6 @@ namespace UnityEngine
 			list.Add(new Particle { position = pos, velocity = velocity, size = size, energy = energy, startEnergy = energy, color = color });
 			m_particles = list.ToArray();
 		}
-		public void ClearParticles() { m_particles = new Particle[0]; }
 		internal override bool Ticks { get { return true; } }
 		internal override void Tick()
 		{
@@ -201,6 +183,6 @@ namespace UnityEngine
 		}
 		internal override void OnCloned() { m_particles = new Particle[0]; }
 	}
-	public class ParticleAnimator : Component { public bool autodestruct; }
+	public class ParticleAnimator : Component { }
 	public class ParticleRenderer : Renderer { }
 }

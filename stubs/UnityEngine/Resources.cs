@@ -13,7 +13,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text { get; internal set; }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 	}
 
 	public static class Resources
@@ -41,7 +40,6 @@ namespace UnityEngine
 			if (o) s_cache[key] = o;
 			return o;
 		}
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1f }; }
 	}
 
 	// Reads a prefab file (see design.md): an asset GameObject that Instantiate copies; nothing runs on it.

@@ -17,7 +17,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; } }
 		public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = value; } }
 		public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; } }
-		public Vector3 localEulerAngles { get { return m_localRotation.eulerAngles; } set { m_localRotation = Quaternion.Euler(value); } }
 
 		public Vector3 position
 		{
@@ -56,8 +55,6 @@ namespace UnityEngine
 		public int childCount { get { return m_children.Count; } }
 		public int GetChildCount() { return m_children.Count; }
 		public Transform GetChild(int index) { return m_children[index]; }
-		public void DetachChildren() { foreach (Transform c in m_children.ToArray()) c.parent = null; }
-		public bool IsChildOf(Transform p) { for (Transform t = this; t; t = t.m_parent) if (t == p) return true; return false; }
 		public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
 		internal IEnumerable<Transform> GetSelfAndDescendants()
 		{
@@ -80,7 +77,6 @@ namespace UnityEngine
 		}
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		public Vector3 TransformDirection(float x, float y, float z) { return rotation * new Vector3(x, y, z); }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 		public Matrix4x4 localToWorldMatrix { get { return Matrix4x4.TRS(position, rotation, lossyScale); } }
 		public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
 
