@@ -20,6 +20,7 @@ public class MenuJobs
 		Assert.Contains("text TitelText: 选择你的英雄", seen);
 		Assert.Contains(seen, l => l.EndsWith("/LevelText: 等级: 1"));
 		Assert.Contains(seen, l => l.EndsWith("/HpText: 生命: 300"));
+		Assert.Contains(seen, l => l.EndsWith("/AtkText: 攻击: 20"));	// 10 of the hero's and 10 of its weapon's (WeaponDatabase)
 	}
 
 	[Fact]

@@ -46,12 +46,10 @@ public class ShopJobs
 		string[] panels = { "BankPanel", "OutfitsPanel", "SkillsPanel", "FacilitiesPanel", "WeaponPanel" };
 		for (int i = 0; i < panels.Length; i++)
 		{
-			Assert.Contains(seen[i], l => l.StartsWith("text m_panels/" + panels[i] + "/"));
-			Assert.DoesNotContain(seen[i], l => l.StartsWith("text m_panels/" + panels[(i + 4) % 5] + "/"));
+			Assert.Equal(new[] { panels[i] }, seen[i].Where(l => l.StartsWith("text m_panels/")).Select(l => l.Split('/')[1]).Distinct());
 			Assert.Contains("text m_Money_FG/Store_Money_ScreenFG/Money_num_1: 5000000", seen[i]);
 			Assert.Contains("text m_Money_FG/Store_Money_ScreenFG/Money_num_2: 50000", seen[i]);
 		}
-		Assert.Equal(new[] { "WeaponPanel" }, seen[4].Where(l => l.StartsWith("text m_panels/")).Select(l => l.Split('/')[1]).Distinct());
 		Assert.Contains("text m_buttonTapPanel/Bank/BankText: 银行", seen[4]);
 	}
 

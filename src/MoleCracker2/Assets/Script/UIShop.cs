@@ -413,6 +413,7 @@ public partial class UIShop : MonoBehaviour
             InitBankPanel();
             //other
             InitOther();
+            DisActiveAll();
 
             InitQuitGameSubMenu();
 
