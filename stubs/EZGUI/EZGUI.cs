@@ -18,8 +18,6 @@ public class SpriteRoot : MonoBehaviour
 	public float width, height;
 	public bool IsNeedAlwayHide;
 	public bool AnimateAlphaFinish = true, AnimatePositionFinish = true, AnimateScaleFinish = true;
-	/// <summary>The kept share of the sprite after TruncateRight / TruncateTopAndButton (1 = whole).</summary>
-	public float truncatedRight = 1f, truncatedTopAndBottom = 1f;
 	bool m_hidden;
 	Rect m_uvs = new Rect(0, 0, 1, 1);
 
@@ -33,8 +31,8 @@ public class SpriteRoot : MonoBehaviour
 	public Vector2 PixelSize { set { SetSize(value.x, value.y); } }
 	public Rect GetUVs() { return m_uvs; }
 	public void SetUVs(Rect uvs) { m_uvs = uvs; }
-	public void TruncateRight(float pct) { truncatedRight = pct; }
-	public void TruncateTopAndButton(float pct) { truncatedTopAndBottom = pct; }
+	public void TruncateRight(float pct) { }
+	public void TruncateTopAndButton(float pct) { }
 	public void AlphaFinish(EZAnimation anim) { AnimateAlphaFinish = true; }
 	public void PositionFinish(EZAnimation anim) { AnimatePositionFinish = true; }
 	public void ScaleFinish(EZAnimation anim) { AnimateScaleFinish = true; }

@@ -1,5 +1,5 @@
 // Stand-ins for the other services the game calls, answering as a device with no account: PlayHaven
-// (PlayHavenManager, PlayHavenNotifierView: requests logged, the badge keeps its state), AdMob (AdMobManager:
+// (PlayHavenManager, PlayHavenNotifierView: requests logged, the badge shows nothing), AdMob (AdMobManager:
 // no ad is shown, requests logged), Flurry (FlurryManager: events logged) and the billing listener
 // (NativeCodeListener: finds nothing bought).
 using UnityEngine;
@@ -15,11 +15,10 @@ public class PlayHavenNotifierView : MonoBehaviour
 {
 	public static PlayHavenNotifierView Active;
 	public float xPos, yPos;
-	public bool hidden, cleared;
 	void Awake() { Active = this; }
-	public void Clear() { cleared = true; }
-	public void Show() { hidden = false; }
-	public void Hide() { hidden = true; }
+	public void Clear() { }
+	public void Show() { }
+	public void Hide() { }
 }
 
 public static class AdMobManager

@@ -1,18 +1,16 @@
-// Stand-in for the WiGame (Wiyun) plug-in: logs and records what it is asked. A purchase is reported the way
-// the native plug-in does, to the "PurchaseManager" object's OnPurchaseResult("<id>|0"), never paid;
+// Stand-in for the WiGame (Wiyun) plug-in: logs what it is asked and records the achievements unlocked. A purchase
+// is reported the way the native plug-in does, to the "PurchaseManager" object's OnPurchaseResult("<id>|0"), never paid;
 // only a test's own ReportPurchase(id, true) reports one paid.
 using System.Collections.Generic;
 using UnityEngine;
 
 public static class WiGameWrapper
 {
-	public static readonly List<string> Purchases = new List<string>(), Achievements = new List<string>(), Opened = new List<string>();
-	public static readonly List<KeyValuePair<string, int>> Scores = new List<KeyValuePair<string, int>>();
+	public static readonly List<string> Achievements = new List<string>();
 
 	public static void BuyItem(string itemId, int count)
 	{
 		Debug.Log("WiGame BuyItem " + itemId + " x" + count);
-		Purchases.Add(itemId);
 		ReportPurchase(itemId, false);
 	}
 	public static void ReportPurchase(string itemId, bool paid)
@@ -24,7 +22,6 @@ public static class WiGameWrapper
 	public static void SubmitScore(string leaderboardId, int score, string extra)
 	{
 		Debug.Log("WiGame SubmitScore " + leaderboardId + " " + score);
-		Scores.Add(new KeyValuePair<string, int>(leaderboardId, score));
 	}
 	public static void UnlockAchievement(string achievementId) { Debug.Log("WiGame UnlockAchievement " + achievementId); Achievements.Add(achievementId); }
 	public static void onLeaderboards() { Open("leaderboards"); }
@@ -32,5 +29,5 @@ public static class WiGameWrapper
 	public static void onWiyun() { Open("wiyun"); }
 	public static void onDiscussions() { Open("discussions"); }
 	public static void onGamePage() { Open("gamepage"); }
-	static void Open(string page) { Debug.Log("WiGame open " + page); Opened.Add(page); }
+	static void Open(string page) { Debug.Log("WiGame open " + page); }
 }

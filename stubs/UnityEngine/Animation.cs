@@ -117,7 +117,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f, pitch = 1f;
-		public bool loop, mute;
+		public bool loop;
 		internal float m_endTime = -1f;
 		/// <summary>Every clip this source was asked to play (nothing is heard).</summary>
 		public readonly List<AudioClip> Played = new List<AudioClip>();

@@ -25,7 +25,6 @@ namespace UnityEngine
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;	// online, no account signed in
 		public static ThreadPriority backgroundLoadingPriority = ThreadPriority.Normal;
 		public static string loadedLevelName { get; internal set; } = "";
-		public static int loadedLevel { get; internal set; } = -1;
 		public static int levelCount { get { return Engine.SceneCount; } }
 
 		public static void LoadLevel(string name) { Engine.RequestLevel(name); }

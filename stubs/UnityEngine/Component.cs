@@ -14,7 +14,6 @@ namespace UnityEngine
 		public Transform transform { get { return m_gameObject.m_transform; } }
 		public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
 		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
-		public bool CompareTag(string t) { return m_gameObject.tag == t; }
 
 		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return m_gameObject.GetComponent<T>(); }
@@ -74,7 +73,6 @@ namespace UnityEngine
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
 		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
 		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -106,6 +104,5 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 }

@@ -40,7 +40,7 @@ namespace UnityEngine
 			s_coroutines.Clear(); s_invokes.Clear();
 			s_pendingLevel = null;
 			Time.Reset(); Input.Reset(); GUI.Reset(); Random.seed = 0; Resources.Clear(); PlayerPrefs.Reload();
-			Application.loadedLevelName = ""; Application.loadedLevel = -1;
+			Application.loadedLevelName = "";
 		}
 
 		/// <summary>Loads a scene at once (the host's first scene).</summary>
@@ -58,7 +58,7 @@ namespace UnityEngine
 			foreach (GameObject go in s_objects.ToArray())
 				if (!go.m_destroyed && go.m_transform.m_parent == null && !go.m_keep) DestroyNow(go);
 			s_toDestroy.RemoveAll(p => !p.Key);
-			Application.loadedLevelName = name; Application.loadedLevel = index;
+			Application.loadedLevelName = name;
 			int first = s_objects.Count;
 			s_loadingScene = true;
 			try { s_scenes[index].Value(); }
@@ -213,10 +213,6 @@ namespace UnityEngine
 		internal static void CancelInvoke(MonoBehaviour b, string method)
 		{
 			s_invokes.RemoveAll(i => i.owner == (object)b && (method == null || i.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour b, string method)
-		{
-			return s_invokes.Any(i => i.owner == (object)b && i.method == method);
 		}
 		static void RunInvokes()
 		{

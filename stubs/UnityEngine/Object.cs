@@ -91,7 +91,6 @@ namespace UnityEngine
 			foreach (Transform t in m_transform.m_children.ToArray()) t.gameObject.SetActiveRecursively(state);
 			active = state;
 		}
-		public bool CompareTag(string t) { return tag == t; }
 
 		public Component AddComponent(Type type) { return Engine.AddComponent(this, type); }
 		public Component AddComponent(string className) { return AddComponent(Engine.FindType(className)); }

@@ -106,7 +106,7 @@ namespace UnityEngine
 	{
 		public Vector3 velocity;
 		public float mass = 1f, drag, angularDrag = 0.05f;
-		public bool isKinematic, freezeRotation, detectCollisions = true;
+		public bool isKinematic;
 		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(Vector3 force, ForceMode mode)
 		{

@@ -73,7 +73,7 @@ namespace UnityEngine
 		public Shader shader;
 		public Color color = Color.white;
 		public Texture mainTexture;
-		public Vector2 mainTextureOffset, mainTextureScale = new Vector2(1f, 1f);
+		public Vector2 mainTextureScale = new Vector2(1f, 1f);
 		readonly Dictionary<string, object> m_props = new Dictionary<string, object>();
 		public Material() { }
 		public Material(Shader shader) { this.shader = shader; }

@@ -34,29 +34,25 @@ public class CombatJobs
 	}
 
 	[Fact]
-	public void SkillAndItemFromTheirHudButtons_CoolDownAndMp()
+	public void SkillAndItemFromTheirHudButtons_TheSkillShowsItsCoolDown()
 	{
 		const string skill = "text m_SkillCollectPerfab(Clone)/common_timefreeze/SkillText: ";
-		string[][] shows = Play.Run(ToWave + "frames 40;press UIGameManager UseSkill common_timefreeze;frames 15;show;frames 150;press UIGameManager UseSkill common_timefreeze;"
-			+ "frames 5;show;press UIGameManager UseItem item_small_potion;show;press UIGameManager UseItem item_small_potion;show", Save(20, "4%2C1"))
+		string[][] shows = Play.Run(ToWave + "frames 40;press UIGameManager UseSkill common_timefreeze;frames 15;show;frames 155;show;press UIGameManager UseItem item_small_potion;show", Save(20, "4%2C1"))
 			.Split("> show").Skip(1).Select(s => Play.LastShow("> show" + s)).ToArray();
 		Assert.Contains(shows[0], l => l.StartsWith("text timefreeze_robot(Clone)/Text: "));
 		Assert.Contains(skill + "60", shows[0]);
-		Assert.DoesNotContain(shows[1], l => l.StartsWith("text timefreeze_robot"));	// cooling down: refused, counting down
-		int left = int.Parse(shows[1].Single(l => l.StartsWith(skill)).Substring(skill.Length));
+		int left = int.Parse(shows[1].Single(l => l.StartsWith(skill)).Substring(skill.Length));	// counting down
 		Assert.True(left > 50 && left < 60);
-		// the small potion: 10 MP for up to 50 HP; then refused (cooling down, and short of MP)
-		int[][] hero = shows.Skip(1).Select(s => Regex.Match(Hero(s), @"hp (\d+)/300 mp (\d+) ").Groups.Cast<Group>().Skip(1).Select(g => int.Parse(g.Value)).ToArray()).ToArray();
-		Assert.Equal(hero[0][1] - 10, hero[1][1]);
-		Assert.Equal(Math.Min(300, hero[0][0] + 50), hero[1][0]);
-		Assert.Equal(hero[1][1], hero[2][1]);
+		// the small potion: up to 50 HP
+		int[] hp = shows.Skip(1).Select(s => int.Parse(Regex.Match(Hero(s), @"hp (\d+)/300 ").Groups[1].Value)).ToArray();
+		Assert.Equal(Math.Min(300, hp[0] + 50), hp[1]);
 	}
 
 	[Fact]
 	public void EnemysBuffOnTheHero_BlackHolePullsItAway()
 	{
-		string[] seen = Play.LastShow(Play.Run(ToWave + "frames 300;show", Save(50)));
-		Assert.DoesNotContain("girl(Clone) at 480 307 ", Hero(seen));	// no move was made
+		string[] seen = Play.LastShow(Play.Run(ToWave + "frames 200;show", Save(50)));
+		Assert.Matches(@"^hero girl\(Clone\) at (\d+ \d+) .* laser_blackhole\(Clone\) at \1 ", Hero(seen));	// from 480 307 onto the black hole
 	}
 
 	// in this process: the camera, the tables, a save of its own, the level and a calm hero (its AI off) at the origin

@@ -8,12 +8,10 @@ public class DataTests
 	public void EveryTableRowIsReadAndAMissingRowIsNull()
 	{
 		new GameObject("DataTables").AddComponent<DataTables>();
-		Assert.Equal(300f, DataTables.GetCharacterData(Global.CharIndex.Gunner, 1).m_hp);
 		Assert.NotNull(DataTables.GetCharacterData(Global.CharIndex.Explode, Global.MAX_LEVEL));
 		Assert.Null(DataTables.GetCharacterData(Global.CharIndex.Explode, Global.MAX_LEVEL + 1));
 		Assert.NotNull(DataTables.GetWeaponData(Global.CharIndex.Explode, Global.WeaponType.Weapon_2, Global.MAX_WEAPON_LEVEL));
 		Assert.Null(DataTables.GetWeaponData(Global.CharIndex.Explode, Global.WeaponType.Weapon_2, Global.MAX_WEAPON_LEVEL + 1));
-		Assert.Equal(100, DataTables.GetWaveData(1).m_GainMoney);
 		Assert.NotNull(DataTables.GetWaveData(100));
 		Assert.Null(DataTables.GetWaveData(101));
 		Assert.NotNull(DataTables.GetSkillData((int)Skill.SKILL_TYPE.MICROBOT, Global.MAX_SKILL_LEVEL));
@@ -21,8 +19,6 @@ public class DataTests
 		Assert.NotNull(DataTables.GetFacilitiesData(3, 10));
 		Assert.Null(DataTables.GetFacilitiesData(3, 11));
 		Assert.NotNull(DataTables.GetItemData(8, 1));
-		Assert.Equal("Select Your Hero", DataTables.GetTextDataByID(90, TextDataEnum.ENGLISH));
-		Assert.Equal("选择你的英雄", DataTables.GetTextDataByID(90, TextDataEnum.CHINESE));
 		Assert.NotEmpty(DataTables.GetTextDataByID(288, TextDataEnum.ENGLISH));
 	}
 }

@@ -33,7 +33,6 @@ public class LevelInfo : MonoBehaviour {
 	[HideInInspector] public List<GameObject> m_currentCharObjects = new List<GameObject>();
 	[HideInInspector] public List<GameObject> m_currentEnemyObjects = new List<GameObject>();
 	[HideInInspector] public List<GameObject> m_currentCollectableObjects = new List<GameObject>();
-	[HideInInspector] public GameObject m_boss = null;
 	[HideInInspector] public Robot ActiveTimeFreeze = null;
 	[HideInInspector] public Robot ActiveBlackHole = null;
 	[HideInInspector] public int m_killNumberDuringTimeFreeze = 0;
@@ -82,8 +81,7 @@ public class LevelInfo : MonoBehaviour {
 		}
 	}
 
-	public void RefreshBoss () {
-		m_boss = m_currentEnemyObjects.Find(delegate(GameObject go) { Enemy e = go ? go.GetComponent<Enemy>() : null; return e && e.m_isBoss; });
+	public void RefreshBoss () {	// nothing reads the boss: none is kept
 	}
 
 	public AudioSource GetAudioSource () {

@@ -116,44 +116,44 @@ public class PlayerInfo
     private void Sync(bool saving)
     {
         m_saving = saving;
-        m_gold = I("Gold", m_gold);
-        m_silicon = I("Silicon", m_silicon);
-        m_historyGold = I("HistoryGold", m_historyGold);
-        m_language = I("Language", m_language);
-        m_bonusWalnutriumLevel = I("BonusWalnutriumLevel", m_bonusWalnutriumLevel);
-        m_combos = I("Combos", m_combos);
-        m_totalKilledNum = I("TotalKilledNum", m_totalKilledNum);
-        m_firstToGame = B("FirstToGame", m_firstToGame);
-        m_canSelectExpload = B("CanSelectExpload", m_canSelectExpload);
-        m_rateStatus = B("RateStatus", m_rateStatus);
-        m_endStatus = B("EndStatus", m_endStatus);
+        m_gold = SyncInt("Gold", m_gold);
+        m_silicon = SyncInt("Silicon", m_silicon);
+        m_historyGold = SyncInt("HistoryGold", m_historyGold);
+        m_language = SyncInt("Language", m_language);
+        m_bonusWalnutriumLevel = SyncInt("BonusWalnutriumLevel", m_bonusWalnutriumLevel);
+        m_combos = SyncInt("Combos", m_combos);
+        m_totalKilledNum = SyncInt("TotalKilledNum", m_totalKilledNum);
+        m_firstToGame = SyncBool("FirstToGame", m_firstToGame);
+        m_canSelectExpload = SyncBool("CanSelectExpload", m_canSelectExpload);
+        m_rateStatus = SyncBool("RateStatus", m_rateStatus);
+        m_endStatus = SyncBool("EndStatus", m_endStatus);
 
         for (int c = 0; c < CHAR_NUM; ++c)
         {
-            m_waveLevel[c] = I("WaveLevel" + c, m_waveLevel[c]);
-            m_charLevel[c] = I("CharLevel" + c, m_charLevel[c]);
-            m_charExp[c] = F("CharExp" + c, m_charExp[c]);
-            m_playTime[c] = F("PlayTime" + c, m_playTime[c]);
+            m_waveLevel[c] = SyncInt("WaveLevel" + c, m_waveLevel[c]);
+            m_charLevel[c] = SyncInt("CharLevel" + c, m_charLevel[c]);
+            m_charExp[c] = SyncFloat("CharExp" + c, m_charExp[c]);
+            m_playTime[c] = SyncFloat("PlayTime" + c, m_playTime[c]);
             for (int i = 0; i < m_weaponLevel.GetLength(1); ++i)
-                m_weaponLevel[c, i] = I("WeaponLevel" + c + "_" + i, m_weaponLevel[c, i]);
+                m_weaponLevel[c, i] = SyncInt("WeaponLevel" + c + "_" + i, m_weaponLevel[c, i]);
             for (int i = 0; i < m_skillLevel.GetLength(1); ++i)
-                m_skillLevel[c, i] = I("SkillLevel" + c + "_" + i, m_skillLevel[c, i]);
+                m_skillLevel[c, i] = SyncInt("SkillLevel" + c + "_" + i, m_skillLevel[c, i]);
             for (int i = 0; i < FACILITIES_NUM; ++i)
-                m_facilitiesLevel[c, i] = I("FacilitiesLevel" + c + "_" + i, m_facilitiesLevel[c, i]);
+                m_facilitiesLevel[c, i] = SyncInt("FacilitiesLevel" + c + "_" + i, m_facilitiesLevel[c, i]);
             for (int i = 0; i < FACILITIES_POS_NUM; ++i)
-                m_facilitiesPos[c, i] = I("FacilitiesPos" + c + "_" + i, m_facilitiesPos[c, i]);
-            m_equippedSkill[c] = L("EquippedSkill" + c, m_equippedSkill[c]);
-            m_newSkill[c] = L("NewSkill" + c, m_newSkill[c]);
-            m_newFacilities[c] = L("NewFacilities" + c, m_newFacilities[c]);
+                m_facilitiesPos[c, i] = SyncInt("FacilitiesPos" + c + "_" + i, m_facilitiesPos[c, i]);
+            m_equippedSkill[c] = SyncList("EquippedSkill" + c, m_equippedSkill[c]);
+            m_newSkill[c] = SyncList("NewSkill" + c, m_newSkill[c]);
+            m_newFacilities[c] = SyncList("NewFacilities" + c, m_newFacilities[c]);
         }
 
         foreach (string name in EquipNames())
-            m_equipStatus[name] = (EquipmentStatus)I("Equip_" + name, (int)GetEquipStatus(name));
+            m_equipStatus[name] = (EquipmentStatus)SyncInt("Equip_" + name, (int)GetEquipStatus(name));
 
-        BS("Tutorial", m_tutorialStatus);
-        BS("ShopGuide", m_shopGuideStatus);
-        BS("Achievement", m_achievementStatus);
-        BS("AchievementSend", m_achievementSendStatus);
+        SyncBools("Tutorial", m_tutorialStatus);
+        SyncBools("ShopGuide", m_shopGuideStatus);
+        SyncBools("Achievement", m_achievementStatus);
+        SyncBools("AchievementSend", m_achievementSendStatus);
 
         if (saving)
             PlayerPrefs.Save();
@@ -173,7 +173,7 @@ public class PlayerInfo
             yield return name;
     }
 
-    private int I(string key, int value)
+    private int SyncInt(string key, int value)
     {
         key = m_name + "_" + key;
         if (m_saving)
@@ -181,7 +181,7 @@ public class PlayerInfo
         return PlayerPrefs.GetInt(key, value);
     }
 
-    private float F(string key, float value)
+    private float SyncFloat(string key, float value)
     {
         key = m_name + "_" + key;
         if (m_saving)
@@ -189,19 +189,19 @@ public class PlayerInfo
         return PlayerPrefs.GetFloat(key, value);
     }
 
-    private bool B(string key, bool value)
+    private bool SyncBool(string key, bool value)
     {
-        return I(key, value ? 1 : 0) != 0;
+        return SyncInt(key, value ? 1 : 0) != 0;
     }
 
-    private void BS(string key, bool[] values)
+    private void SyncBools(string key, bool[] values)
     {
         for (int i = 0; i < values.Length; ++i)
-            values[i] = B(key + i, values[i]);
+            values[i] = SyncBool(key + i, values[i]);
     }
 
     // A list is kept as "1,5,2".
-    private List<short> L(string key, List<short> value)
+    private List<short> SyncList(string key, List<short> value)
     {
         key = m_name + "_" + key;
         if (m_saving)
