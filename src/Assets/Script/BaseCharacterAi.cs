@@ -81,6 +81,8 @@ public abstract class BaseCharacterAi : MonoBehaviour
 	public virtual void PostAttack()
 	{
 		m_Actor.SetAttackCoolDown();
+		if (this is CharacterAi && TutorialManager.Active)
+			TutorialManager.Active.StartTutorial(TutorialManager.TutorialIndex.Tutorial_Attack);
 	}
 
 	/// 技能指定的攻击动作。本游戏的技能不改变攻击动作，使用武器的攻击动作。

@@ -93,6 +93,8 @@ public class LevelInfo : MonoBehaviour {
 
 	public static void AddCombos () {
 		m_combos++;
+		if(TutorialManager.Active)
+			TutorialManager.Active.StartTutorial(TutorialManager.TutorialIndex.Tutorial_Combo);
 	}
 
 	public static void ClearCombos () {

@@ -636,6 +636,8 @@ public class UIGameManager : MonoBehaviour
         m_changeEquip = Instantiate(m_changeEquipPerfab) as GameObject;
         if (m_changeEquip)
         {
+            m_changeEquip.GetComponent<UIButton>().scriptWithMethodToInvoke = this;
+            m_changeEquip.GetComponent<UIButton>().methodToInvoke = "ChangeEquip";
             Transform ts = m_changeEquip.transform.FindChild("Active");
             if (ts)
             {
@@ -2343,6 +2345,16 @@ public class UIGameManager : MonoBehaviour
                 }
             }
         }
+    }
+
+    public void ChangeEquip()
+    {
+        int type = (int)UICharacterSelect.SelectCharacterType;
+        string prepared = DataCache.m_stringWeapon[type].Find(delegate(string n) { return DataCache.CurrentPlayerInfo.GetEquipStatus(n) == PlayerInfo.EquipmentStatus.Prepared; });
+        LevelInfo.Active.m_charObject[type].GetComponent<Actor>().ChangeEquip(prepared, Actor.EquipEnum.Weapon); // the save's Equipped and Prepared swap with it
+        LevelInfo.Active.m_switchWeaponTime++;
+        if (TutorialManager.Active)
+            TutorialManager.Active.EndTutorial(TutorialManager.TutorialIndex.Tutorial_Switch);
     }
 
     public void UseItem(string ItemUiName)
