@@ -6,11 +6,15 @@
 //   hold X Y N            touch and hold for N frames
 //   drag X1 Y1 X2 Y2 N    touch, move to (X2, Y2) and lift over N frames (the joystick)
 //   key NAME [N]          hold a key (Escape, W, A, S, D) for N frames
-//   press OBJECT METHOD [ARG]   an EZ GUI button: METHOD sent to the object, as the scene's button would
+//   press OBJECT METHOD [ARG]   an EZ GUI button: where the scene or a prefab holds a control bound to METHOD of
+//                         OBJECT (with ARG: the one whose ButtonParam/ButtonStrParam the game set to ARG), that
+//                         control's tap, refused while it is hidden, disabled, inactive or gone; else METHOD sent
+//                         to the object. PurchaseManager takes the billing plug-in's answers: no button reaches it
 //   gui LABEL             press the OnGUI button with that caption
 //   show                  the scene, its visible texts, and the save's gold, gems and wave level
 //                         (in a wave also: hero NAME at X Y hp HP/MAX mp MP enemies NAME at X Y hp HP/MAX[ target], ...)
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -30,6 +34,7 @@ static class Program
 			Console.WriteLine("> " + line);
 			try { Run(line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)); }
 			catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException) { Console.WriteLine("Error: bad arguments: " + line); }
+			s_bound.UnionWith(Controls().Select(c => c.scriptWithMethodToInvoke.name + "." + c.methodToInvoke));
 		}
 		PlayerPrefs.Save();
 		return 0;
@@ -64,10 +69,29 @@ static class Program
 
 	static float F(string s) { return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
 
+	// "OBJECT.METHOD" of every control seen bound so far: once its control is gone, the method can't be pressed
+	static readonly HashSet<string> s_bound = new HashSet<string>();
+
+	static IEnumerable<AutoSpriteControlBase> Controls()
+	{
+		return Engine.Objects.SelectMany(g => g.GetComponents<AutoSpriteControlBase>()).Where(c => c.scriptWithMethodToInvoke && c.methodToInvoke != "");
+	}
+
 	static void Press(string objectName, string method, string arg)
 	{
+		if (objectName == "PurchaseManager") { Console.WriteLine("Error: PurchaseManager takes the billing plug-in's answers, no button"); return; }
 		GameObject go = Engine.Objects.FirstOrDefault(g => g.name == objectName && g.active);	// a hidden screen's buttons can't be pressed
 		if (!go) { Console.WriteLine("Error: no active object " + objectName); return; }
+		string name = objectName + "." + method + (arg == null ? "" : " " + arg);
+		AutoSpriteControlBase[] bound = Controls().Where(c => c.scriptWithMethodToInvoke.gameObject == go && c.methodToInvoke == method).ToArray();
+		if (bound.Length > 0 || s_bound.Contains(objectName + "." + method))
+		{
+			if (arg != null) bound = bound.OfType<UIButton>().Where(b => b.ButtonStrParam == arg || b.ButtonParam.ToString() == arg).ToArray();
+			if (bound.Length == 0) Console.WriteLine("Error: the button for " + name + " is gone");
+			else if (!bound.Any(c => c.SimulatePress())) Console.WriteLine("Error: the button for " + name + " is hidden, disabled or inactive");
+			else Engine.Frame();
+			return;
+		}
 		int number;
 		object value = arg == null ? null : int.TryParse(arg, out number) ? (object)number : arg;
 		go.SendMessage(method, value);

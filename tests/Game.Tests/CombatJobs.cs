@@ -15,10 +15,7 @@ public class CombatJobs
 	// the save of a Gunner who has done the first play and the tutorials, at the wave, with the skills (list indices)
 	static string Save(int wave, string skills = "1%2C5")
 	{
-		string dir = Play.NewSave();
-		File.WriteAllText(Path.Combine(dir, "PlayerPrefs.txt"), "AllUser\ts\tDefalutSave\nDefalutSave_FirstToGame\ti\t0\nDefalutSave_WaveLevel1\ti\t" + wave
-			+ "\nDefalutSave_EquippedSkill1\ts\t" + skills + "\n" + string.Concat(Enumerable.Range(0, 7).Select(i => "DefalutSave_Tutorial" + i + "\ti\t1\n")));
-		return dir;
+		return Play.Tutored("DefalutSave_FirstToGame\ti\t0;DefalutSave_WaveLevel1\ti\t" + wave + ";DefalutSave_EquippedSkill1\ts\t" + skills);
 	}
 
 	static string Hero(string[] show) { return show.Single(l => l.StartsWith("hero ")); }

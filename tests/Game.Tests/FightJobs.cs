@@ -14,15 +14,6 @@ public class FightJobs
 	const string Wave1 = "frames 10;press UICharacterSelect SelectGun;frames 60;tap 480 320;";
 	const string Dialog = "text m_dialog(Clone)/String: ";
 
-	// the save of a player who has done the tutorials, with the given lines
-	static string Save(string lines = "")
-	{
-		string dir = Play.NewSave();
-		File.WriteAllText(Path.Combine(dir, "PlayerPrefs.txt"), "AllUser\ts\tDefalutSave\n" + lines.Replace(";", "\n") + "\n"
-			+ string.Concat(Enumerable.Range(0, 7).Select(i => "DefalutSave_Tutorial" + i + "\ti\t1\n")));
-		return dir;
-	}
-
 	static string Saved(string save, string key)
 	{
 		return File.ReadAllLines(Path.Combine(save, "PlayerPrefs.txt")).Select(l => l.Split('\t')).Where(p => p[0] == "DefalutSave_" + key).Select(p => p[2]).FirstOrDefault();
@@ -103,7 +94,7 @@ public class FightJobs
 	[Fact]
 	public void HeroMovesByKeysAndJoystick_TappedEnemyBecomesTarget()
 	{
-		using (Live game = new Live(Save()))
+		using (Live game = new Live(Play.Tutored()))
 		{
 			Match hero = Seen(game.Show(Wave1 + "frames 150"))[0];
 			Match up = Seen(game.Show("key W 15"))[0];
@@ -127,7 +118,7 @@ public class FightJobs
 	[Fact]
 	public void HeroShootsItsTargetEnemiesDieAndDropCoinsAndMpPickedUp_CombosCount()
 	{
-		string save = Save();
+		string save = Play.Tutored();
 		using (Live game = new Live(save))
 		{
 			game.Show(Wave1 + "frames 100");
@@ -154,7 +145,7 @@ public class FightJobs
 	[InlineData("Explode", "explode_B_1")]	// mines
 	public void EachHeroWeaponWinsWave1(string hero, string weapon)
 	{
-		string save = Save("DefalutSave_CanSelectExpload\ti\t1;DefalutSave_Equip_girl_A_1\ti\t1;DefalutSave_Equip_explode_A_1\ti\t1;DefalutSave_Equip_" + weapon + "\ti\t2");
+		string save = Play.Tutored("DefalutSave_CanSelectExpload\ti\t1;DefalutSave_Equip_girl_A_1\ti\t1;DefalutSave_Equip_explode_A_1\ti\t1;DefalutSave_Equip_" + weapon + "\ti\t2");
 		string[] seen = Play.LastShow(Play.Run(Wave1.Replace("SelectGun", "Select" + hero) + "frames 900;show", save));
 		Assert.Contains("text m_WaveEndPerfabAndroid(Clone)/WaveEndText: 关卡 1 完成！", seen);
 		Assert.Equal("4", Saved(save, "TotalKilledNum"));
@@ -164,7 +155,7 @@ public class FightJobs
 	public void EscapePausesTheWave_MusicToggle_ResumeAndStore()
 	{
 		string output = Play.Run(Wave1 + "frames 200;key Escape;show;frames 60;show;press UIGameManager ChangeMusic;show;"
-			+ "press UIGameManager UnPauseGame;frames 30;show;key Escape;press UIGameManager GoStore;frames 30;show", Save());
+			+ "press UIGameManager UnPauseGame;frames 30;show;key Escape;press UIGameManager GoStore;frames 30;show", Play.Tutored());
 		string[][] shows = output.Split("> show").Skip(1).Select(s => Play.LastShow("> show" + s)).ToArray();
 		foreach (string text in new[] { "PauseText: 暂停", "ResumeText: 继续", "StoreText: 商店", "MusicText: 音乐: 开" })
 			Assert.Contains("text m_gameMenuPerfab(Clone)/" + text, shows[0]);

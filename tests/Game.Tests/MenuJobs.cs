@@ -37,22 +37,24 @@ public class MenuJobs
 	[Fact]
 	public void TheExploderIsBoughtFor50Gems()
 	{
-		string[] seen = Play.LastShow(Play.Run(Cheat + "gui Add Asset;press UICharacterSelect BuyExploader;show"));
+		// its button is gone once bought: a second press is not charged
+		string[] seen = Play.LastShow(Play.Run(Cheat + "gui Add Asset;press UICharacterSelect BuyExploader;press UICharacterSelect BuyExploader;show"));
 		Assert.Contains("save gold 5000000 gems 49950 wave 1", seen);
 		Assert.Contains("text m_selectExplodeBunton/MenuText: 开始", seen);
-		Assert.Contains("text m_ProfileUnlockPerfab(Clone)/NameText: 爆破手", seen);
+		Assert.Single(seen, "text m_ProfileUnlockPerfab(Clone)/NameText: 爆破手");
 		Assert.DoesNotContain(seen, l => l.Contains("m_buyExploadButton") || l.Contains("m_ProfileLockedPerfab"));
 	}
 
 	[Fact]
 	public void TheExploderIsRefusedUnder50GemsAndFreeOnceTheGunnerReachesWave30()
 	{
-		string save = Play.NewSave();
-		string[] seen = Shows(Play.Run(Wave1 + "press UIGameManager GoStore;frames 5;press UIShop ReturnGroup;frames 5;show;press UICharacterSelect BuyExploader;show", save));
+		string save = Play.Tutored();
+		string[] seen = Shows(Play.Run(Wave1 + "press UIGameManager GoStore;frames 5;press UIShop ReturnGroup;frames 5;show;press UICharacterSelect BuyExploader;press UICharacterSelect SelectExplode;show", save));
 		string gems = seen[2].Split('\n').Single(l => l.StartsWith("save ")).Split(' ')[4];
 		Assert.InRange(int.Parse(gems), 1, 49);
 		Assert.Contains(seen[1].Split('\n').Single(l => l.StartsWith("save ")), seen[2]);
 		Assert.Contains("m_ProfileLockedPerfab(Clone)/TitleText: 未解锁", seen[2]);
+		Assert.Contains("scene Android_CharacterSelectScene", seen[2]);	// the locked Exploder's hidden button starts nothing
 		Play.Run(Cheat + "gui Unlock Level", save);
 		string[] next = Play.LastShow(Play.Run("frames 10;show", save));
 		Assert.Contains("text m_selectExplodeBunton/MenuText: 开始", next);
@@ -76,7 +78,7 @@ public class MenuJobs
 	public void LoadingShowsWave3sNewEnemyAndLoadsTheWaveOnATap()
 	{
 		string next = "press UIGameManager GoNextRetry;frames 5;tap 480 320;frames 70;show;tap 480 320;";
-		string[] seen = Shows(Play.Run(Wave1 + next + "frames 900;" + next + "frames 5;show"));
+		string[] seen = Shows(Play.Run(Wave1 + next + "frames 900;tap 480 320;frames 300;" + next + "frames 5;show", Play.Tutored()));	// a tap past wave 2's unlock;
 		Assert.Contains("scene LoadingScene", seen[1]);
 		Assert.Contains("scene LoadingScene", seen[2]);
 		Assert.Contains("text LoadingBG(Clone)/Text_NewEnemy: 新敌人", seen[2]);

@@ -17,6 +17,15 @@ static class Play
 		return dir;
 	}
 
+	// a new save of a player who has done the tutorials (an open one holds the wave-end screen), with the given lines
+	public static string Tutored(string lines = "")
+	{
+		string dir = NewSave();
+		File.WriteAllText(Path.Combine(dir, "PlayerPrefs.txt"), "AllUser\ts\tDefalutSave\n" + lines.Replace(";", "\n") + "\n"
+			+ string.Concat(Enumerable.Range(0, 7).Select(i => "DefalutSave_Tutorial" + i + "\ti\t1\n")));
+		return dir;
+	}
+
 	public static string Run(string commands, string save = null)
 	{
 		ProcessStartInfo psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\"")

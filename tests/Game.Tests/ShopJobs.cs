@@ -10,12 +10,14 @@ public class ShopJobs
 {
 	const string Rich = "gui Add Asset;gui Unlock Level";	// the cheat menu: 5000000 gold, 50000 gems, wave 39
 
-	// a save past the first play (which goes to Wave_1), then the cheat menu's buttons if given
-	static string Played(string cheats = null)
+	// a save past the first play (which goes to Wave_1), then the cheat menu's buttons if given; with the shop's
+	// guide done, as its dialogs take the taps meant for the shop's buttons until then
+	static string Played(string cheats = null, bool guideDone = true)
 	{
 		string save = Play.NewSave();
 		Play.Run("frames 10;press UICharacterSelect SelectGun;frames 2", save);
 		if (cheats != null) Play.Run("frames 10;tap 50 50;tap 910 50;tap 910 590;tap 50 590;gui Cheat Menu;" + cheats, save);
+		if (guideDone) File.AppendAllLines(Path.Combine(save, "PlayerPrefs.txt"), Enumerable.Range(0, 9).Select(i => "DefalutSave_ShopGuide" + i + "\ti\t1"));
 		return save;
 	}
 
@@ -134,8 +136,8 @@ public class ShopJobs
 	[Fact]
 	public void BankPurchaseIsUnpaidAndShowsTheFailure()
 	{
-		string[] seen = Shop(Played(), "press UIShop TapBank;frames 40;press UIShop TapBankButton 8;press UIShop TapBankButton 1;frames 5")[0];
-		Assert.Contains("text m_IapReslut/ResultStr: 购买失败，未扣除任何费用。", seen);
+		string[] seen = Shop(Played(), "press UIShop TapBank;frames 40;press UIShop TapBankButton 8;press UIShop TapBankButton 1;press PurchaseManager OnPurchaseResult hard_6|1;frames 5")[0];
+		Assert.Contains("text m_IapReslut/ResultStr: 购买失败，未扣除任何费用。", seen);	// and the billing answer typed in is no button
 		Assert.Contains("save gold 0 gems 0 wave 1", seen);
 	}
 
@@ -153,12 +155,16 @@ public class ShopJobs
 		seen = Shop(save, "press UIShop NextGroup;frames 40;press UIShop ReturnGroup;frames 40;press UIShop ReturnGroup;frames 30;show;tap 50 50;tap 910 50;tap 910 590;tap 50 590;gui Cheat Menu;gui Select Level;press UICharacterSelect SelectGun;frames 60;press UIShop NextGroup;frames 40;press UIShop NextGroup;frames 40;press UIShop NextGroup;frames 30");
 		Assert.Contains("scene Android_CharacterSelectScene", seen[0]);
 		Assert.Contains("scene LevelSelectScene", seen[1]);
+		// a skill that opens at a later wave: its button is disabled, nothing is equipped
+		string early = Played();
+		Shop(early, "press UIShop NextGroup;frames 40;press UIShop EquipSkill common_timefreeze");
+		Assert.Equal("1,5", Saved(early, "EquippedSkill1"));
 	}
 
 	[Fact]
 	public void ShopGuideStepsThroughOnTheFirstVisitOnly()
 	{
-		string save = Played();
+		string save = Played(guideDone: false);
 		string[][] seen = Shop(save, "show;tap 480 320;frames 50;show;tap 480 320;frames 50;show;tap 480 320;frames 50");
 		Assert.Contains("text m_dialogAndroid(Clone)/String: 欢迎来到商店！在这里花费金币和宝石变得更强。", seen[0]);
 		Assert.Contains("text m_dialogSmallAndroid(Clone)/String: 用这些标签在银行、武器、服装、技能和设施之间切换。", seen[1]);

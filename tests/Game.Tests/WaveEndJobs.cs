@@ -6,13 +6,7 @@ using Xunit;
 public class WaveEndJobs
 {
 	// the save of a player who has done the tutorials (an open one holds the wave-end screen), the Gunner at `wave`
-	static string Save(int wave)
-	{
-		string dir = Play.NewSave();
-		File.WriteAllText(Path.Combine(dir, "PlayerPrefs.txt"), "AllUser\ts\tDefalutSave\nDefalutSave_WaveLevel1\ti\t" + wave + "\n"
-			+ string.Concat(Enumerable.Range(0, 7).Select(i => "DefalutSave_Tutorial" + i + "\ti\t1\n")));
-		return dir;
-	}
+	static string Save(int wave) { return Play.Tutored("DefalutSave_WaveLevel1\ti\t" + wave); }
 
 	const string Gems = "frames 10;tap 10 10;tap 950 10;tap 950 630;tap 10 630;gui Cheat Menu;gui Add Asset;";	// cheat menu: 50000 gems
 	const string Play1 = "frames 10;press UICharacterSelect SelectGun;frames 90;tap 480 320;";	// to the wave the save holds
@@ -51,11 +45,12 @@ public class WaveEndJobs
 	[Fact]
 	public void MissionEndsTheWaveWhenTheListedSpawnersClose()
 	{
-		// wave 2's Dummy spawner is not in the mission's list: its enemy still stands when the wave is won (and a skill unlocked)
-		string[] seen = Play.LastShow(Play.Run(Play1 + "frames 900;tap 480 320;frames 300;show", Save(2)));
-		Assert.Contains("text m_WaveEndPerfabAndroid(Clone)/WaveEndText: 关卡 2 完成！", seen);
-		Assert.Contains(seen, l => l.StartsWith("hero ") && l.Contains("enemies dummy(Clone)"));
-		Assert.Contains(seen, l => l.StartsWith("save ") && l.EndsWith(" gems 0 wave 3"));
+		// wave 39's mission lists S1 and S2: won once their 5 enemies are killed, while S3 waits for the hero in its zone
+		string save = Save(39);
+		string[] seen = Play.LastShow(Play.Run(Play1 + "frames 1200;show", save));
+		Assert.Contains("text m_WaveEndPerfabAndroid(Clone)/WaveEndText: 关卡 39 完成！", seen);
+		Assert.Contains(seen, l => l.StartsWith("save ") && l.EndsWith(" wave 40"));
+		Assert.Contains("DefalutSave_TotalKilledNum\ti\t5", File.ReadAllLines(Path.Combine(save, "PlayerPrefs.txt")));
 	}
 
 	[Fact]
