@@ -33,7 +33,6 @@ public class ShopJobs
 		return Uri.UnescapeDataString(File.ReadAllLines(Path.Combine(save, "PlayerPrefs.txt")).Select(l => l.Split('\t')).First(p => p[0] == "DefalutSave_" + key)[2]);
 	}
 
-
 	[Fact]
 	public void TabsSwitchTheirPanelsWithGoldAndGemsShown()
 	{
@@ -198,7 +197,8 @@ public class ShopJobs
 	{
 		string save = Played(Rich);
 		File.AppendAllText(Path.Combine(save, "PlayerPrefs.txt"), "DefalutSave_WeaponLevel1_0\ti\t25\nDefalutSave_SkillLevel1_5\ti\t10\nDefalutSave_FacilitiesLevel1_1\ti\t10\n");
-		string[] seen = Shop(save, "press UIShop ShowWeaponALevelUp;press UIShop PorcessUpgrade;press UIShop SkillLevelUp girl_valkyrie;press UIShop FacilitiesUpgrade 1;frames 20")[0];
+		string[] seen = Shop(save, "press UIShop ShowWeaponALevelUp;press UIShop PorcessUpgrade;press UIShop TapSkill;frames 40;press UIShop ShowSkillSubmenu girl_valkyrie;press UIShop SkillLevelUp girl_valkyrie;"
+			+ "press UIShop TapFacilites;frames 40;press UIShop ShowFacilitiesSubmenu 1;press UIShop FacilitiesUpgrade 1;press UIShop TapWeapon;frames 40")[0];
 		Assert.Contains("save gold 5000000 gems 50000 wave 39", seen);
 		Assert.Contains("text m_panels/WeaponPanel/WeaponPanelUp/WeaponA/Max_text: 已满级", seen);
 		Assert.Equal("25 10 10", string.Join(" ", new[] { "WeaponLevel1_0", "SkillLevel1_5", "FacilitiesLevel1_1" }.Select(k => Saved(save, k))));
