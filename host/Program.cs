@@ -87,7 +87,7 @@ static class Program
 		if (bound.Length > 0 || s_bound.Contains(objectName + "." + method))
 		{
 			if (arg != null) bound = bound.OfType<UIButton>().Where(b => b.ButtonStrParam == arg || b.ButtonParam.ToString() == arg).ToArray();
-			if (bound.Length == 0) Console.WriteLine("Error: the button for " + name + " is gone");
+			if (bound.Length == 0) Console.WriteLine("Error: no button for " + name + " (gone, or none with that parameter)");
 			else if (!bound.Any(c => c.SimulatePress())) Console.WriteLine("Error: the button for " + name + " is hidden, disabled or inactive");
 			else Engine.Frame();
 			return;

@@ -1,7 +1,8 @@
 // The game's scenes as the Unity build held them, in its order: each only as its root objects with the
 // game's scripts and the main camera. The layout and the art are not written: the engine stand-in's
 // placeholders give them. A field that holds a prefab whose game component the code looks for is set
-// to that prefab file.
+// to that prefab file; one that holds a control whose method relies on the control's state (hidden,
+// disabled, gone) gets that control, bound to the method as the Inspector bound it.
 using System;
 using UnityEngine;
 
