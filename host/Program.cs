@@ -82,9 +82,9 @@ static class Program
 		if (objectName == "PurchaseManager") { Console.WriteLine("Error: PurchaseManager takes the billing plug-in's answers, no button"); return; }
 		GameObject go = Engine.Objects.FirstOrDefault(g => g.name == objectName && g.active);	// a hidden screen's buttons can't be pressed
 		if (!go) { Console.WriteLine("Error: no active object " + objectName); return; }
-		string name = objectName + "." + method + (arg == null ? "" : " " + arg);
+		string key = objectName + "." + method, name = key + (arg == null ? "" : " " + arg);
 		AutoSpriteControlBase[] bound = Controls().Where(c => c.scriptWithMethodToInvoke.gameObject == go && c.methodToInvoke == method).ToArray();
-		if (bound.Length > 0 || s_bound.Contains(objectName + "." + method))
+		if (bound.Length > 0 || s_bound.Contains(key))
 		{
 			if (arg != null) bound = bound.OfType<UIButton>().Where(b => b.ButtonStrParam == arg || b.ButtonParam.ToString() == arg).ToArray();
 			if (bound.Length == 0) Console.WriteLine("Error: no button for " + name + " (gone, or none with that parameter)");

@@ -17,7 +17,7 @@ public class ShopJobs
 		string save = Play.NewSave();
 		Play.Run("frames 10;press UICharacterSelect SelectGun;frames 2", save);
 		if (cheats != null) Play.Run("frames 10;tap 50 50;tap 910 50;tap 910 590;tap 50 590;gui Cheat Menu;" + cheats, save);
-		if (guideDone) File.AppendAllLines(Path.Combine(save, "PlayerPrefs.txt"), Enumerable.Range(0, 9).Select(i => "DefalutSave_ShopGuide" + i + "\ti\t1"));
+		if (guideDone) File.AppendAllLines(Path.Combine(save, "PlayerPrefs.txt"), Enumerable.Range(0, (int)ShopGuideManager.ShopGuideIndex.ShopGuide_Step_Num).Select(i => "DefalutSave_ShopGuide" + i + "\ti\t1"));
 		return save;
 	}
 
