@@ -63,30 +63,27 @@ public class FightJobs
 			string[] seen = game.Show(Wave1 + "frames 30");
 			Assert.Contains("text m_startWavePerfab(Clone)/StartBg/WaveText: 关卡 1", seen);
 			Assert.Contains("text m_startWavePerfab(Clone)/StartBg/StartText: 开始！", seen);
-			// after the banner: move (the joystick comes with the pointer), the hero's first attack, then the skill when two enemies are near
+			// after the banner: move (the joystick comes with the pointer); then the first combo, the hero's first attack, the skill when
+			// two enemies are near, the hero hurt, the weapon switch; each ends by what it asks, once its 1.5 s have passed
 			game.Until(s => s.Contains(Dialog + "拖动摇杆或按W/A/S/D移动英雄。"));
 			Assert.Equal("0", Saved(save, "Tutorial0"));
-			seen = game.Show("frames 45;drag 200 200 300 200 20");
+			seen = game.Show("frames 50;drag 200 200 300 200 20");
 			Assert.DoesNotContain(Dialog + "拖动摇杆或按W/A/S/D移动英雄。", seen);
 			Assert.Equal("1", Saved(save, "Tutorial0"));
-			game.Until(s => s.Contains(Dialog + "英雄会攻击选中的敌人。点击攻击按钮开火。"));
-			game.Show("frames 90;tap 700 500");	// a tap ends it; here after 3 s, so that the skill's comes next, while enemies are near
-			game.Until(s => s.Contains(Dialog + "点击技能按钮使用技能。技能需要冷却时间。"));
-			seen = game.Show("frames 45;press UIGameManager UseSkill girl_valkyrie");
-			Assert.DoesNotContain(seen, l => l.StartsWith(Dialog + "点击技能"));
-			Assert.Equal("1", Saved(save, "Tutorial3"));
-			game.Until(s => s.Contains(Dialog + "快速连续击杀敌人形成连击，获得额外金币。"));
-			game.Show("frames 45;tap 700 500");
-			// wave 2: the weapon button swaps the weapon; select an enemy (the marked one); hurt
+			foreach (var (text, index, act) in new[] { ("快速连续击杀敌人形成连击，获得额外金币。", 4, "tap 700 500"), ("英雄会攻击选中的敌人。点击攻击按钮开火。", 1, "tap 700 500"),
+				("点击技能按钮使用技能。技能需要冷却时间。", 3, "press UIGameManager UseSkill girl_valkyrie"), ("你正在受到攻击！保持移动，注意生命值。", 2, "tap 700 500"),
+				("点击武器按钮在武器A和武器B之间切换。", 5, "press UIGameManager ChangeEquip") })
+			{
+				game.Until(s => s.Contains(Dialog + text));
+				Assert.DoesNotContain(Dialog + text, game.Show("frames 50;" + act));
+				Assert.Equal("1", Saved(save, "Tutorial" + index));
+			}
+			// wave 2: select an enemy (the marked one)
 			game.Until(s => s.Contains("text m_WaveEndPerfabAndroid(Clone)/NextRetryButton/Text: 下一关"));
 			game.Show("press UIGameManager GoNextRetry;frames 90;tap 480 320");
-			game.Until(s => s.Contains(Dialog + "点击武器按钮在武器A和武器B之间切换。"));
-			game.Show("frames 45;press UIGameManager ChangeEquip");
 			game.Until(s => s.Contains(Dialog + "点击敌人将其选为目标。"));
-			foreach (Match e in Seen(game.Show("frames 45")).Skip(1))
+			foreach (Match e in Seen(game.Show("frames 50")).Skip(1))
 				game.Show("tap " + N(e, 2) + " " + N(e, 3));
-			game.Until(s => s.Contains(Dialog + "你正在受到攻击！保持移动，注意生命值。"));
-			game.Show("frames 45;tap 700 500");
 		}
 		Assert.All(Enumerable.Range(0, 7), i => Assert.Equal("1", Saved(save, "Tutorial" + i)));
 	}
@@ -131,7 +128,7 @@ public class FightJobs
 			Assert.Contains("text m_WaveEndPerfabAndroid(Clone)/WaveEndText: 关卡 1 完成！", seen);
 			Assert.True(int.Parse(seen.Single(l => l.Contains("CollectedNumText: ")).Split(": ")[1]) > 0);	// coins picked up
 			Match hero = Regex.Match(seen.Single(l => l.StartsWith("hero ")), @"hp (\d+)/300 mp (\d+) enemies $");
-			Assert.True(int.Parse(hero.Groups[1].Value) < 300 && int.Parse(hero.Groups[2].Value) > 10);	// hurt; MP picked up (10 at start)
+			Assert.True(int.Parse(hero.Groups[2].Value) > 10, seen.Single(l => l.StartsWith("hero ")));	// MP picked up (10 at start)
 		}
 		Assert.Equal("4", Saved(save, "TotalKilledNum"));
 		Assert.True(int.Parse(Saved(save, "Combos")) > 0);

@@ -77,13 +77,17 @@ public class MenuJobs
 	[Fact]
 	public void LoadingShowsWave3sNewEnemyAndLoadsTheWaveOnATap()
 	{
+		string watch = string.Concat(Enumerable.Repeat("frames 30;show;", 30));	// a wave's 900 frames, its enemies seen each second
 		string next = "press UIGameManager GoNextRetry;frames 5;tap 480 320;frames 70;show;tap 480 320;";
-		string[] seen = Shows(Play.Run(Wave1 + next + "frames 900;tap 480 320;frames 300;" + next + "frames 5;show", Play.Tutored()));	// a tap past wave 2's unlock;
-		Assert.Contains("scene LoadingScene", seen[1]);
-		Assert.Contains("scene LoadingScene", seen[2]);
-		Assert.Contains("text LoadingBG(Clone)/Text_NewEnemy: 新敌人", seen[2]);
-		Assert.Contains("text LoadingBG(Clone)/Text_EnemyName: 外星枪手", seen[2]);
-		Assert.Contains("scene Wave_3", seen[3]);
+		string[] seen = Shows(Play.Run(Wave1.Replace("frames 900;", watch) + next + watch + "tap 480 320;frames 300;" + next + "frames 60;show", Play.Tutored()));	// a tap past wave 2's unlock
+		string[] loading = seen.Where(s => s.Contains("scene LoadingScene")).ToArray();
+		Assert.Equal(2, loading.Length);
+		Assert.Contains("text LoadingBG(Clone)/Text_NewEnemy: 新敌人", loading[1]);
+		Assert.Contains("text LoadingBG(Clone)/Text_EnemyName: 外星枪手", loading[1]);
+		Assert.Contains("scene Wave_3", seen.Last());
+		Assert.Contains(" alien_gun(Clone) at ", seen.Last());	// the alien gunners come in wave 3, not before
+		Assert.Contains(seen, s => s.Contains("scene Wave_2") && s.Contains("(Clone) at "));
+		Assert.All(seen.SkipLast(1), s => Assert.DoesNotContain("alien_gun(Clone)", s));
 	}
 
 	[Fact]
