@@ -164,6 +164,8 @@ public class UserControlPlay : MonoBehaviour
 			{
 				if( i == m_OnHoldIndex && !GameInput.OnHeld(i) && !GameInput.OnPressed(i) && !GameInput.OnPressed(i))
 				{
+					basePoints[i] = INVALID_POS;
+					UIGameManager.Active.ResetJoyStick();
 					m_OnHoldIndex = -1;
 				}
 			}

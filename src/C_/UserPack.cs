@@ -55,11 +55,15 @@ public class UserPack : MonoBehaviour
 
 	void Update()
 	{
+		if (LevelInfo.GAME_PAUSE)
+			return;
+
 		m_mpTimer += Time.deltaTime;
 
 		if(m_mpTimer > m_timePerMpIncrease[m_currentMpLevel])
 		{
 			m_mpTimer -= m_timePerMpIncrease[m_currentMpLevel];
+			m_itemMp++;
 			if(m_itemMp > m_maxMp[m_currentMpLevel])
 				m_itemMp = m_maxMp[m_currentMpLevel];
 		}
@@ -246,7 +250,7 @@ public class UserPack : MonoBehaviour
 	{
 		int index = ((int)type);
 		
-		if(index >= 0 && index < m_ItemList.Length)
+		if(index >= 0 && index < m_ItemList.Length && m_ItemList[index])
 		{
 			Item item = (m_ItemList[index].GetComponent(typeof(Item))) as Item;
 			if(item)
@@ -262,6 +266,7 @@ public class UserPack : MonoBehaviour
 	{
 		for(int i = 0; i < m_ItemList.Length; ++i)
 		{
+			if(!m_ItemList[i]) continue;
 			Item item = (m_ItemList[i].GetComponent(typeof(Item))) as Item;
 			if(item && item.UI_NAME == UIname)
 			{

@@ -251,6 +251,7 @@ namespace UnityEngine
 		public static float Sqrt(float f) => MathF.Sqrt(f);
 		public static float Sin(float f) => MathF.Sin(f);
 		public static float Cos(float f) => MathF.Cos(f);
+		public static float Floor(float f) => MathF.Floor(f);
 	}
 
 	public struct Color

@@ -152,7 +152,7 @@ public class CombatJobs
 			Engine.Frames(31);
 			Assert.True(f.hero.UseSkill("girl_valkyrie"));
 			f.hero.DelSkill("girl_valkyrie");
-			// items: the pack starts with 10 MP
+			// items: the pack starts with 10 MP, and gains 1 every 2 s
 			GameObject pack = new GameObject("UserPack") { active = false };
 			pack.AddComponent<UserPack>().m_ItemListPerfab = new[] { "potion", "shield", "bomb", "freeze", "poison", "small_potion", "god", "thunder", "haste" }.Select(n => (GameObject)Resources.Load("Item/item_" + n)).ToArray();
 			pack.active = true;
@@ -168,6 +168,7 @@ public class CombatJobs
 			Assert.True(UserPack.UserItem(Item.ItemType.GOD, f.hero.gameObject));
 			Assert.Equal(50, UserPack.Active.GetItemMp());
 			Engine.Frames(901);
+			Assert.Equal(65, UserPack.Active.GetItemMp());	// 1 MP every 2 s meanwhile
 			Assert.True(UserPack.UserItem(Item.ItemType.SMALL_POTION, f.hero.gameObject));
 		}
 	}

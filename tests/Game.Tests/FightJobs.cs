@@ -121,14 +121,16 @@ public class FightJobs
 			game.Show(Wave1 + "frames 100");
 			game.Until(s => Seen(s).Skip(1).Any(e => e.Groups[6].Success && N(e, 4) < N(e, 5)));	// the target's HP bar falls
 			game.Until(s => s.Contains("text m_CombosCollectPerfab(Clone)/small/TitleText: 连击"));
-			game.Until(s => int.Parse(Regex.Match(s.Single(l => l.StartsWith("hero ")), @" mp (\d+)").Groups[1].Value) > 10);	// MP picked up
+			Func<string[], int> Mp = s => int.Parse(Regex.Match(s.Single(l => l.StartsWith("hero ")), @" mp (\d+)").Groups[1].Value);
+			int mp = Mp(game.Show("frames 1"));
+			game.Until(s => mp + 1 < (mp = Mp(s)));	// MP picked up: more at once than the 1 gained every 2 s
 			game.Show("press UIGameManager ChangeEquip");	// weapon B in hand: the multi-shot's side shots hurt an enemy beside the target
 			game.Until(s => Seen(s).Skip(1).Any(e => !e.Groups[6].Success && N(e, 4) < N(e, 5)));
 			string[] seen = game.Until(s => s.Any(l => l.StartsWith("text m_WaveEndPerfabAndroid(Clone)/CollectedNumText: ")));
 			Assert.Contains("text m_WaveEndPerfabAndroid(Clone)/WaveEndText: 关卡 1 完成！", seen);
 			Assert.True(int.Parse(seen.Single(l => l.Contains("CollectedNumText: ")).Split(": ")[1]) > 0);	// coins picked up
 			Match hero = Regex.Match(seen.Single(l => l.StartsWith("hero ")), @"hp (\d+)/300 mp (\d+) enemies $");
-			Assert.True(int.Parse(hero.Groups[2].Value) > 10, seen.Single(l => l.StartsWith("hero ")));	// MP picked up (10 at start)
+			Assert.True(int.Parse(hero.Groups[2].Value) > 10, seen.Single(l => l.StartsWith("hero ")));	// 10 at start
 		}
 		Assert.Equal("4", Saved(save, "TotalKilledNum"));
 		Assert.True(int.Parse(Saved(save, "Combos")) > 0);

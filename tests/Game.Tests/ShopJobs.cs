@@ -109,6 +109,12 @@ public class ShopJobs
 		Assert.Contains("save gold 4999750 gems 50000 wave 39", seen[1]);
 		Assert.Contains(seen[1], l => l.EndsWith("/SkillButtonUp/LV_TEXT: 等级2"));
 		Assert.Equal("2", Saved(save, "SkillLevel1_5"));
+		// on a device whose decimal separator is a comma the tables read the same: the black hole's 5.5 s
+		string locale = Environment.GetEnvironmentVariable("LC_ALL");
+		Environment.SetEnvironmentVariable("LC_ALL", "de_DE.UTF-8");
+		try { seen = Shop(save, "press UIShop TapSkill;frames 40;press UIShop ShowSkillSubmenu common_blackhole;frames 20"); }
+		finally { Environment.SetEnvironmentVariable("LC_ALL", locale); }
+		Assert.Contains("text m_skillSubMenu/Recoder4/Num2_TEXT: 5,5", seen[0]);
 	}
 
 	[Fact]

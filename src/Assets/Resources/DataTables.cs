@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.IO;
+using System.Globalization;
 
 public class DataTables : MonoBehaviour
 {
@@ -77,7 +78,7 @@ public class DataTables : MonoBehaviour
             TextAsset asset = Resources.Load(CharacterTablePath) as TextAsset;
             if (asset)
             {
-                string[] lines = asset.text.Split('\n');
+                string[] lines = asset.text.TrimEnd('\r', '\n').Split('\n');
                 if (lines == null)
                 {
                     throw new Exception();
@@ -95,13 +96,14 @@ public class DataTables : MonoBehaviour
                     CharacterTable[line].m_characterType = int.Parse(fields[1]);
                     CharacterTable[line].m_level = int.Parse(fields[2]);
                     CharacterTable[line].m_unlockWaveLevel = int.Parse(fields[3]);
-                    CharacterTable[line].m_hp = float.Parse(fields[4]);
+                    CharacterTable[line].m_hp = float.Parse(fields[4], CultureInfo.InvariantCulture);
                     CharacterTable[line].m_cost = int.Parse(fields[5]);                    
                 }
             }
         }
         catch (Exception e)
         {
+            Debug.LogError(e);
         }
 
     }
@@ -127,7 +129,7 @@ public class DataTables : MonoBehaviour
             TextAsset asset = Resources.Load(WaveTablePath) as TextAsset;
             if (asset)
             {
-                string[] lines = asset.text.Split('\n');
+                string[] lines = asset.text.TrimEnd('\r', '\n').Split('\n');
                 if (lines == null)
                 {
                     throw new Exception();
@@ -149,6 +151,7 @@ public class DataTables : MonoBehaviour
         }
         catch (Exception e)
         {
+            Debug.LogError(e);
         }
 
     }
@@ -173,7 +176,7 @@ public class DataTables : MonoBehaviour
             TextAsset asset = Resources.Load(WeaponTablePath) as TextAsset;
             if (asset)
             {
-                string[] lines = asset.text.Split('\n');
+                string[] lines = asset.text.TrimEnd('\r', '\n').Split('\n');
                 if (lines == null)
                 {
                     throw new Exception();
@@ -194,13 +197,14 @@ public class DataTables : MonoBehaviour
                     WeaponTable[line].m_unlockWaveLevel = int.Parse(fields[4]);
                     WeaponTable[line].m_cost = int.Parse(fields[5]);
                     WeaponTable[line].m_icon = fields[6];
-                    WeaponTable[line].m_atkPow = float.Parse(fields[7]);
-                    WeaponTable[line].m_atkInterval = float.Parse(fields[8]);
+                    WeaponTable[line].m_atkPow = float.Parse(fields[7], CultureInfo.InvariantCulture);
+                    WeaponTable[line].m_atkInterval = float.Parse(fields[8], CultureInfo.InvariantCulture);
                 }
             }
         }
         catch (Exception e)
         {
+            Debug.LogError(e);
         }
 
     }
@@ -227,7 +231,7 @@ public class DataTables : MonoBehaviour
             TextAsset asset = Resources.Load(TextTablePath) as TextAsset;
             if (asset)
             {
-                string[] lines = asset.text.Split('\n');
+                string[] lines = asset.text.TrimEnd('\r', '\n').Split('\n');
                 if (lines == null)
                 {
                     throw new Exception();
@@ -249,6 +253,7 @@ public class DataTables : MonoBehaviour
         }
         catch (Exception e)
         {
+            Debug.LogError(e);
         }
     }
     public static string GetTextDataByID(int Id,TextDataEnum type)
@@ -337,7 +342,7 @@ public class DataTables : MonoBehaviour
             TextAsset asset = Resources.Load(SkillTablePath) as TextAsset;
             if (asset)
             {
-                string[] lines = asset.text.Split('\n');
+                string[] lines = asset.text.TrimEnd('\r', '\n').Split('\n');
                 if (lines == null)
                 {
                     throw new Exception();
@@ -356,20 +361,21 @@ public class DataTables : MonoBehaviour
                     SkillTable[line].m_level = int.Parse(fields[2]);
                     SkillTable[line].m_unlock_level = int.Parse(fields[3]);
                     SkillTable[line].m_upgrade_cost = int.Parse(fields[4]);
-                    SkillTable[line].m_duration = float.Parse(fields[5]);
+                    SkillTable[line].m_duration = float.Parse(fields[5], CultureInfo.InvariantCulture);
                     SkillTable[line].m_energy_orb_number = int.Parse(fields[6]);
                     SkillTable[line].m_valkyrie_number = int.Parse(fields[7]);                    
                     SkillTable[line].m_attack_power = int.Parse(fields[8]);
-                    SkillTable[line].m_attack_interval = float.Parse(fields[9]);
-                    SkillTable[line].m_radius = float.Parse(fields[10]);
-                    SkillTable[line].m_slowTime = float.Parse(fields[11]);
+                    SkillTable[line].m_attack_interval = float.Parse(fields[9], CultureInfo.InvariantCulture);
+                    SkillTable[line].m_radius = float.Parse(fields[10], CultureInfo.InvariantCulture);
+                    SkillTable[line].m_slowTime = float.Parse(fields[11], CultureInfo.InvariantCulture);
                     SkillTable[line].m_shieldHp = int.Parse(fields[12]);
-                    SkillTable[line].m_skillCd = float.Parse(fields[13]);
+                    SkillTable[line].m_skillCd = float.Parse(fields[13], CultureInfo.InvariantCulture);
                 }
             }
         }
         catch (Exception e)
         {
+            Debug.LogError(e);
         }
     }
     public static SkillData GetSkillData(int type, int level)
@@ -393,7 +399,7 @@ public class DataTables : MonoBehaviour
             TextAsset asset = Resources.Load(FacilitiesTablePath) as TextAsset;
             if (asset)
             {
-                string[] lines = asset.text.Split('\n');
+                string[] lines = asset.text.TrimEnd('\r', '\n').Split('\n');
                 if (lines == null)
                 {
                     throw new Exception();
@@ -413,15 +419,16 @@ public class DataTables : MonoBehaviour
                     FacilitiesTable[line].m_unlockLevel = int.Parse(fields[3]);
                     FacilitiesTable[line].m_upgradeCost = int.Parse(fields[4]);
                     FacilitiesTable[line].m_hp = int.Parse(fields[5]);
-                    FacilitiesTable[line].m_radius = float.Parse(fields[6]);
+                    FacilitiesTable[line].m_radius = float.Parse(fields[6], CultureInfo.InvariantCulture);
                     FacilitiesTable[line].m_attackPow = int.Parse(fields[7]);
-                    FacilitiesTable[line].m_attackInterval = float.Parse(fields[8]);
+                    FacilitiesTable[line].m_attackInterval = float.Parse(fields[8], CultureInfo.InvariantCulture);
                     FacilitiesTable[line].m_attackNum = int.Parse(fields[9]);
                 }
             }
         }
         catch (Exception e)
         {
+            Debug.LogError(e);
         }
     }
     public static FacilitiesData GetFacilitiesData(int type, int level)
@@ -506,7 +513,7 @@ public class DataTables : MonoBehaviour
             TextAsset asset = Resources.Load(ItemTablePath) as TextAsset;
             if (asset)
             {
-                string[] lines = asset.text.Split('\n');
+                string[] lines = asset.text.TrimEnd('\r', '\n').Split('\n');
                 if (lines == null)
                 {
                     throw new Exception();
@@ -525,19 +532,20 @@ public class DataTables : MonoBehaviour
                     ItemTable[line].m_Level = int.Parse(fields[2]);
                     ItemTable[line].m_UnLockWaveLevel = int.Parse(fields[3]);
                     ItemTable[line].m_UpgradeMoney = int.Parse(fields[4]);
-                    ItemTable[line].m_Duration = float.Parse(fields[6]);
-                    ItemTable[line].m_Radius = float.Parse(fields[8]);
+                    ItemTable[line].m_Duration = float.Parse(fields[6], CultureInfo.InvariantCulture);
+                    ItemTable[line].m_Radius = float.Parse(fields[8], CultureInfo.InvariantCulture);
                     ItemTable[line].m_Recovery = int.Parse(fields[5]);
-                    ItemTable[line].m_shieldHp = float.Parse(fields[7]);
+                    ItemTable[line].m_shieldHp = float.Parse(fields[7], CultureInfo.InvariantCulture);
                     ItemTable[line].m_attackPower = int.Parse(fields[9]);
-                    ItemTable[line].m_slowTime = float.Parse(fields[10]);
-                    ItemTable[line].m_attackInterval = float.Parse(fields[11]);
-                    ItemTable[line].m_skillCd = float.Parse(fields[12]);
+                    ItemTable[line].m_slowTime = float.Parse(fields[10], CultureInfo.InvariantCulture);
+                    ItemTable[line].m_attackInterval = float.Parse(fields[11], CultureInfo.InvariantCulture);
+                    ItemTable[line].m_skillCd = float.Parse(fields[12], CultureInfo.InvariantCulture);
                 }
             }
         }
         catch (Exception e)
         {
+            Debug.LogError(e);
         }
 
     }

@@ -185,7 +185,7 @@ public class Global : MonoBehaviour {
 
     public static float Round(float f)
     {
-        return (int)(f + 0.5f);
+        return Mathf.Floor(f + 0.5f);
     }
 
     public static void DrawHpMp(GUITexture BottomTexture, GUITexture TopTexture, float current, float max, GameObject go, float ShowWScale, float ShowYScale, float ShowHBase, bool hasColorChange)

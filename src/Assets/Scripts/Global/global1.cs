@@ -47,7 +47,7 @@ public class DataCache : MonoBehaviour {
                 {
                     if (s[0] == Global.CharString[i])
                         m_stringWeapon[i].Add(str.Replace("\r", string.Empty));
-                    else if (s[0] == "enemy")
+                    else if (s[0] == "enemy" && i == 0)
                         m_stringEnemyWeapon.Add(str.Replace("\r", string.Empty));
                 }
             }
