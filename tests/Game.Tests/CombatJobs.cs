@@ -180,9 +180,11 @@ public class CombatJobs
 			Actor domo = f.Enemy("domo", 0f, 1.6f);		// within its reach of the hero
 			// dizzy (freeze, 3 s): no hit meanwhile; then it hits
 			Put(domo, "freeze");
+			Put(domo, "freeze");	// again: it keeps the one it has (no replacing), the new one goes
 			float hp = f.hero.Hitpoint;
 			Engine.Frames(85);
 			Assert.Equal(hp, f.hero.Hitpoint);
+			Assert.Single(domo.GetComponentsInChildren<DizzyBuff>());
 			Engine.Frames(60);
 			Assert.True(f.hero.Hitpoint < hp);
 			// attribute (slow, 3 s): half the move speed
@@ -216,6 +218,24 @@ public class CombatJobs
 			Assert.False(f.hero.IsUserDragMove());
 			Engine.Frames(31);
 			Assert.True(f.hero.IsUserDragMove());
+		}
+	}
+
+	[Fact]
+	public void LaserLauncherBeamStopsAtAWall_ReachesPastItOnceClear()
+	{
+		using (Field f = new Field())
+		{
+			GameObject wall = GameObject.CreatePrimitive(PrimitiveType.Cube);	// between the launcher and the hero
+			wall.layer = LayerMask.NameToLayer(Global.Wall_Layer);
+			wall.transform.position = new Vector3(0f, 0f, 2f);
+			f.Enemy("laser_launcher", 0f, 4.5f);
+			float hp = f.hero.Hitpoint;
+			Engine.Frames(120);		// crouches, aims, fires (4 s) into the wall
+			Assert.Equal(hp, f.hero.Hitpoint);
+			wall.transform.position = new Vector3(20f, 0f, 0f);	// as if the launcher had turned past it
+			Engine.Frames(30);
+			Assert.True(f.hero.Hitpoint < hp);
 		}
 	}
 

@@ -201,6 +201,10 @@ public class FightJobs
 			Assert.Equal(hp - 10f, a.enemy.Hitpoint, 3);
 			a.enemy.OnApplyDamage(defence / 2f);	// less than the defence: nothing, and no heal
 			Assert.Equal(hp - 10f, a.enemy.Hitpoint, 3);
+			a.enemy.GetComponent<Enemy>().m_useDefenceDevelopmentCurve = false;	// off its curve: the defence set on its actor
+			a.enemy.m_defence = 7f;
+			a.enemy.InitActorAttr();
+			Assert.Equal(7f, a.enemy.GetActorAttr(Attribute.AttributeEnum.DEFENCE));
 			a.Buff(a.enemy, "god");
 			a.enemy.OnApplyDamage(1000f);
 			Assert.Equal(hp - 10f, a.enemy.Hitpoint, 3);
@@ -225,6 +229,11 @@ public class FightJobs
 			a.hero.OnApplyDamage(10f);
 			Assert.Equal(dead, a.hero.Hitpoint);
 			Assert.Empty(LevelInfo.Active.m_currentCharObjects);
+			// a bullet flies to its target at its speed: 20 m/s, 10 m in half a second
+			Bullet bullet = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Bullets/bullet"), Vector3.up, Quaternion.identity)).GetComponent<Bullet>();
+			bullet.SetTarget(a.enemy.gameObject);
+			Engine.Frames(15);
+			Assert.Equal(10f, bullet.transform.position.z, 3);
 		}
 	}
 

@@ -62,6 +62,7 @@ public class Medic : CharacterAi
 						HealInjector ac = (HealInjector)m_Actor.GetEquip(Actor.EquipEnum.Weapon);
 						if (Vector3.Distance(actorObject.transform.position, transform.position) <= ac.m_attackRadius)
 						{
+							healTarget = actorObject;
 							return actorObject;
 						}
 					}

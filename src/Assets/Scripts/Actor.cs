@@ -444,6 +444,7 @@ public class Actor : Attribute
 		{
 			return true;
 		}
+		m_lastClickTime = Time.time;
 		return false;
 	}
 	
@@ -1205,6 +1206,7 @@ public class Actor : Attribute
                             }
                             else
                             {
+                                Destroy(perfabBuff);
                             }
 
                             return m_buffList[i];
@@ -1225,9 +1227,11 @@ public class Actor : Attribute
                                     }
                                     else
                                     {
+                                        Destroy(perfabBuff);
                                     }
                                     return m_buffList[i];
                                 }
+                                Destroy(perfabBuff);
                                 return null;
                             }
                         }
@@ -1248,7 +1252,7 @@ public class Actor : Attribute
                 int m = 0;
                 for (int i = 0; i < m_buffList.Length-1; i++)
                 {
-                    if (m_buffList[i].GetSendTime() > m_buffList[i + 1].GetSendTime())
+                    if (m_buffList[m].GetSendTime() > m_buffList[i + 1].GetSendTime())
                         m = i + 1;
                 }
 

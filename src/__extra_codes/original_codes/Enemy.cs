@@ -570,7 +570,7 @@ public class Enemy : BaseCharacterAi
 		{
 			if(m_Actor)
 			{
-				return m_Actor.m_attackPower;
+				return m_Actor.m_defence;
 			}
 		}
 		return -1;

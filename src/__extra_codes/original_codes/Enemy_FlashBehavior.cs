@@ -342,7 +342,8 @@ public class FlashEnemy : Enemy
 		{
 			foreach(GameObject go in m_damagedObjects.Keys)
 			{
-				go.SendMessage("OnApplyHeal", m_damagedObjects[go] * m_returnLifeProportion);
+				if(go)
+					go.SendMessage("OnApplyHeal", m_damagedObjects[go] * m_returnLifeProportion);
 			}
 		}
 		

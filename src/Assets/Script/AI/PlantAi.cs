@@ -250,7 +250,7 @@ public class Plant : MultiShotEnemy {
 		    	if (m_retargetTimer <= 0.0f)
 		    	{
 		    		m_retargetTimer = m_retargetInterval;
-					if (Vector3.Distance(m_targetPosition, m_target.transform.position) 
+					if (Global.IsValidObject(m_target) && Vector3.Distance(m_targetPosition, m_target.transform.position) 
 						> m_Actor.GetActorAttr(Attribute.AttributeEnum.ATTACK_RADIUS) * 0.5f)
 					{
 						RetargetAndMove();
@@ -372,7 +372,7 @@ public class Plant : MultiShotEnemy {
 		ChangeState(State.Appear);
 	}
 	
-	public Vector3 SelectPos(Vector3 pos)
+	public Vector3 SelectPos(Vector3 pos, int tries = 10)
 	{
 		float minDis = m_Actor.GetActorAttr(Attribute.AttributeEnum.ATTACK_RADIUS) * 0.33f;
 		float maxDis = m_Actor.GetActorAttr(Attribute.AttributeEnum.ATTACK_RADIUS) * 0.5f;
@@ -389,12 +389,12 @@ public class Plant : MultiShotEnemy {
 
 		Vector3 p = new Vector3(X[index], pos.y, Z[index]);
 
-		if (AstarPath.IsPosNodeWalkable(p))
+		if (AstarPath.IsPosNodeWalkable(p) || tries <= 0)
 		{
 			return p;
 		}
 		
-		return SelectPos(pos);
+		return SelectPos(pos, tries - 1);
 	}
 	
 	public override void Die()

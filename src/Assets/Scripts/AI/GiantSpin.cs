@@ -494,6 +494,8 @@ public class GiantSpin : Giant
 					}
 				}
 			}
+			else
+				ChangeState(State.Move);
 				break;
 			case State.Exhausted:
 				

@@ -44,7 +44,7 @@ public class EnemyPool : MonoBehaviour {
 							if (actor && actor.m_meshPrefab)
 							{
 								GameObject newMesh = GameObject.Instantiate(actor.m_meshPrefab, Actor.INVALID_POS, Quaternion.identity) as GameObject;
-								actor.MeshObject = newMesh;
+								pooledEnemy.GetComponent<Actor>().MeshObject = newMesh;
 								newMesh.name = Global.MESH_CHILD_NAME;
 								
 								newMesh.transform.parent = pooledEnemy.transform;

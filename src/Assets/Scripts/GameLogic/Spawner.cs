@@ -370,7 +370,7 @@ public class Spawner : MonoBehaviour {
 			                    if (actor && actor.m_meshPrefab)
 			                    {
 			                        GameObject newMesh = GameObject.Instantiate(actor.m_meshPrefab, transform.position + posAdjust[i] * userColider.radius * scaleValue, transform.rotation) as GameObject;
-			                        actor.MeshObject = newMesh;
+			                        current.GetComponent<Actor>().MeshObject = newMesh;
 			                        newMesh.name = Global.MESH_CHILD_NAME;
 
 			                        newMesh.transform.parent = current.transform;

@@ -109,7 +109,7 @@ public class Bullet : MonoBehaviour
 		}
 		else if (Global.IsValidObject(m_target))
 		{
-			if (MoveTo(m_target.collider.bounds.center, step + m_hitRadius))
+			if (MoveTo(m_target.collider.bounds.center, step) || Vector3.Distance(transform.position, m_target.collider.bounds.center) <= m_hitRadius)
 			{
 				Hit(m_target);
 				Over();

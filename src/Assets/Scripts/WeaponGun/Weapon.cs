@@ -98,7 +98,8 @@ public class Weapon : Equipment
         m_ownerCc = m_owner.GetComponent<CapsuleCollider>();
 		m_ownerActor = m_owner.GetComponent<Actor>();
 		m_ownerEnemy = m_owner.GetComponent<Enemy>();
-        m_weaponTrans = m_ownerActor.GetWeaponTransfrom();
+		if(m_ownerActor)
+        	m_weaponTrans = m_ownerActor.GetWeaponTransfrom();
 	}
 	public static float AddForceNum = 1000f;
 	/// <summary>

@@ -23,7 +23,7 @@ public class HealInjector : RayWeaponOld {		// effect of RayWeapon Type.Energy.
 		
 		StartEffect(effectObject,effectEmitter,target);
 		
-		Actor actor = m_target.GetComponent(typeof(Actor)) as Actor;		
+		Actor actor = target.GetComponent(typeof(Actor)) as Actor;		
         if (actor && buffPrefab){
             Buff buff = buffPrefab.GetComponent(typeof(Buff)) as Buff;
             //	目标是敌对单位，但是该 Buff 并不等于有害 Buff，不执行。
@@ -31,7 +31,7 @@ public class HealInjector : RayWeaponOld {		// effect of RayWeapon Type.Energy.
                 || (m_owner.tag != target.tag && buff.m_IsDebuff) ) {
                 Buff.AddBuffViaWeapon(buffPrefab,m_owner,target);
 				foreach(GameObject skillBuffPrefab in m_skillSendBuff){
-					Buff.AddBuff(skillBuffPrefab, m_owner, m_target);
+					Buff.AddBuff(skillBuffPrefab, m_owner, target);
 				}
             }
         }

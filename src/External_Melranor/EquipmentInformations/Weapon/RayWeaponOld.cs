@@ -82,7 +82,7 @@ public class RayWeaponOld : Weapon {
 				}
 				
 				//For EnergyUp effect, m_effect emission.
-				if (m_type==RayWeaponOld.Type.EnergyUp) {
+				if (m_type==RayWeaponOld.Type.EnergyUp && m_effectObject) {
 				InjectorRay ir = m_effectObject.GetComponent(typeof(InjectorRay)) as InjectorRay;
 				Particle[] particles =ir.particles;
 					for( int i=0 ;i < particles.Length; ++i)

@@ -80,7 +80,7 @@ public class Blade : Sword {
 		}
 		else
 		{
-			v = transform.position;
+			v = go.transform.position;
 		}
 		Vector3 diff = v - m_owner.transform.position;
 		float angle = Vector3.Angle(m_owner.transform.forward, diff);

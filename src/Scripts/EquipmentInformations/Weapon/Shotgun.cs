@@ -77,7 +77,7 @@ public class Shotgun : Gun{
 				}
 				else
 				{
-					v = transform.position;
+					v = go.transform.position;
 				}
 				
 				

@@ -46,8 +46,8 @@ public class CombineChildren : MonoBehaviour {
 			ArrayList elements = (ArrayList)de.Value;
 			MeshCombineUtility.MeshInstance[] instances = (MeshCombineUtility.MeshInstance[])elements.ToArray(typeof(MeshCombineUtility.MeshInstance));
 		
-			// We have a maximum of one material, so just attach the mesh to our own game object
-			if (materialToMesh.Count == 1)
+			// We have a maximum of one material and no skinned renderer of our own, so just attach the mesh to our own game object
+			if (materialToMesh.Count == 1 && GetComponent(typeof(SkinnedMeshRenderer)) == null)
 			{		
 				// Make sure we have a mesh filter & renderer
 				if (GetComponent(typeof(MeshFilter)) == null)
@@ -60,7 +60,7 @@ public class CombineChildren : MonoBehaviour {
 				renderer.material = (Material)de.Key;
 				renderer.enabled = true;
 			}
-			// We have multiple materials to take care of, build one mesh / gameobject for each material
+			// We have multiple materials (or a skinned renderer beside which no mesh renderer can go) to take care of, build one mesh / gameobject for each material
 			// and parent it to this object
 			else 
 			{

@@ -136,6 +136,9 @@ public class LaserBlackHole : Enemy
 			Quaternion target  = Random.rotation;
 			target.z = 0.0f;
 			target.x = 0.0f;
+			float length = Mathf.Sqrt( target.y * target.y + target.w * target.w );
+			target.y /= length;
+			target.w /= length;
 			Vector3 pos2 = target * temp;
 			pos2 = target *  new Vector3( moveRange , 0.0f , moveRange) + m_selectTarget.transform.position;
 			if( AstarPath.active )

@@ -125,6 +125,7 @@ public class LaserLauncher : Launcher
 				float dtime1 = Time.time - m_laserDamageOptimize;
 				if( dtime1 > 0.1f )
 				{
+					l = m_initLaserLength;
 					if (Physics.Raycast(tr.position, transform.forward, out hitInfo, m_initLaserLength, 1 << LayerMask.NameToLayer(Global.Wall_Layer)))
 					{
 						l = hitInfo.distance;
