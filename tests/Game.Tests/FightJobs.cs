@@ -164,6 +164,10 @@ public class FightJobs
 		Assert.DoesNotContain(shows[3], l => l.Contains("m_gameMenuPerfab"));
 		Assert.NotEqual(hero, shows[3].Single(l => l.StartsWith("hero ")));
 		Assert.Contains("scene Android_ShopScene", shows[4]);
+		// a hero with no skill equipped: the wave pauses too
+		output = Play.Run("frames 10;press UICharacterSelect SelectGun;frames 30;press UIShop NextGroup;frames 30;press UIShop NextGroup;frames 90;tap 480 320;frames 200;key Escape;show",
+			Play.Tutored("DefalutSave_FirstToGame\ti\t0;DefalutSave_EquippedSkill1\ts\t"));
+		Assert.Contains("text m_gameMenuPerfab(Clone)/PauseText: 暂停", Play.LastShow(output));
 	}
 
 	// in this process: the camera, the tables and a save of its own, the level, a hero and an enemy from their prefab files

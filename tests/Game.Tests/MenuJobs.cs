@@ -84,6 +84,7 @@ public class MenuJobs
 		Assert.Equal(2, loading.Length);
 		Assert.Contains("text LoadingBG(Clone)/Text_NewEnemy: 新敌人", loading[1]);
 		Assert.Contains("text LoadingBG(Clone)/Text_EnemyName: 外星枪手", loading[1]);
+		Assert.All(loading, s => Assert.Contains("(Clone)/Text_Touch: 点击继续", s));	// after its 2 s, on either page
 		Assert.Contains("scene Wave_3", seen.Last());
 		Assert.Contains(" alien_gun(Clone) at ", seen.Last());	// the alien gunners come in wave 3, not before
 		Assert.Contains(seen, s => s.Contains("scene Wave_2") && s.Contains("(Clone) at "));

@@ -85,6 +85,9 @@ public class ShopJobs
 		Assert.Contains("text m_panels/WeaponPanel/WeaponPanelUp/WeaponA/Atk_text: 攻击: 18", seen[2]);
 		// Owned 0, Prepared 1, Equipped 2: the weapon in hand is B_1 again, A_2 the other one
 		Assert.Equal("0 1 2 0", string.Join(" ", new[] { "A_1", "A_2", "B_1", "B_2" }.Select(w => Saved(save, "Equip_girl_" + w))));
+		// the row of the weapon equipped keeps its mark
+		InProcess(save, "frames 10;press UICharacterSelect SelectGun;frames 60;press UIShop EquipWeapon girl_B_2;frames 20", () => Assert.False(Engine.Objects
+			.Single(g => g.GetComponent<UIListItemContainer>() && g.GetComponent<UIListItemContainer>().StrParam == "girl_B_2").transform.FindChild("EquipIcon").GetComponent<PackedSprite>().IsHidden()));
 	}
 
 	[Fact]
@@ -220,22 +223,19 @@ public class ShopJobs
 		Assert.Contains("scene LoadingScene", seen[2]);	// no facility open: the wave comes after the skills
 	}
 
-	[Fact]
-	public void PurchaseIsGrantedWhenTheTestsOwnCallPays()
+	// the start program in this process on that save, playing the commands; `check` looks at what it left, then that is undone
+	static void InProcess(string save, string commands, Action check)
 	{
-		string save = Played(), commands = Path.Combine(save, "commands.txt");
-		File.WriteAllText(commands, "frames 10\npress UICharacterSelect SelectGun\nframes 60\n");
+		string file = Path.Combine(save, "commands.txt");
+		File.WriteAllText(file, commands.Replace(";", "\n"));
 		TextDataEnum language = UICharacterSelect.LanguageType;
 		Environment.SetEnvironmentVariable("GAME_SAVE_DIR", save);
 		try
 		{
 			Engine.Reset();
 			DataCache.m_dataLoadReady = false;	// the save is read again, from this test's folder
-			Assembly.Load("Host").EntryPoint.Invoke(null, new object[] { new[] { commands } });	// the start program, in this process
-			SpriteText result = UIShop.Active.m_IapReslut.transform.FindChild("ResultStr").GetComponent<SpriteText>();
-			WiGameWrapper.ReportPurchase("hard_1", true);
-			WiGameWrapper.ReportPurchase("soft_2", true);
-			Assert.Equal("购买成功！", result.Text);
+			Assembly.Load("Host").EntryPoint.Invoke(null, new object[] { new[] { file } });
+			check();
 		}
 		finally
 		{
@@ -244,6 +244,19 @@ public class ShopJobs
 			DataCache.m_dataLoadReady = false;	// what the game's start left, back as other in-process tests find it
 			UICharacterSelect.LanguageType = language;
 		}
+	}
+
+	[Fact]
+	public void PurchaseIsGrantedWhenTheTestsOwnCallPays()
+	{
+		string save = Played();
+		InProcess(save, "frames 10;press UICharacterSelect SelectGun;frames 60", () =>
+		{
+			SpriteText result = UIShop.Active.m_IapReslut.transform.FindChild("ResultStr").GetComponent<SpriteText>();
+			WiGameWrapper.ReportPurchase("hard_1", true);
+			WiGameWrapper.ReportPurchase("soft_2", true);
+			Assert.Equal("购买成功！", result.Text);
+		});
 		Assert.Contains("save gold 18000 gems 10 wave 1", Shop(save, "frames 1")[0]);
 	}
 }

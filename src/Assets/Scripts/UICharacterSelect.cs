@@ -354,8 +354,9 @@ public class UICharacterSelect : MonoBehaviour {
 						UpdateSelectButtonText();
 						bunton.SetActiveRecursively(true);
 					}
+					if(!m_isInitCharacter)
+						PlayBeginBGAnimation();
 					m_isInitCharacter = true;
-					PlayBeginBGAnimation();
 				}
 			}
 		}

@@ -324,7 +324,7 @@ public class TutorialManager : MonoBehaviour
     #region dialog
     private void EnableDialog(string text)
     {
-        if(m_dialog)
+        if(m_dialog && m_dialogObject == null)
             m_dialogObject = (GameObject)Instantiate(m_dialog);
 
         if (m_dialogObject)
@@ -360,7 +360,7 @@ public class TutorialManager : MonoBehaviour
 
     private void EnableDialogDismiss(string text)
     {
-        if (m_dialogDismiss)
+        if (m_dialogDismiss && m_dialogDismissObject == null)
             m_dialogDismissObject = (GameObject)Instantiate(m_dialogDismiss);
 
         if (m_dialogDismissObject)

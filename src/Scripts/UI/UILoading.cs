@@ -265,7 +265,7 @@ public class UILoading : MonoBehaviour
 	void Start () {
 		
 		SpriteText text = ICONText.GetComponent<SpriteText>();
-		text.Text = DataTables.GetTextDataByID(250, TextDataEnum.CHINESE);
+		text.Text = DataTables.GetTextDataByID(250, UICharacterSelect.LanguageType);
 		
 		if(m_isLoading)
 		{
@@ -278,6 +278,8 @@ public class UILoading : MonoBehaviour
 	{
 		WaitTimer -= Time.deltaTime;
 		
+		if(WaitTimer < 0 && m_isLoading == false)
+			TouchText.Hide(false);
 		if(WaitTimer < 0 && m_isLoading == false)
 		if(GameInput.OnPressed(0))
 		{

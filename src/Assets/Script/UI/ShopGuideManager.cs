@@ -285,7 +285,7 @@ public class ShopGuideManager
 
     private void EnableDialog(string text, GameObject prefab, ref GameObject obj)
     {
-        if (prefab)
+        if (prefab && (obj == null))
         {
             obj = (GameObject)Instantiate(prefab);
         }

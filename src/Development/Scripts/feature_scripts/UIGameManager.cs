@@ -792,6 +792,7 @@ public class UIGameManager : MonoBehaviour
                 //没有技能就不显示
                 if (playSkillNum <= 0)
                 {
+                    m_InitSkill = true;
                     break;
                 }
                 if(TutorialManager.Active && DataCache.CurrentPlayerInfo.m_tutorialStatus[(int)TutorialManager.TutorialIndex.Tutorial_Skill] == false)
@@ -2878,7 +2879,7 @@ public class UIGameManager : MonoBehaviour
             if(curLevel > Global.MAX_LEVEL)
             {
                 WaveData arcWaveData = DataTables.GetWaveData(curLevel - Global.MAX_LEVEL);
-                InGotMoney *= waveData.m_GainMoney / arcWaveData.m_GainMoney / 2;
+                InGotMoney = InGotMoney * waveData.m_GainMoney / arcWaveData.m_GainMoney / 2;
             }
         }
 

@@ -448,6 +448,7 @@ public partial class UIShop : MonoBehaviour
 			{
 				
 				equipedIcon.IsNeedAlwayHide=false;
+				equipedIcon.Hide(false);
 				hardMoneyIcon.IsNeedAlwayHide=true;
 				hardMoneyIcon.Hide(true);
 				softMoneyIcon.IsNeedAlwayHide=true;

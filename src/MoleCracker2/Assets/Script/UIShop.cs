@@ -738,7 +738,7 @@ public partial class UIShop : MonoBehaviour
                     bg.controlIsEnabled = false;
                     active.SetHideForScroll(true);
 
-                    if (iconSp.GetUVs() != i.GetUVs())
+                    if (iconSp.GetUVs() != il.GetUVs())
                     {
                         iconSp.SetUVs(il.GetUVs());
                         iconEZ.PositionOnScreen((int)iil.screenPos.x, (int)iil.screenPos.y,

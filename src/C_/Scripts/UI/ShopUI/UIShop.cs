@@ -744,13 +744,13 @@ public partial class UIShop : MonoBehaviour {
 		for(int i = 0; i < list.Count; ++i)
 		{
 			string name = list[i];
-			GameObject obj = Instantiate(m_outfitesButton) as GameObject;
 			GameObject perfab = Actor.GetEquipPerfabObject(name, GetEquipTypeWithName(name), SelectCharacterType);
 			if(perfab)
 			{
 				Equipment script = perfab.GetComponent<Equipment>();
 				if(script)
 				{
+					GameObject obj = Instantiate(m_outfitesButton) as GameObject;
 					obj.GetComponent<UIListItemContainer>().StrParam = name;
 					InitEquipButton(obj, script, name, GetEquipTypeWithName(name), m_outfitsCollect);
 					UIList.AddItem(obj);
