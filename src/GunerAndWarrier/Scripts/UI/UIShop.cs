@@ -97,14 +97,13 @@ public partial class UIShop : MonoBehaviour
 		for(int i=0;i<weaponlist.Count;i++)
 		{
 			string weaponName=weaponlist[i];
-			go=Instantiate(m_weaponButton) as GameObject;
 			GameObject equipPerfab=Actor.GetEquipPerfabObject(weaponName,Actor.EquipEnum.Weapon,SelectCharacterType);
 			if(equipPerfab)
 			{
 				Equipment equipScript=equipPerfab.GetComponent<Equipment>();
 				if(equipScript)
 				{
-					
+					go=Instantiate(m_weaponButton) as GameObject;
 					PlayerInfo.EquipmentStatus es=DataCache.CurrentPlayerInfo.GetEquipStatus(weaponName);
 					go.GetComponent<UIListItemContainer>().StrParam=weaponName;
 					InitEquipButton(go,equipScript,weaponName,Actor.EquipEnum.Weapon,m_weaponCollect);
