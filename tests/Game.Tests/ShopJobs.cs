@@ -21,10 +21,12 @@ public class ShopJobs
 		return save;
 	}
 
+	const string Open = "frames 10;press UICharacterSelect SelectGun;frames 60;";	// the shop, as the Gunner
+
 	// opens the shop (Gunner) on that save and plays the commands; the lines of each `show`
 	static string[][] Shop(string save, string commands)
 	{
-		string output = Play.Run("frames 10;press UICharacterSelect SelectGun;frames 60;" + commands + ";show", save);
+		string output = Play.Run(Open + commands + ";show", save);
 		return output.Split("> show").Skip(1).Select(s => Play.LastShow("> show" + s)).ToArray();
 	}
 
@@ -86,7 +88,7 @@ public class ShopJobs
 		// Owned 0, Prepared 1, Equipped 2: the weapon in hand is B_1 again, A_2 the other one
 		Assert.Equal("0 1 2 0", string.Join(" ", new[] { "A_1", "A_2", "B_1", "B_2" }.Select(w => Saved(save, "Equip_girl_" + w))));
 		// the row of the weapon equipped keeps its mark
-		InProcess(save, "frames 10;press UICharacterSelect SelectGun;frames 60;press UIShop EquipWeapon girl_B_2;frames 20", () => Assert.False(Engine.Objects
+		InShop(save, "press UIShop EquipWeapon girl_B_2;frames 20", () => Assert.False(Engine.Objects
 			.Single(g => g.GetComponent<UIListItemContainer>() && g.GetComponent<UIListItemContainer>().StrParam == "girl_B_2").transform.FindChild("EquipIcon").GetComponent<PackedSprite>().IsHidden()));
 	}
 
@@ -223,11 +225,11 @@ public class ShopJobs
 		Assert.Contains("scene LoadingScene", seen[2]);	// no facility open: the wave comes after the skills
 	}
 
-	// the start program in this process on that save, playing the commands; `check` looks at what it left, then that is undone
-	static void InProcess(string save, string commands, Action check)
+	// as Shop, with the start program in this process: `check` looks at what it left, then that is undone
+	static void InShop(string save, string commands, Action check)
 	{
 		string file = Path.Combine(save, "commands.txt");
-		File.WriteAllText(file, commands.Replace(";", "\n"));
+		File.WriteAllText(file, (Open + commands).Replace(";", "\n"));
 		TextDataEnum language = UICharacterSelect.LanguageType;
 		Environment.SetEnvironmentVariable("GAME_SAVE_DIR", save);
 		try
@@ -250,7 +252,7 @@ public class ShopJobs
 	public void PurchaseIsGrantedWhenTheTestsOwnCallPays()
 	{
 		string save = Played();
-		InProcess(save, "frames 10;press UICharacterSelect SelectGun;frames 60", () =>
+		InShop(save, "", () =>
 		{
 			SpriteText result = UIShop.Active.m_IapReslut.transform.FindChild("ResultStr").GetComponent<SpriteText>();
 			WiGameWrapper.ReportPurchase("hard_1", true);
