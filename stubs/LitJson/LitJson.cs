@@ -1,4 +1,3 @@
-// Stand-in for LitJson: the game only names the namespaces LitJson and LitJSON (in `using` lines);
-// a namespace exists only with a type in it, hence one placeholder type in each.
+// Stand-in for LitJson: the game only names the namespace LitJson (in `using` lines);
+// a namespace exists only with a type in it, hence one placeholder type.
 namespace LitJson { internal class Placeholder { } }
-namespace LitJSON { internal class Placeholder { } }

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using LitJSON;
+using LitJson;
 
 public class Weapon : Equipment 
 {
