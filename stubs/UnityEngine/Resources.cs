@@ -42,7 +42,7 @@ namespace UnityEngine
 		}
 	}
 
-	// Reads a prefab file (see design.md): an asset GameObject that Instantiate copies; nothing runs on it.
+	// Reads a prefab file: an asset GameObject that Instantiate copies; nothing runs on it.
 	static class Prefab
 	{
 		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
