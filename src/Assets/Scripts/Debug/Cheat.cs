@@ -12,10 +12,10 @@ public class Cheat : MonoBehaviour
 	private int m_nonCheatExploadWaveLevel = 1;
 	private bool m_isLevelUnlocked = false;
 	
-	private bool p1 = false;
-	private bool p2 = false;
-	private bool p3 = false;
-	private bool p4 = false;
+	private bool bottomLeftTapped = false;
+	private bool bottomRightTapped = false;
+	private bool topRightTapped = false;
+	private bool topLeftTapped = false;
 	
 	// Use this for initialization
 	void Start()
@@ -34,7 +34,7 @@ public class Cheat : MonoBehaviour
 				{
 					if(GameInput.GetMousePoint(0).y < 300)
 					{
-						p1 = true;
+						bottomLeftTapped = true;
 					}
 				}
 				
@@ -42,7 +42,7 @@ public class Cheat : MonoBehaviour
 				{
 					if(GameInput.GetMousePoint(0).y < 300)
 					{
-						p2 = true;
+						bottomRightTapped = true;
 					}
 				}
 				
@@ -50,7 +50,7 @@ public class Cheat : MonoBehaviour
 				{
 					if(GameInput.GetMousePoint(0).y > Screen.height-300)
 					{
-						p3 = true;
+						topRightTapped = true;
 					}
 				}
 				
@@ -58,12 +58,12 @@ public class Cheat : MonoBehaviour
 				{
 					if(GameInput.GetMousePoint(0).y > Screen.height-300)
 					{
-						p4 = true;
+						topLeftTapped = true;
 					}
 				}
 			}
 			
-			if(p1 && p2 && p3 && p4)
+			if(bottomLeftTapped && bottomRightTapped && topRightTapped && topLeftTapped)
 			{
 				isCheat = true;
 			}
