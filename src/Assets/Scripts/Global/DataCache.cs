@@ -25,8 +25,8 @@ public class DataCache : MonoBehaviour {
     public static List<string> m_stringTrinket;  //饰品选项
 
     //Sprite的预设体
-    public static Dictionary<short, string> m_perfabsMap1 = new Dictionary<short, string>();
-    public static Dictionary<string, short> m_perfabsMap2 = new Dictionary<string, short>();
+    public static Dictionary<short, string> m_perfabsIndexToStr = new Dictionary<short, string>();
+    public static Dictionary<string, short> m_perfabsStrToIndex = new Dictionary<string, short>();
 
     public static void LoadGameDataList()
     {
@@ -206,16 +206,16 @@ public class DataCache : MonoBehaviour {
         TextAsset perfabsInfo = Resources.Load("ResLists/perfabsList") as TextAsset;
         if (perfabsInfo)
         {
-            m_perfabsMap1.Clear();
-            m_perfabsMap2.Clear();
+            m_perfabsIndexToStr.Clear();
+            m_perfabsStrToIndex.Clear();
 
             string[] lines = perfabsInfo.text.Split('\n');
             foreach (string str in lines)
             {
                 if (str == string.Empty) continue;
                 string[] s = str.Split('|');
-                m_perfabsMap1.Add(short.Parse(s[1]), s[0]);
-                m_perfabsMap2.Add(s[0], short.Parse(s[1]));
+                m_perfabsIndexToStr.Add(short.Parse(s[1]), s[0]);
+                m_perfabsStrToIndex.Add(s[0], short.Parse(s[1]));
             }
         }
     }
@@ -244,16 +244,16 @@ public class DataCache : MonoBehaviour {
     //通过数字取得Sprite对应的预设体的string
     public static string GetPerfabStrFromIndex(short index)
     {
-        if (m_perfabsMap1 != null && m_perfabsMap1.ContainsKey(index))
-            return m_perfabsMap1[index];
+        if (m_perfabsIndexToStr != null && m_perfabsIndexToStr.ContainsKey(index))
+            return m_perfabsIndexToStr[index];
         return null;
     }
 
     //通过预设体的string取得对应数字
     public static short GetPerfabIndexFromStr(string str)
     {
-        if (m_perfabsMap2 != null && m_perfabsMap2.ContainsKey(str))
-            return m_perfabsMap2[str];
+        if (m_perfabsStrToIndex != null && m_perfabsStrToIndex.ContainsKey(str))
+            return m_perfabsStrToIndex[str];
         return -1;
     }
 
