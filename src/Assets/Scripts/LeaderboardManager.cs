@@ -19,19 +19,19 @@ public class LeaderboardManager
         int combos = DataCache.CurrentPlayerInfo.GetCombos();
         if (combos < 30000)
         {
-            WiGameWrapper.SubmitScore(WiGameLeaderboardIds[2], combos, string.Empty);
+            WiGameWrapper.SubmitScore(WiGameLeaderboardIds[(int)Leaderboard.Leaderboard_Combos], combos, string.Empty);
 
         }
         int totalKilledNum = DataCache.CurrentPlayerInfo.m_totalKilledNum;
         if (totalKilledNum < 100000)
         {
-            WiGameWrapper.SubmitScore(WiGameLeaderboardIds[0], totalKilledNum, string.Empty);
+            WiGameWrapper.SubmitScore(WiGameLeaderboardIds[(int)Leaderboard.Leaderboard_Kills], totalKilledNum, string.Empty);
 
         }
         int coins = DataCache.CurrentPlayerInfo.GetHistoryGold();
         if (coins < 300000000)
         {
-            WiGameWrapper.SubmitScore(WiGameLeaderboardIds[1], coins, string.Empty);
+            WiGameWrapper.SubmitScore(WiGameLeaderboardIds[(int)Leaderboard.Leaderboard_Coins], coins, string.Empty);
         }
     }
 
