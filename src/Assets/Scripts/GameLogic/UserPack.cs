@@ -238,8 +238,7 @@ public class UserPack : MonoBehaviour
 		{
 			if(m_ItemList[index])
 			{
-				Item item = (m_ItemList[index].GetComponent(typeof(Item))) as Item;
-				return item;
+				return m_ItemList[index].GetComponent(typeof(Item)) as Item;
 			}
 		}
 
