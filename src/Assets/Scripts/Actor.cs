@@ -27,7 +27,7 @@ public class Actor : Attribute
 	public float m_fadeOutTime = 2.0f;
     public bool m_canDizzy = true;
     private const int BUFF_MAX_NUM = 10;
-    private const float checkSamePosTime = 0.2f;
+    private const float SelectLineWidth = 0.2f;
     private BaseCharacterAi bca;
     [HideInInspector]
 	public Vector3 m_position;
@@ -368,7 +368,7 @@ public class Actor : Attribute
 			StarTargetSearch();
 			CompleteFindPath = false;
 			ActorState = State.Move;
-			if((int)m_characterType < 4)
+			if((int)m_characterType < (int)Global.CharIndex.CharNum)
 				SetMoveState(AIFollow.Command.Walk);
 		}
 	}
@@ -1084,10 +1084,7 @@ public class Actor : Attribute
 	
 	public int GetSkillNum(bool includeweaponskill)
 	{
-        int number = 0;
-        number = m_skillList.Count;
-		
-		return number;
+        return m_skillList.Count;
 	}
 	
 	public Skill GetSkill(int index)
@@ -1449,7 +1446,7 @@ public class Actor : Attribute
             return 0;
         damage *= bca.DamageAdjust();
 
-		if((int)this.m_characterType >= 0 && (int)this.m_characterType < 4)
+		if((int)this.m_characterType >= 0 && (int)this.m_characterType < (int)Global.CharIndex.CharNum)
 		{
 			if(UIGameManager.Active)
 				UIGameManager.Active.CharacterHurt(this.m_characterType);
@@ -1925,7 +1922,7 @@ public class Actor : Attribute
 
 		if (m_lineRenderer)
 		{			
-            m_lineRenderer.SetWidth(checkSamePosTime, checkSamePosTime);
+            m_lineRenderer.SetWidth(SelectLineWidth, SelectLineWidth);
 
             m_lineRenderer.material = new Material(Shader.Find("Particles/Additive"));
 
@@ -2074,8 +2071,7 @@ public class Actor : Attribute
 	{
 		if (m_selectPointList != null && m_selectPointList.Count > 0)
 		{
-			Vector3 pos = m_selectPointList[0];
-			return pos;
+			return m_selectPointList[0];
 		}
 		return INVALID_POS;
 	}
@@ -2084,8 +2080,7 @@ public class Actor : Attribute
 	{
 		if (m_selectPointList != null && m_selectPointList.Count > 0)
 		{
-			Vector3 pos = m_selectPointList[m_selectPointList.Count - 1];
-			return pos;
+			return m_selectPointList[m_selectPointList.Count - 1];
 		}
 		return INVALID_POS;
 	}
@@ -2174,10 +2169,10 @@ public class Actor : Attribute
 		if (IsUserDragMove())
 		{
 			Vector3 userLastPos=GetUserSelectPoint();
-			Vector3 xxx = GetFirstSelectPointList();
-			if (userLastPos==INVALID_POS && xxx != Actor.INVALID_POS)
+			Vector3 firstPoint = GetFirstSelectPointList();
+			if (userLastPos==INVALID_POS && firstPoint != Actor.INVALID_POS)
 			{
-				SetUserSelectPoint(xxx);
+				SetUserSelectPoint(firstPoint);
 			}
 		}
 

@@ -174,7 +174,7 @@ public class Enemy : BaseCharacterAi
 	
 	protected virtual GameObject InitTarget(GameObject exception)
     {
-		GameObject target = (GameObject)m_target;
+		GameObject target = m_target;
 		List<GameObject> active = LevelInfo.Active.m_currentCharObjects;
 		if(active.Contains(exception))active.Remove(exception);
 		GameObject[] characters = active.ToArray();
@@ -241,7 +241,7 @@ public class Enemy : BaseCharacterAi
 			m_target = InitTarget(null);
 		}
 		
-		GameObject target = (GameObject)m_target;
+		GameObject target = m_target;
 		GameObject[] characters = LevelInfo.Active.m_currentCharObjects.ToArray();
 		switch(m_aiType)
 		{
@@ -258,20 +258,20 @@ public class Enemy : BaseCharacterAi
 			
 		case EnemyAIType.Ranged_Random:
 			//only those within attack radius
-			List<GameObject> lao = new List<GameObject>();
+			List<GameObject> inRadius = new List<GameObject>();
 			foreach(GameObject c in characters)
 			{
 				Vector3 cPos = c.transform.position;
 				float dist = Vector3.Distance(cPos, transform.position);
 				if(dist <= m_Actor.GetActorAttr(Attribute.AttributeEnum.ATTACK_RADIUS))
 				{
-					lao.Add(c);
+					inRadius.Add(c);
 				}
 			}
-			if(m_Actor.IsAttackCoolDown() && lao.Count > 0)
+			if(m_Actor.IsAttackCoolDown() && inRadius.Count > 0)
 			{
-				int ran = Random.Range(0, lao.Count);
-				target = lao[ran];
+				int ran = Random.Range(0, inRadius.Count);
+				target = inRadius[ran];
 			}
 			break;
 			

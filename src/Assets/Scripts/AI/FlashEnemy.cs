@@ -213,27 +213,27 @@ public class FlashEnemy : Enemy
 			target = gameObject;
 		}
 		
-		Vector3 goo;
+		Vector3 appearPos;
 		
 		if(target == gameObject)
 		{
-			goo = FlashPosition(m_lastPosition);
+			appearPos = FlashPosition(m_lastPosition);
 		}
 		else
 		{
-			goo = FlashPosition(target.transform.position);
+			appearPos = FlashPosition(target.transform.position);
 		}
 		
-		bool isStandable = AstarPath.IsPosNodeWalkable(goo);
-		CapsuleCollider ccc = GetComponent<CapsuleCollider>();
-		float scaleXX = transform.localScale.x;
-		Vector3 pointA = goo + ccc.center * scaleXX + Vector3.down * (ccc.height * scaleXX - ccc.radius * scaleXX * 2) * 0.5f;
-		Vector3 pointB = pointA + Vector3.up * (ccc.height * scaleXX - ccc.radius * scaleXX * 2);
+		bool isStandable = AstarPath.IsPosNodeWalkable(appearPos);
+		CapsuleCollider capsule = GetComponent<CapsuleCollider>();
+		float scale = transform.localScale.x;
+		Vector3 pointA = appearPos + capsule.center * scale + Vector3.down * (capsule.height * scale - capsule.radius * scale * 2) * 0.5f;
+		Vector3 pointB = pointA + Vector3.up * (capsule.height * scale - capsule.radius * scale * 2);
         int mask = (1 << LayerMask.NameToLayer(Global.CHARACTER_TAG)) | (1 << LayerMask.NameToLayer(Global.ENEMY_TAG));
-        bool isInWall = Physics.CheckCapsule(pointA, pointB, ccc.radius * scaleXX, mask);
+        bool isInWall = Physics.CheckCapsule(pointA, pointB, capsule.radius * scale, mask);
 		if(isStandable && !isInWall)
 		{
-			Appear(target, goo);
+			Appear(target, appearPos);
 		}
 	}
 	

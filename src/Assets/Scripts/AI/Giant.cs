@@ -18,17 +18,11 @@ public class Giant : Enemy
 		}
 	}
 	public void ShowAttackEffect()
-				
 	{
-				
 		MeshRenderer[] mrs = GetComponentsInChildren<MeshRenderer>();
-				
 		foreach(MeshRenderer m in mrs)
-					
 		{
-					
 			if(m.renderer.material.HasProperty("_TintColor"))
-						
 			{
 				m.renderer.enabled = true;
 			}
