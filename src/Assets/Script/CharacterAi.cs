@@ -70,8 +70,8 @@ public class CharacterAi : BaseCharacterAi
 		}
 
 		if (m_myCameraPerfab) {
-			GameObject microbot = (GameObject)Instantiate(m_myCameraPerfab);
-			m_myCamera = microbot.GetComponent<Camera>();
+			GameObject cameraObject = (GameObject)Instantiate(m_myCameraPerfab);
+			m_myCamera = cameraObject.GetComponent<Camera>();
 			m_myCamera.transform.parent = transform;
 		}
 	}

@@ -43,8 +43,8 @@ public class Medic : CharacterAi
 		{
 			if (healTarget)
 			{
-				Actor tmpApType = healTarget.GetComponent<Actor>();
-				if (tmpApType.Hitpoint < tmpApType.GetActorAttr(Attribute.AttributeEnum.MaxHP))
+				Actor healActor = healTarget.GetComponent<Actor>();
+				if (healActor.Hitpoint < healActor.GetActorAttr(Attribute.AttributeEnum.MaxHP))
 				{
 					return healTarget;
 				}
@@ -56,11 +56,11 @@ public class Medic : CharacterAi
 			{
 				if (actorObject)
 				{
-					Actor apType = actorObject.GetComponent<Actor>();
-					if (apType.Hitpoint < apType.GetActorAttr(Attribute.AttributeEnum.MaxHP))
+					Actor actor = actorObject.GetComponent<Actor>();
+					if (actor.Hitpoint < actor.GetActorAttr(Attribute.AttributeEnum.MaxHP))
 					{
-						HealInjector ac = (HealInjector)m_Actor.GetEquip(Actor.EquipEnum.Weapon);
-						if (Vector3.Distance(actorObject.transform.position, transform.position) <= ac.m_attackRadius)
+						HealInjector injector = (HealInjector)m_Actor.GetEquip(Actor.EquipEnum.Weapon);
+						if (Vector3.Distance(actorObject.transform.position, transform.position) <= injector.m_attackRadius)
 						{
 							healTarget = actorObject;
 							return actorObject;

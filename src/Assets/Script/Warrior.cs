@@ -25,8 +25,8 @@ public class Warrior : CharacterAi
 					continue;
 				}
 
-				float dt = Vector3.Distance(enemy.transform.position, transform.position);
-				if (dt < m_runSendBuffRadius)
+				float distance = Vector3.Distance(enemy.transform.position, transform.position);
+				if (distance < m_runSendBuffRadius)
 				{   
 					Actor enemyActor = enemy.GetComponent<Actor>();
 					if (enemyActor)

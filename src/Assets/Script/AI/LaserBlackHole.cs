@@ -128,19 +128,19 @@ public class LaserBlackHole : Enemy
 	}
 	public bool FindParrolPos( ref Vector3 pos )
 	{
-		Vector3 temp = m_selectTarget.transform.TransformDirection( Vector3.forward );
+		Vector3 targetForward = m_selectTarget.transform.TransformDirection( Vector3.forward );
 		float attackRange = m_Actor.GetActorAttr( Attribute.AttributeEnum.ATTACK_RADIUS );
 		float moveRange = attackRange * 0.75f;
 		for( int i = 0;i <10;++i )
 		{
-			Quaternion target  = Random.rotation;
-			target.z = 0.0f;
-			target.x = 0.0f;
-			float length = Mathf.Sqrt( target.y * target.y + target.w * target.w );
-			target.y /= length;
-			target.w /= length;
-			Vector3 pos2 = target * temp;
-			pos2 = target *  new Vector3( moveRange , 0.0f , moveRange) + m_selectTarget.transform.position;
+			Quaternion turn  = Random.rotation;
+			turn.z = 0.0f;
+			turn.x = 0.0f;
+			float length = Mathf.Sqrt( turn.y * turn.y + turn.w * turn.w );
+			turn.y /= length;
+			turn.w /= length;
+			Vector3 pos2 = turn * targetForward;
+			pos2 = turn *  new Vector3( moveRange , 0.0f , moveRange) + m_selectTarget.transform.position;
 			if( AstarPath.active )
 			{
 				AstarClasses.Int3 position = AstarPath.ToLocal(pos2);

@@ -294,8 +294,8 @@ public class Plant : MultiShotEnemy {
 		
         m_Actor.SetActorStop(true);
 		
-		float radian = m_Actor.MoveToward(target);
-        if (radian > 0.95f && m_Actor.IsAttackCoolDown())
+		float facing = m_Actor.MoveToward(target);
+        if (facing > 0.95f && m_Actor.IsAttackCoolDown())
         {
             string attackAnimation = Global.Animation_Attack;
             string attackEndAnimation = Global.Animation_Attack_End;

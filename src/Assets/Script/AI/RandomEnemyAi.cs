@@ -32,17 +32,17 @@ public class RandomShotEnemy : Enemy {
 	{
 		CheckReset();
 		
-		int num = 0;
+		int unshotCount = 0;
 		int[] index = new int[m_bulletNumber];
 		for (int i = 0; i < m_bulletNumber; ++i)
 		{
 			if (m_hasShot[i] == false)
 			{
-				index[num++] = i;
+				index[unshotCount++] = i;
 			}
 		}
 		
-		int shotIndex = index[Random.Range(0, num)];
+		int shotIndex = index[Random.Range(0, unshotCount)];
 		if (m_hasShot[shotIndex] == false)
 		{
 			float angle = Random.Range(m_minAngle[shotIndex], m_maxAngle[shotIndex]);

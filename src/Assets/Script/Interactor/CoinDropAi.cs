@@ -34,9 +34,9 @@ public class CoinDropAi : MonoBehaviour{
         }	
 	}
 	
-	public void Init(int num)
+	public void Init(int coinNum)
 	{
-        m_coinNum = num;
+        m_coinNum = coinNum;
         m_lifeTime = 10f;
         m_state = State.Stay;
 	}

@@ -118,17 +118,17 @@ public class LaserLauncher : Launcher
 			Transform tr = TR_Laser;
 			bool hit = false;
 			RaycastHit hitInfo;
-			float l = m_laser.transform.lossyScale.z;
-            float originalL = l;
+			float length = m_laser.transform.lossyScale.z;
+            float originalLength = length;
 			if( m_laserDamageTimer == 0.0f)
 			{
-				float dtime1 = Time.time - m_laserDamageOptimize;
-				if( dtime1 > 0.1f )
+				float sinceLastCast = Time.time - m_laserDamageOptimize;
+				if( sinceLastCast > 0.1f )
 				{
-					l = m_initLaserLength;
+					length = m_initLaserLength;
 					if (Physics.Raycast(tr.position, transform.forward, out hitInfo, m_initLaserLength, 1 << LayerMask.NameToLayer(Global.Wall_Layer)))
 					{
-						l = hitInfo.distance;
+						length = hitInfo.distance;
 						StationaryActor actor = hitInfo.transform.GetComponent<StationaryActor>();
 						if (actor && (false == actor.m_isImmortal) && (m_laserDamageTimer == 0.0f))
 						{
@@ -146,7 +146,7 @@ public class LaserLauncher : Launcher
 						foreach (RaycastHit h in hits)
 						{
 						
-							if ( Global.IsValidObject(h.transform.gameObject) && (h.distance < l) && (m_laserDamageTimer == 0.0f))
+							if ( Global.IsValidObject(h.transform.gameObject) && (h.distance < length) && (m_laserDamageTimer == 0.0f))
 							{
 								h.transform.SendMessage("PlayHurtEffect", h.point);
 								h.transform.SendMessage("SetAttacker", this.gameObject);
@@ -163,23 +163,23 @@ public class LaserLauncher : Launcher
 				m_laserDamageTimer = m_laserDamageInterval;
 			}
             float width = m_laser.transform.localScale.x + m_laserWidth * m_laserAnimateSpeed * Time.deltaTime;
-			if( l != originalL || width < m_laserWidth )
+			if( length != originalLength || width < m_laserWidth )
 			{
 				if (width < m_laserWidth)
 	            {
-	                m_laser.transform.localScale = new Vector3(width, m_laser.transform.localScale.y, l * m_lossyToLocalLength);
+	                m_laser.transform.localScale = new Vector3(width, m_laser.transform.localScale.y, length * m_lossyToLocalLength);
 	            }
 	            else
 	            {
-	                m_laser.transform.localScale = new Vector3(m_laserWidth, m_laser.transform.localScale.y, l * m_lossyToLocalLength);
+	                m_laser.transform.localScale = new Vector3(m_laserWidth, m_laser.transform.localScale.y, length * m_lossyToLocalLength);
 	            }
-	            m_laser.renderer.material.mainTextureScale = new Vector2(1.0f, 200.0f * l / m_initLaserLength);
+	            m_laser.renderer.material.mainTextureScale = new Vector2(1.0f, 200.0f * length / m_initLaserLength);
 			}
 			
 			
 
             m_laser.transform.position = tr.position;
-            m_laser.transform.Translate(new Vector3(0.0f, 0.0f, l * 0.5f), Space.Self);
+            m_laser.transform.Translate(new Vector3(0.0f, 0.0f, length * 0.5f), Space.Self);
 			if( m_fireStartEffect)
 			{
 				m_fireStartEffect.transform.position = tr.position;
@@ -189,26 +189,26 @@ public class LaserLauncher : Launcher
 			{
 				m_fireEndEffect.transform.position = tr.position;
 				m_fireEndEffect.transform.rotation = tr.rotation;
-				m_fireEndEffect.transform.Translate(new Vector3(0.0f, -l, 0.0f), Space.Self);				
+				m_fireEndEffect.transform.Translate(new Vector3(0.0f, -length, 0.0f), Space.Self);				
 			}
 			
 			if( m_groundLight )
 			{
 				tr = TR_LaserGroundLight;
 				width = m_groundLight.transform.localScale.x + m_groundLightWidth * m_laserAnimateSpeed * Time.deltaTime;
-				if( l != originalL || width < m_groundLightWidth )
+				if( length != originalLength || width < m_groundLightWidth )
 				{
 					if (width < m_groundLightWidth)
 		            {
-		                m_groundLight.transform.localScale = new Vector3(width, m_groundLight.transform.localScale.y, l * m_lossyToLocalLength);
+		                m_groundLight.transform.localScale = new Vector3(width, m_groundLight.transform.localScale.y, length * m_lossyToLocalLength);
 		            }
 		            else
 		            {
-		                m_groundLight.transform.localScale = new Vector3(m_groundLightWidth, m_groundLight.transform.localScale.y, l * m_lossyToLocalLength);
+		                m_groundLight.transform.localScale = new Vector3(m_groundLightWidth, m_groundLight.transform.localScale.y, length * m_lossyToLocalLength);
 		            }
 				}
 				m_groundLight.transform.position = tr.position;
-	            m_groundLight.transform.Translate(new Vector3(0.0f, 0.0f, l * 0.5f), Space.Self);
+	            m_groundLight.transform.Translate(new Vector3(0.0f, 0.0f, length * 0.5f), Space.Self);
 			}
         }
         RotateTowards();

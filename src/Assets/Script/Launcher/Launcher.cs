@@ -178,8 +178,8 @@ public abstract class Launcher : Enemy
         {
 			if( m_defenceShield )
 			{
-	            float dtime1 = Time.time - m_shieldTime;
-	            if (dtime1 > .5f)
+	            float timeOffset = Time.time - m_shieldTime;
+	            if (timeOffset > .5f)
 	            {
 	                Instantiate(m_defenceShield, transform.position, Quaternion.identity);
 	                m_shieldTime = Time.time;

@@ -6,7 +6,7 @@ public class MissileLauncher : Launcher {
 	public int m_bulletNumber = 5;
 	Transform m_projectileTrans = null;
 	string m_strProjectilePath = "bone_body/Dummy001";
-	string m_strProjectilePrefix = "/projectile";
+	string m_strProjectileSuffix = "/projectile";
 	public float m_missileRiseTime = 2.0f;
 	public float m_missileSuspendTime = 3.0f;
 	float m_missileTimer = 0.0f;
@@ -38,7 +38,7 @@ public class MissileLauncher : Launcher {
 			m_BulletCacheIndex = 0;
 		}
 		
-		m_projectileTrans = Global.GetTransform(transform, m_strProjectilePath + m_strProjectilePrefix);
+		m_projectileTrans = Global.GetTransform(transform, m_strProjectilePath + m_strProjectileSuffix);
 	}
 	
 	public override void StartAttack()
