@@ -35,17 +35,17 @@ public class FacilitiesBase : MonoBehaviour {
 		if(m_attackTimer > 0)
 			return;
 
-		int num = 0;
+		int struck = 0;
 		foreach(GameObject enemy in LevelInfo.Active.m_currentEnemyObjects.ToArray())
 		{
-			if(num < m_data.m_attackNum && Global.IsValidObject(enemy) && Vector3.Distance(enemy.transform.position, transform.position) <= m_data.m_radius)
+			if(struck < m_data.m_attackNum && Global.IsValidObject(enemy) && Vector3.Distance(enemy.transform.position, transform.position) <= m_data.m_radius)
 			{
 				enemy.SendMessage("OnApplyDamage", (float)m_data.m_attackPow);
-				num++;
+				struck++;
 			}
 		}
 
-		if(num > 0)
+		if(struck > 0)
 		{
 			m_attackTimer = m_data.m_attackInterval;
 			if(m_type == FacilitiesType.Mine)

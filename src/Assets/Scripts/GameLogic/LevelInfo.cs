@@ -125,8 +125,8 @@ public class LevelInfo : MonoBehaviour {
 		}
 	}
 
-	public static void AddGainGlod (int num) {
-		m_gainGold += num;
+	public static void AddGainGlod (int gold) {
+		m_gainGold += gold;
 	}
 
 	public static int GetGainGlod () {

@@ -30,12 +30,12 @@ public class Valkyrie : Skill
 	protected override bool IsCanUse()
 	{
 		int level	=	DataCache.CurrentPlayerInfo.GetSkillLevel((int)m_skillType,(int)UICharacterSelect.SelectCharacterType);
-        SkillData temp = DataTables.GetSkillData((int)m_skillType, level);
+        SkillData data = DataTables.GetSkillData((int)m_skillType, level);
 		
-		if (null != temp)
+		if (null != data)
 		{
-		    m_damage = temp.m_attack_power;
-		    SetMaxHitNum(temp.m_valkyrie_number);
+		    m_damage = data.m_attack_power;
+		    SetMaxHitNum(data.m_valkyrie_number);
 		}
      
 		m_SelectNum = FindTaget(); 
@@ -50,51 +50,51 @@ public class Valkyrie : Skill
         base.WaitingSelect();
         m_count = 0;
     }
-	public void SetMaxHitNum(int num)
+	public void SetMaxHitNum(int hitNum)
 	{
-		if(num > 0 && num <= m_aimListSize)
-			m_maxHitNum = num;
+		if(hitNum > 0 && hitNum <= m_aimListSize)
+			m_maxHitNum = hitNum;
 	}
 	private int FindTaget()
 	{
-		int num = 0;
+		int found = 0;
 		
 		if(m_skillUser != null)
 		{
-			GameObject []temp = null;
+			GameObject []targets = null;
 			
 			if(m_tagetType == TargetType.Enemy)
 			{
-				temp = LevelInfo.Active.m_currentEnemyObjects.ToArray();
+				targets = LevelInfo.Active.m_currentEnemyObjects.ToArray();
 			}
 			else if(m_tagetType == TargetType.Selection)
 			{
-				temp = LevelInfo.Active.m_currentCharObjects.ToArray();
+				targets = LevelInfo.Active.m_currentCharObjects.ToArray();
 			}
 		
-			for(int i = 0;i < temp.Length;i++)
+			for(int i = 0;i < targets.Length;i++)
 			{
-				for(int u = i + 1;u < temp.Length;u++)
+				for(int u = i + 1;u < targets.Length;u++)
 				{
-					float d1 = Vector3.Distance(temp[i].transform.position,m_skillUser.transform.position);
-					float d2 = Vector3.Distance(temp[u].transform.position,m_skillUser.transform.position);
+					float d1 = Vector3.Distance(targets[i].transform.position,m_skillUser.transform.position);
+					float d2 = Vector3.Distance(targets[u].transform.position,m_skillUser.transform.position);
 	
 					if(d2 < d1)
 					{
-						GameObject g = temp[i];
-						temp[i] = temp[u];
-						temp[u] = g;
+						GameObject g = targets[i];
+						targets[i] = targets[u];
+						targets[u] = g;
 					}
 				}
 			}
 			
-	        for (int i = 0; i < temp.Length; ++i)
+	        for (int i = 0; i < targets.Length; ++i)
 	        {
-	        	if(temp[i] && (Vector3.Distance(temp[i].transform.position,m_skillUser.transform.position) < m_effectRadius))
+	        	if(targets[i] && (Vector3.Distance(targets[i].transform.position,m_skillUser.transform.position) < m_effectRadius))
 		        {
-		            m_aimObject[num] = temp[i];
-					num++;
-					if(num >= m_maxHitNum)
+		            m_aimObject[found] = targets[i];
+					found++;
+					if(found >= m_maxHitNum)
 					{
 						break;
 					}
@@ -102,7 +102,7 @@ public class Valkyrie : Skill
 	        }
 		}
         
-        return num;
+        return found;
 	}
 	
     protected override void Using()
@@ -148,8 +148,8 @@ public class Valkyrie : Skill
 				}
             	else if (m_targetEffectPrefab)
             	{
-            		GameObject m = GameObject.Instantiate(m_targetEffectPrefab, m_aimObject[i].transform.position,m_aimObject[i].transform.rotation) as GameObject;
-            		Animation effectAnim = m.GetComponent(typeof(Animation)) as Animation;
+            		GameObject effect = GameObject.Instantiate(m_targetEffectPrefab, m_aimObject[i].transform.position,m_aimObject[i].transform.rotation) as GameObject;
+            		Animation effectAnim = effect.GetComponent(typeof(Animation)) as Animation;
             		
             		if(effectAnim)
 					{
@@ -160,16 +160,16 @@ public class Valkyrie : Skill
 	              		effectAnim[Global.Animation_Valkyrie].speed = 0.6f;
 	              		effectAnim.Play(Global.Animation_Valkyrie);
 	              		
-	              		ValkyrieEffect vlkri = m_aimEffectObject[i].GetComponent<ValkyrieEffect>();
-	              		if(vlkri)
+	              		ValkyrieEffect valkyrieEffect = m_aimEffectObject[i].GetComponent<ValkyrieEffect>();
+	              		if(valkyrieEffect)
 	              		{
 							Actor actor = m_skillUser.GetComponent(typeof(Actor)) as Actor;
 							
 							if(actor)
 							{
-								vlkri.SetDamage(m_damage);
-								vlkri.SetUser(m_skillUser);
-                                vlkri.SetPlayHurt(true);
+								valkyrieEffect.SetDamage(m_damage);
+								valkyrieEffect.SetUser(m_skillUser);
+                                valkyrieEffect.SetPlayHurt(true);
 							}
 	              		}
 
