@@ -32,9 +32,9 @@ public class AttributeBuff : Buff
         if (m_effectObject)
         {
             EffectAutoDestruct auto = m_effectObject.AddComponent<EffectAutoDestruct>();
-            ParticleEmitter[] pls = m_effectObject.GetComponentsInChildren<ParticleEmitter>();
+            ParticleEmitter[] emitters = m_effectObject.GetComponentsInChildren<ParticleEmitter>();
 
-            foreach (ParticleEmitter emitter in pls)
+            foreach (ParticleEmitter emitter in emitters)
             {
                 if (emitter)
                 {
@@ -103,7 +103,7 @@ public class AttributeBuff : Buff
     public override bool BuffCare(Buff.BuffCareEnum care, ref GameObject go, ref float[] param)
     {
         if (param == null)
-            param = new float[(int)Global.CARE_PARAM_NUM];
+            param = new float[Global.CARE_PARAM_NUM];
 
          if(care == Buff.BuffCareEnum.ATTACK_SPEED && m_AttackIntervalPercentFix != 0.0f)
          {

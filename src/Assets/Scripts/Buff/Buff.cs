@@ -196,7 +196,7 @@ public class Buff : MonoBehaviour {
             return null;
 
         GameObject tempGO = null;
-        float[] param = new float[(int)Global.CARE_PARAM_NUM];
+        float[] param = new float[Global.CARE_PARAM_NUM];
 
         if (buff.m_IsDebuff)
         {
@@ -219,8 +219,6 @@ public class Buff : MonoBehaviour {
             return null;
         }
 
-        Buff addedBuff = actor.AddBuff(buffPrefab, sender, accepter);
-
-        return addedBuff;
+        return actor.AddBuff(buffPrefab, sender, accepter);
     }
 }

@@ -15,7 +15,7 @@ public class ChainCureBuff : Buff
     public override bool BuffCare(Buff.BuffCareEnum care, ref GameObject go, ref float[] param)
     {
         if (param == null)
-            param = new float[(int)Global.CARE_PARAM_NUM];
+            param = new float[Global.CARE_PARAM_NUM];
 
 
         param[0] = m_rayWeaponChildRayNum;

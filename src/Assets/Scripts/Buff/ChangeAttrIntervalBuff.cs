@@ -91,9 +91,9 @@ public class ChangeAttrIntervalBuff : Buff
         if (m_effectObject)
         {
             EffectAutoDestruct auto = m_effectObject.AddComponent<EffectAutoDestruct>();
-            ParticleEmitter[] pls = m_effectObject.GetComponentsInChildren<ParticleEmitter>();
+            ParticleEmitter[] emitters = m_effectObject.GetComponentsInChildren<ParticleEmitter>();
 
-            foreach (ParticleEmitter emitter in pls)
+            foreach (ParticleEmitter emitter in emitters)
             {
                 if (emitter)
                 {

@@ -21,7 +21,7 @@ public class ChangeTargetBuff : Buff
          * This function was designed to attract others.
          */
         if (param == null)
-            param = new float[(int)Global.CARE_PARAM_NUM];
+            param = new float[Global.CARE_PARAM_NUM];
 
         if (care == Buff.BuffCareEnum.TARGET_SELECT)
         {

@@ -19,7 +19,7 @@ public class GodBuff : Buff
         //remove all debuff
         if (accepter)
         {
-            Actor actor = (Actor)accepter.GetComponent(typeof(Actor)) as Actor;
+            Actor actor = accepter.GetComponent(typeof(Actor)) as Actor;
             if (actor)
             {
                 actor.DelAllDeBuff();
@@ -44,7 +44,7 @@ public class GodBuff : Buff
          */
 
         if (param == null)
-            param = new float[(int)Global.CARE_PARAM_NUM];
+            param = new float[Global.CARE_PARAM_NUM];
 
         if (care == Buff.BuffCareEnum.CANOT_DAMAGE)
         {

@@ -34,7 +34,7 @@ public class LifeDrainViaChainAttackBuff : Buff
     {
         bool affectAck = true;
         GameObject infoGO = null;
-        float[] info = new float[(int)Global.CARE_PARAM_NUM];
+        float[] info = new float[Global.CARE_PARAM_NUM];
 
         Actor tmepActor = m_accepter.GetComponent<Actor>();
         if (tmepActor)
@@ -50,7 +50,7 @@ public class LifeDrainViaChainAttackBuff : Buff
                         Equipment equipment = tmepActor.GetEquip(Actor.EquipEnum.Weapon);
                         if (equipment is RayWeaponOld)
                         {
-                            return ((RayWeaponOld)(object)equipment).m_ChainedEnemyTotalNumber;
+                            return ((RayWeaponOld)equipment).m_ChainedEnemyTotalNumber;
                         }
                     }
                 }
@@ -63,7 +63,7 @@ public class LifeDrainViaChainAttackBuff : Buff
     public override bool BuffCare(Buff.BuffCareEnum care, ref GameObject go, ref float[] param)
     {
         if (param == null)
-            param = new float[(int)Global.CARE_PARAM_NUM];
+            param = new float[Global.CARE_PARAM_NUM];
 
 
         if (care == Buff.BuffCareEnum.LIFE_DRAIN_VIA_CHAIN_ATTACK)

@@ -18,7 +18,7 @@ public class PosFixBuff : Buff
     public override bool BuffCare(Buff.BuffCareEnum care, ref GameObject go, ref float[] param)
     {
         if (param == null)
-            param = new float[(int)Global.CARE_PARAM_NUM];
+            param = new float[Global.CARE_PARAM_NUM];
 
         if (care == Buff.BuffCareEnum.FIX_POS)
         {

@@ -324,15 +324,15 @@ public class Spawner : MonoBehaviour {
 	            	CapsuleCollider userColider = m_enemyPrefabs[m_curEnemyPrefabIndex].GetComponent<CapsuleCollider>();
 	            	float scaleValue = m_enemyPrefabs[m_curEnemyPrefabIndex].transform.localScale.x;
 					
-	            	Vector3 top = transform.position + userColider.center * scaleValue + Vector3.down * (userColider.height * scaleValue - userColider.radius * scaleValue * 2) * 0.5f ;
-	            	Vector3 bottom = top + Vector3.up* (userColider.height * scaleValue - userColider.radius * scaleValue * 2);
+	            	Vector3 lowPoint = transform.position + userColider.center * scaleValue + Vector3.down * (userColider.height * scaleValue - userColider.radius * scaleValue * 2) * 0.5f ;
+	            	Vector3 highPoint = lowPoint + Vector3.up* (userColider.height * scaleValue - userColider.radius * scaleValue * 2);
 					
 	            	int mask = 1 << LayerMask.NameToLayer(Global.Bg_Layer) | 1 << LayerMask.NameToLayer(Global.SPAWNER_TAG) | 1 << LayerMask.NameToLayer(Global.TRIGGER_TAG);
 					int waveLevel = DataCache.CurrentPlayerInfo.GetWaveLevel((int)UICharacterSelect.SelectCharacterType);
 
 					for(int i = 0;i < posAdjust.Length;++i){	            	
-					    if (!Physics.CheckCapsule(top + posAdjust[i] * userColider.radius * scaleValue,
-								       bottom + posAdjust[i] * userColider.radius * scaleValue, 
+					    if (!Physics.CheckCapsule(lowPoint + posAdjust[i] * userColider.radius * scaleValue,
+								       highPoint + posAdjust[i] * userColider.radius * scaleValue, 
 								       userColider.radius * scaleValue, ~mask))
 						{
 							GameObject current = null;
