@@ -64,22 +64,22 @@ public class Gun : Weapon
 	public override void Start() 
 	{
 		base.Start();		
-        GameObject TmpUseprefab = null;
+        GameObject bulletPrefab = null;
 		if(IsEnmeyWeapon())
 		{
 			m_BulletPool = new GameObject[15];
-            TmpUseprefab = GetEnemyScript().m_userPrefab;
+            bulletPrefab = GetEnemyScript().m_userPrefab;
 		}
 		else
 		{
 			m_BulletPool = new GameObject[70];
-            TmpUseprefab = m_userPrefab;
+            bulletPrefab = m_userPrefab;
 		}
-		if(TmpUseprefab)
+		if(bulletPrefab)
 		{
 			for (int i = 0; i < m_BulletPool.Length; i++)
 			{
-                m_BulletPool[i] = (GameObject)Instantiate(TmpUseprefab);
+                m_BulletPool[i] = (GameObject)Instantiate(bulletPrefab);
 				m_BulletPool[i].SetActiveRecursively(false);
 			}
 			m_BulletCacheIndex = 0;
@@ -149,7 +149,7 @@ public class Gun : Weapon
 			UpdateDestroyEnergyOrb();
 		}
 	}
-	public void InitEnergyOrb(int num)
+	public void InitEnergyOrb(int orbNum)
 	{
 		for (int i = 0; i < m_EnergyArray.Length; i++)
 		{
@@ -169,17 +169,17 @@ public class Gun : Weapon
 				
 			}
 		}
-		if(num < 0)
+		if(orbNum < 0)
 		{
-			num = 1;
+			orbNum = 1;
 		}
-		if(num > Global.ENERGY_ORB_MAX_NUM)
+		if(orbNum > Global.ENERGY_ORB_MAX_NUM)
 		{
-			num = Global.ENERGY_ORB_MAX_NUM;
+			orbNum = Global.ENERGY_ORB_MAX_NUM;
 		}
 		for (int i = 0; i < m_EnergyArray.Length; i++)
 		{
-			if(i < num)
+			if(i < orbNum)
 			{
 				m_EnergyRenderArray[i].enabled = true;
 				m_EnergyArray[i].SetActiveRecursively(true);

@@ -83,7 +83,7 @@ public class Weapon : Equipment
 	public void WeaponInitAttr()
 	{
 		//查找武器数据表
-		if((int)m_OwnerType < 4)
+		if((int)m_OwnerType < (int)Global.CharIndex.CharNum)
 		{
 			int level = DataCache.CurrentPlayerInfo.GetWeaponLevel(m_OwnerType, m_weaponType);
 			
@@ -287,8 +287,7 @@ public class Weapon : Equipment
 		}
 		if(IsEnmeyWeapon())
 		{
-            Enemy tmpWeaponOwnerEnemy = m_ownerEnemy;
-			if(tmpWeaponOwnerEnemy.m_isSelfExplode)
+			if(m_ownerEnemy.m_isSelfExplode)
 			{
                 m_owner.SendMessage("Die");
 			}
