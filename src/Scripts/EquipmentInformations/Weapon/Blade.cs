@@ -16,9 +16,9 @@ public class Blade : Sword {
 				FixEffectPos(m_owner.transform.position,m_owner.transform.rotation);
 				
 				m_effectObject.SetActiveRecursively(false);
-				Animation m_effectAnimation = m_effectObject.animation;
-				if( m_effectAnimation ) {
-					m_effectAnimation.wrapMode = WrapMode.Once;
+				Animation effectAnimation = m_effectObject.animation;
+				if( effectAnimation ) {
+					effectAnimation.wrapMode = WrapMode.Once;
 				}
 			}
 		}
@@ -72,17 +72,17 @@ public class Blade : Sword {
 			return;
 		}
 		
-		Vector3 v;
+		Vector3 point;
 		
 		if(go.collider)
 		{
-			v = go.collider.ClosestPointOnBounds(transform.position);
+			point = go.collider.ClosestPointOnBounds(transform.position);
 		}
 		else
 		{
-			v = go.transform.position;
+			point = go.transform.position;
 		}
-		Vector3 diff = v - m_owner.transform.position;
+		Vector3 diff = point - m_owner.transform.position;
 		float angle = Vector3.Angle(m_owner.transform.forward, diff);
 		if(angle >= -m_angle*0.5f && angle <= m_angle*0.5f){
 			AddObjAttacked(go);

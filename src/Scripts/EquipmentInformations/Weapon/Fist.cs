@@ -17,9 +17,9 @@ public class Fist : Sword {
 				FixEffectPos(m_owner.transform.position,m_owner.transform.rotation);
 				
 				m_effectObject.SetActiveRecursively(false);
-				Animation m_effectAnimation = m_effectObject.animation;
-				if( m_effectAnimation ) {
-					m_effectAnimation.wrapMode = WrapMode.Once;
+				Animation effectAnimation = m_effectObject.animation;
+				if( effectAnimation ) {
+					effectAnimation.wrapMode = WrapMode.Once;
 				}
 				
 			}

@@ -54,16 +54,16 @@ public class MeleeHoldWeapon : Blade{
 			return;
 		}
 
-		Vector3 v;
+		Vector3 point;
 		if(go.collider)
 		{
-			v = go.collider.ClosestPointOnBounds(transform.position);
+			point = go.collider.ClosestPointOnBounds(transform.position);
 		}
 		else
 		{
-			v = transform.position;
+			point = transform.position;
 		}
-		Vector3 diff = v - m_owner.transform.position;
+		Vector3 diff = point - m_owner.transform.position;
 			Transform weaponTrans = actor.GetWeaponTransfrom();
 			
 			Vector3 weaponCollider;

@@ -86,7 +86,7 @@ public class RayWeapon : Weapon
 	public override void UpdateAttack (){
 		if(m_target){
 			UpdateAttack(m_target, m_damage, this.gameObject, m_rayObject);
-			SetTarget((GameObject)null);	// change target.
+			SetTarget(null);	// change target.
 		}
 	}
 	

@@ -160,7 +160,7 @@ public class RayWeaponOld : Weapon {
 				}
 			}			
 			
-			SetTarget((GameObject)null);	// change target.
+			SetTarget(null);	// change target.
 		}
 	}
 

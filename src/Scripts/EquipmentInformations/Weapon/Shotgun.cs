@@ -45,22 +45,22 @@ public class Shotgun : Gun{
 	* 准备 UpdateAttack 中的 GameObject *
 	************************************/
 	public override void PrepareObjectsAttacked(GameObject target){
-		GameObject[] enemy__list=null;
+		GameObject[] opponents=null;
 
 		
 		if (m_owner.tag==Global.CHARACTER_TAG)
 		{
-			enemy__list=LevelInfo.Active.m_currentEnemyObjects.ToArray();
+			opponents=LevelInfo.Active.m_currentEnemyObjects.ToArray();
 		}
 		else if (m_owner.tag==Global.ENEMY_TAG)
 		{
-			enemy__list=LevelInfo.Active.m_currentCharObjects.ToArray();
+			opponents=LevelInfo.Active.m_currentCharObjects.ToArray();
 		}
 		
-		Actor ownerActor = m_owner.GetComponent<Actor>() as Actor;
+		Actor ownerActor = m_owner.GetComponent<Actor>();
 		if( ownerActor ) {
 			// 遍历所有应该是敌方单位的物体。
-			foreach(GameObject go in enemy__list){
+			foreach(GameObject go in opponents){
 				
 				/*********************
 				* 排除已经攻击的敌人 *
@@ -69,19 +69,19 @@ public class Shotgun : Gun{
 				
 				// 不在攻击范围 
 				if(Vector3.Distance(go.transform.position,m_owner.transform.position) > ownerActor.GetActorAttr(Attribute.AttributeEnum.ATTACK_RADIUS)) continue;
-				Vector3 v;
+				Vector3 point;
 								
 				if(go.collider)
 				{
-					v = go.collider.ClosestPointOnBounds(transform.position);
+					point = go.collider.ClosestPointOnBounds(transform.position);
 				}
 				else
 				{
-					v = go.transform.position;
+					point = go.transform.position;
 				}
 				
 				
-				Vector3 diff = v - m_owner.transform.position;
+				Vector3 diff = point - m_owner.transform.position;
 				float distance = Vector3.Distance(go.transform.position, m_owner.transform.position);
 				float angle = Vector3.Angle(m_owner.transform.forward, diff);
 				if(angle >= 90.0f){		// 不在攻击角度。
