@@ -172,9 +172,9 @@ public class RayWeaponOld : Weapon {
 			foreach (GameObject go in gos) {
 				if( go && targetObj ) {
 					Actor goActor = go.GetComponent(typeof(Actor)) as Actor;
-					Actor bActor = targetObj.GetComponent(typeof(Actor)) as Actor;
-					if( goActor && bActor) {
-						if (goActor.Hitpoint / goActor.GetActorAttr(Attribute.AttributeEnum.MaxHP) < bActor.Hitpoint / bActor.GetActorAttr(Attribute.AttributeEnum.MaxHP))
+					Actor lowestActor = targetObj.GetComponent(typeof(Actor)) as Actor;
+					if( goActor && lowestActor) {
+						if (goActor.Hitpoint / goActor.GetActorAttr(Attribute.AttributeEnum.MaxHP) < lowestActor.Hitpoint / lowestActor.GetActorAttr(Attribute.AttributeEnum.MaxHP))
 							targetObj = go;
 						}		
 					}
