@@ -234,14 +234,14 @@ public class AnimationManager
 
     public static void PlayAnimation(Transform transform, string clip, string clipTorso, bool isQueued, WrapMode wm, WrapMode wmTorso, float speed) 
     {
-        Actor a = transform.GetComponent<Actor>();
+        Actor actor = transform.GetComponent<Actor>();
 		
-		if(a == null)
+		if(actor == null)
 		{
 			return;
 		}
 		
-		if(a.m_characterType == Global.CharIndex.Giant_Spin)
+		if(actor.m_characterType == Global.CharIndex.Giant_Spin)
 		{
 			if(clip == Global.Animation_Walk)
 			{
@@ -263,9 +263,9 @@ public class AnimationManager
 		}
 		
 		Global.CharIndex type = Global.CharIndex.NONE;
-		if(a)
+		if(actor)
 		{
-		    type = a.m_characterType;
+		    type = actor.m_characterType;
 		}
 		
 		Animation bodyAnim;

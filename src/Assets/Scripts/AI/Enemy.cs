@@ -207,9 +207,9 @@ public class Enemy : BaseCharacterAi
 				target = characters[0];
 				foreach(GameObject c in characters)
 				{
-					Actor a = c.GetComponent(typeof(Actor)) as Actor;
+					Actor actor = c.GetComponent(typeof(Actor)) as Actor;
 					Actor oldTarget = target.GetComponent(typeof(Actor)) as Actor;
-					if(a.Hitpoint < oldTarget.Hitpoint)
+					if(actor.Hitpoint < oldTarget.Hitpoint)
 					{
 						target = c;
 					}
@@ -299,9 +299,9 @@ public class Enemy : BaseCharacterAi
 				target = characters[0];
 				foreach(GameObject c in characters)
 				{
-					Actor a = c.GetComponent(typeof(Actor)) as Actor;
+					Actor actor = c.GetComponent(typeof(Actor)) as Actor;
 					Actor oldTarget = target.GetComponent(typeof(Actor)) as Actor;
-					if(a.Hitpoint < oldTarget.Hitpoint)
+					if(actor.Hitpoint < oldTarget.Hitpoint)
 					{
 						target = c;
 					}
