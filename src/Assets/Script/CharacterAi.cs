@@ -377,18 +377,18 @@ public class CharacterAi : BaseCharacterAi
 			case AttackType.Continous_Buff:
 			case AttackType.Continous_Attack:
 
-				float attackSpeed_c = 1;
-				GameObject fixPosTarget1 = null;
-				float[] outBuffArray1 = new float[Global.CARE_PARAM_NUM];
-				if (m_Actor.BuffCare(Buff.BuffCareEnum.ATTACK_SPEED, ref fixPosTarget1, ref outBuffArray1))
+				float rayAttackSpeed = 1;
+				GameObject speedBuffTarget = null;
+				float[] speedBuffParams = new float[Global.CARE_PARAM_NUM];
+				if (m_Actor.BuffCare(Buff.BuffCareEnum.ATTACK_SPEED, ref speedBuffTarget, ref speedBuffParams))
 				{
-					attackSpeed_c = outBuffArray1[0];
+					rayAttackSpeed = speedBuffParams[0];
 				}
 
 				if (m_Actor.ActorState == Actor.State.Idle || m_needToReturnFromSkill == true) {
 					m_needToReturnFromSkill = false;
-					AnimationManager.PlayAnimation(transform, Global.Animation_Attack_Prepare, attackSpeed_c);
-					AnimationManager.PlayAnimation(transform, Global.Animation_Attack, true, WrapMode.Loop, attackSpeed_c);
+					AnimationManager.PlayAnimation(transform, Global.Animation_Attack_Prepare, rayAttackSpeed);
+					AnimationManager.PlayAnimation(transform, Global.Animation_Attack, true, WrapMode.Loop, rayAttackSpeed);
 					weapon.SetTarget(target);
 					m_Actor.PlaySound(weapon.m_attackAudio, 0.7f);
 				}

@@ -1858,17 +1858,17 @@ public class Actor : Attribute
 						if(capsuleCollider)
 						{
 							Vector3 detectLPos = this.gameObject.transform.position + leftAvoidWay.normalized * capsuleCollider.radius * 3;
-							Vector3 detectLPos1 =  detectLPos + new Vector3(0, capsuleCollider.height, 0);
+							Vector3 detectLTop =  detectLPos + new Vector3(0, capsuleCollider.height, 0);
 							
 							Vector3 detectRPos = this.gameObject.transform.position + rightAvoidWay.normalized * capsuleCollider.radius * 3;
-							Vector3 detectRPos1 =  detectRPos + new Vector3(0, capsuleCollider.height, 0);
+							Vector3 detectRTop =  detectRPos + new Vector3(0, capsuleCollider.height, 0);
 							
 							int enemyLayerMask = 1 << LayerMask.NameToLayer(Global.Enemy_Layer);
 							int wallLayerMask = 1 << LayerMask.NameToLayer(Global.Wall_Layer);
 							int charLayerMask = 1 << LayerMask.NameToLayer(Global.Char_Layer);
-							bool leftIsEche = Physics.CheckCapsule( detectLPos, detectLPos1 , capsuleCollider.radius, enemyLayerMask | wallLayerMask|charLayerMask);
+							bool leftIsEche = Physics.CheckCapsule( detectLPos, detectLTop , capsuleCollider.radius, enemyLayerMask | wallLayerMask|charLayerMask);
 							m_debugPos = detectLPos;	
-							bool rightIsEche =  Physics.CheckCapsule( detectRPos, detectRPos1 , capsuleCollider.radius, enemyLayerMask | wallLayerMask|charLayerMask);
+							bool rightIsEche =  Physics.CheckCapsule( detectRPos, detectRTop , capsuleCollider.radius, enemyLayerMask | wallLayerMask|charLayerMask);
 							m_debugPos1 = detectRPos;
 							
 							if(leftIsEche == false)

@@ -139,15 +139,15 @@ public class LaserBlackHole : Enemy
 			float length = Mathf.Sqrt( turn.y * turn.y + turn.w * turn.w );
 			turn.y /= length;
 			turn.w /= length;
-			Vector3 pos2 = turn * targetForward;
-			pos2 = turn *  new Vector3( moveRange , 0.0f , moveRange) + m_selectTarget.transform.position;
+			Vector3 candidate = turn * targetForward;
+			candidate = turn *  new Vector3( moveRange , 0.0f , moveRange) + m_selectTarget.transform.position;
 			if( AstarPath.active )
 			{
-				AstarClasses.Int3 position = AstarPath.ToLocal(pos2);
+				AstarClasses.Int3 position = AstarPath.ToLocal(candidate);
 				AstarClasses.Node node = AstarPath.GetNode(position);
 				if( node.walkable )
 				{
-					pos = pos2;
+					pos = candidate;
 					return true;
 				}
 			}

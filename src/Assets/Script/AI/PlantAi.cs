@@ -84,10 +84,10 @@ public class Plant : MultiShotEnemy {
 				}
 				if (m_lightning == null && m_mesh)
 				{
-					Transform tempTransform2 = m_mesh.transform.FindChild(GameObject_Effect);
-					if (tempTransform2)
+					Transform effectTransform = m_mesh.transform.FindChild(GameObject_Effect);
+					if (effectTransform)
 					{
-						m_lightning = tempTransform2.gameObject;
+						m_lightning = effectTransform.gameObject;
 					}					
 				}				
 				if (m_mesh)

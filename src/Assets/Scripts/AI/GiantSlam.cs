@@ -225,10 +225,10 @@ public class GiantSlam : Giant
 	{
 		if(Attacker)
 		{
-			Vector3 vec1 = transform.position - Attacker.transform.position;
-			Vector3 vec2 = (transform.forward);
+			Vector3 fromAttacker = transform.position - Attacker.transform.position;
+			Vector3 forward = (transform.forward);
 			
-			float angle = Vector3.Angle(vec1, vec2);
+			float angle = Vector3.Angle(fromAttacker, forward);
 			
 			if(angle >= 90)
 			{

@@ -133,10 +133,10 @@ public class GiantSpin : Giant
 		{
 			if(Attacker)
 			{
-				Vector3 vec1 = transform.position - Attacker.transform.position;
-				Vector3 vec2 = (transform.forward);
+				Vector3 fromAttacker = transform.position - Attacker.transform.position;
+				Vector3 forward = (transform.forward);
 				
-				float angle = Vector3.Angle(vec1, vec2);
+				float angle = Vector3.Angle(fromAttacker, forward);
 				
 				if(angle >= 90)
 				{
@@ -161,10 +161,10 @@ public class GiantSpin : Giant
 				case State.Move:
 					if(Attacker)
 					{
-						Vector3 vec1 = transform.position - Attacker.transform.position;
-						Vector3 vec2 = (transform.forward);
+						Vector3 fromAttacker = transform.position - Attacker.transform.position;
+						Vector3 forward = (transform.forward);
 						
-						float angle = Vector3.Angle(vec1, vec2);
+						float angle = Vector3.Angle(fromAttacker, forward);
 						
 						if(angle >= 90)
 						{
@@ -520,8 +520,8 @@ public class GiantSpin : Giant
 							
 						if(m_userPrefab)
 						{
-							Actor mEnemy = GetComponent<Actor>();
-							Transform weapon_bone = mEnemy.GetWeaponTransfrom();
+							Actor actor = GetComponent<Actor>();
+							Transform weapon_bone = actor.GetWeaponTransfrom();
 							
 							m_effect = (GameObject)GameObject.Instantiate(m_userPrefab, weapon_bone.position, Quaternion.identity);
 							m_effect.transform.parent = transform;						
@@ -558,8 +558,8 @@ public class GiantSpin : Giant
 		if(go == null)
 			return false;
 		
-		Actor mEnemy = GetComponent<Actor>();
-		Transform weapon_bone = mEnemy.GetWeaponTransfrom();
+		Actor actor = GetComponent<Actor>();
+		Transform weapon_bone = actor.GetWeaponTransfrom();
 		
 		Vector3 point;
 		if(go.collider)
