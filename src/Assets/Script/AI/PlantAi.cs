@@ -84,10 +84,10 @@ public class Plant : MultiShotEnemy {
 				}
 				if (m_lightning == null && m_mesh)
 				{
-					Transform tempTransform2 = m_mesh.transform.FindChild(GameObject_Effect);
-					if (tempTransform2)
+					Transform effectTransform = m_mesh.transform.FindChild(GameObject_Effect);
+					if (effectTransform)
 					{
-						m_lightning = tempTransform2.gameObject;
+						m_lightning = effectTransform.gameObject;
 					}					
 				}				
 				if (m_mesh)
@@ -294,8 +294,8 @@ public class Plant : MultiShotEnemy {
 		
         m_Actor.SetActorStop(true);
 		
-		float radian = m_Actor.MoveToward(target);
-        if (radian > 0.95f && m_Actor.IsAttackCoolDown())
+		float facing = m_Actor.MoveToward(target);
+        if (facing > 0.95f && m_Actor.IsAttackCoolDown())
         {
             string attackAnimation = Global.Animation_Attack;
             string attackEndAnimation = Global.Animation_Attack_End;
