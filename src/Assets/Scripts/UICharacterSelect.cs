@@ -287,7 +287,7 @@ public class UICharacterSelect : MonoBehaviour {
 			UpdateCharacter();
 			if(m_showPlayHaven == false)
 			{
-				if(PlayHavenManager.Active&&DataCache.CurrentPlayerInfo.m_shopGuideStatus[0] == true)
+				if(PlayHavenManager.Active&&DataCache.CurrentPlayerInfo.m_shopGuideStatus[(int)ShopGuideManager.ShopGuideIndex.ShopGuide_General] == true)
 				{
 					PlayHavenManager.Active.RequestContent("main_menu");
 				}
@@ -929,7 +929,7 @@ public class UICharacterSelect : MonoBehaviour {
 		if(m_AboutIsShow && GameInput.OnPressed(0))
 		{
 			m_AboutStop = true;
-			m_PressMousPoint = (Vector3)GameInput.GetMousePoint(0);
+			m_PressMousPoint = GameInput.GetMousePoint(0);
 		}
 	}
 

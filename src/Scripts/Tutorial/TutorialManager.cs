@@ -197,7 +197,7 @@ public class TutorialManager : MonoBehaviour
                 break;
             case TutorialIndex.Tutorial_Skill:
                 DisablePointer(ref m_handSkillObject);
-                if (!DataCache.CurrentPlayerInfo.m_tutorialStatus[6])
+                if (!DataCache.CurrentPlayerInfo.m_tutorialStatus[(int)TutorialIndex.Tutorial_SelectEnemy])
                 {
                     m_SelectEnemyTimer = m_SelectEnemyTime;
                     m_CanSelectEnemy = false;
@@ -206,7 +206,7 @@ public class TutorialManager : MonoBehaviour
             case TutorialIndex.Tutorial_Combo:
                 DisabledialogDismiss();
                 DisablePointer(ref m_handComboObject);
-                if (!DataCache.CurrentPlayerInfo.m_tutorialStatus[5])
+                if (!DataCache.CurrentPlayerInfo.m_tutorialStatus[(int)TutorialIndex.Tutorial_Switch])
                     m_switchTimer = m_switchTime;
                 break;
             case TutorialIndex.Tutorial_Attack:

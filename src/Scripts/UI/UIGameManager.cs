@@ -1418,7 +1418,7 @@ public class UIGameManager : MonoBehaviour
         {
             if ((m_reviveObject == null || m_reviveObject.active == false) )
             {
-                if (null != Active && m_InitSkill && null != LevelInfo.Active && m_startWaveState == (int)(5)) 
+                if (null != Active && m_InitSkill && null != LevelInfo.Active && m_startWaveState == 5) 
                 {
                     LevelInfo.GAME_PAUSE = true;
                     HidePauseButton(true);
@@ -2293,7 +2293,7 @@ public class UIGameManager : MonoBehaviour
             c1.a = 1;
             c2.a = 0;
             
-            EZAnimation comps = FadeSprite.Do(sprite, EZAnimation.ANIM_MODE.FromTo,
+            FadeSprite.Do(sprite, EZAnimation.ANIM_MODE.FromTo,
                   c1,
                   c2, EZAnimation.GetInterpolator(EZAnimation.EASING_TYPE.Linear), 0.5f, 0.0f, null,
                   sprite.AlphaFinish);
@@ -2311,7 +2311,7 @@ public class UIGameManager : MonoBehaviour
             c1.a = 0;
             c2.a = 1;
 
-            EZAnimation comps = FadeSprite.Do(sprite, EZAnimation.ANIM_MODE.FromTo,
+            FadeSprite.Do(sprite, EZAnimation.ANIM_MODE.FromTo,
                   c1,
                   c2, EZAnimation.GetInterpolator(EZAnimation.EASING_TYPE.Linear), 0.5f, 0.0f, null,
                   sprite.AlphaFinish);
@@ -3412,7 +3412,7 @@ public class UIGameManager : MonoBehaviour
                 {
                     perfab = obj;
                     DataCache.CurrentPlayerInfo.AddEquippedSkill(UICharacterSelect.SelectCharacterType, skillList[i]);
-                    DataCache.CurrentPlayerInfo.AddNewSkill(UICharacterSelect.SelectCharacterType, (short)(int)sk.m_skillType);
+                    DataCache.CurrentPlayerInfo.AddNewSkill(UICharacterSelect.SelectCharacterType, (short)sk.m_skillType);
                     return true;
                 }
             }
@@ -3442,7 +3442,7 @@ public class UIGameManager : MonoBehaviour
                     {
                         perfab = obj;
                         DataCache.CurrentPlayerInfo.AddFacilitiesPosType((int)fb.m_type, (int)UICharacterSelect.SelectCharacterType);
-                        DataCache.CurrentPlayerInfo.AddNewFacilities(UICharacterSelect.SelectCharacterType, (short)(int)fb.m_type);
+                        DataCache.CurrentPlayerInfo.AddNewFacilities(UICharacterSelect.SelectCharacterType, (short)fb.m_type);
                         return true;
                     }
                 }

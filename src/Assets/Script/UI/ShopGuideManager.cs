@@ -73,70 +73,63 @@ public class ShopGuideManager
             PlayHavenNotifierView.Active.Hide();
         }
 
-        GameObject d = m_dialogAndroid;
-        GameObject ds = m_dialogSmallAndroid;
-        GameObject pt = m_pointerTabsAndroid;
-        GameObject pc = m_pointerCharacterAndroid;
-        GameObject pnw = m_pointerNewWeaponAndroid;
-        GameObject pwu = m_pointerWeaponUpgradeAndroid;
-
         switch (sgi)
         {
             case ShopGuideIndex.ShopGuide_General:
                 {
-                    EnableDialog(DataTables.GetTextDataByID(179,LanguageType), d, ref dialogObject);
+                    EnableDialog(DataTables.GetTextDataByID(179,LanguageType), m_dialogAndroid, ref dialogObject);
                 }
                 break;
 
             case ShopGuideIndex.ShopGuide_Tabs:
                 {
-                    EnableDialog(DataTables.GetTextDataByID(180, LanguageType), ds, ref dialogSmallObject);
-                    EnablePointer(pt, ref pointerTabsObject);
+                    EnableDialog(DataTables.GetTextDataByID(180, LanguageType), m_dialogSmallAndroid, ref dialogSmallObject);
+                    EnablePointer(m_pointerTabsAndroid, ref pointerTabsObject);
                 }
                 break;
 
             case ShopGuideIndex.ShopGuide_CharacterUpgrade:
                 {
-                    EnableDialog(DataTables.GetTextDataByID(181, LanguageType), ds, ref dialogSmallObject);
-                    EnablePointer(pc, ref pointerCharacterObject);
+                    EnableDialog(DataTables.GetTextDataByID(181, LanguageType), m_dialogSmallAndroid, ref dialogSmallObject);
+                    EnablePointer(m_pointerCharacterAndroid, ref pointerCharacterObject);
                 }
                 break;
 
             case ShopGuideIndex.ShopGuide_WeaponSystem:
                 {
-                    EnableDialog(DataTables.GetTextDataByID(182, LanguageType), ds, ref dialogSmallObject);
-                    EnablePointer(pnw, ref pointerNewWeaponObject);
+                    EnableDialog(DataTables.GetTextDataByID(182, LanguageType), m_dialogSmallAndroid, ref dialogSmallObject);
+                    EnablePointer(m_pointerNewWeaponAndroid, ref pointerNewWeaponObject);
                 }
                 break;
 
             case ShopGuideIndex.ShopGuide_WeaponUpgrade:
                 {
-                    EnableDialog(DataTables.GetTextDataByID(183, LanguageType), ds, ref dialogSmallObject);
-                    EnablePointer(pwu, ref pointerWeaponUpgradeObject);
+                    EnableDialog(DataTables.GetTextDataByID(183, LanguageType), m_dialogSmallAndroid, ref dialogSmallObject);
+                    EnablePointer(m_pointerWeaponUpgradeAndroid, ref pointerWeaponUpgradeObject);
                 }
                 break;
 
             case ShopGuideIndex.ShopGuide_Bank:
                 {
-                    EnableDialog(DataTables.GetTextDataByID(189, LanguageType), ds, ref dialogSmallObject);
+                    EnableDialog(DataTables.GetTextDataByID(189, LanguageType), m_dialogSmallAndroid, ref dialogSmallObject);
                 }
                 break;
 
             case ShopGuideIndex.ShopGuide_Outfit:
                 {
-                    EnableDialog(DataTables.GetTextDataByID(190, LanguageType), ds, ref dialogSmallObject);
+                    EnableDialog(DataTables.GetTextDataByID(190, LanguageType), m_dialogSmallAndroid, ref dialogSmallObject);
                 }
                 break;
 
             case ShopGuideIndex.ShopGuide_Skill:
                 {
-                    EnableDialog(DataTables.GetTextDataByID(191, LanguageType), ds, ref dialogSmallObject);
+                    EnableDialog(DataTables.GetTextDataByID(191, LanguageType), m_dialogSmallAndroid, ref dialogSmallObject);
                 }
                 break;
 
             case ShopGuideIndex.ShopGuide_Facilities:
                 {
-                    EnableDialog(DataTables.GetTextDataByID(192, LanguageType), ds, ref dialogSmallObject);
+                    EnableDialog(DataTables.GetTextDataByID(192, LanguageType), m_dialogSmallAndroid, ref dialogSmallObject);
                 }
                 break;
         }

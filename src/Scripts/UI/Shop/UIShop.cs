@@ -562,7 +562,7 @@ public partial class UIShop : MonoBehaviour
         Skill skill = null;
         if (skillName != null && skillName != string.Empty)
         {
-            GameObject skillObject = Actor.GetSkillPerfabObject(skillName) as GameObject;
+            GameObject skillObject = Actor.GetSkillPerfabObject(skillName);
 
             if (skillObject)
             {
@@ -582,12 +582,12 @@ public partial class UIShop : MonoBehaviour
         if (skill)
         {
 
-            PackedSprite i = m_skillCollect.transform.FindChild(skill.UI_NAME).FindChild("SkillIcon").GetComponent<PackedSprite>();
-            EZScreenPlacement ii = m_skillCollect.transform.FindChild(skill.UI_NAME).FindChild("SkillIcon").GetComponent<EZScreenPlacement>();
-            if (iconSp.GetUVs() != i.GetUVs())
+            PackedSprite skillIcon = m_skillCollect.transform.FindChild(skill.UI_NAME).FindChild("SkillIcon").GetComponent<PackedSprite>();
+            EZScreenPlacement skillIconPlace = m_skillCollect.transform.FindChild(skill.UI_NAME).FindChild("SkillIcon").GetComponent<EZScreenPlacement>();
+            if (iconSp.GetUVs() != skillIcon.GetUVs())
             {
-                iconSp.SetUVs(i.GetUVs());
-                iconEZ.PositionOnScreen((int)ii.screenPos.x, (int)ii.screenPos.y,
+                iconSp.SetUVs(skillIcon.GetUVs());
+                iconEZ.PositionOnScreen((int)skillIconPlace.screenPos.x, (int)skillIconPlace.screenPos.y,
                     (int)iconEZ.screenPos.z);
             }
             cancel.SetHideForScroll(false);
@@ -687,7 +687,7 @@ public partial class UIShop : MonoBehaviour
     /// </summary>
     private void UpdateSelectSkillButtonUp(string skillName, GameObject go)
     {
-        GameObject skillObject = Actor.GetSkillPerfabObject(skillName) as GameObject;
+        GameObject skillObject = Actor.GetSkillPerfabObject(skillName);
 
         if (skillObject)
         {
@@ -710,12 +710,12 @@ public partial class UIShop : MonoBehaviour
                 PackedSprite iconSp = go.transform.FindChild("ICON").GetComponent<PackedSprite>();
                 EZScreenPlacement iconEZ = go.transform.FindChild("ICON").GetComponent<EZScreenPlacement>();
                 SpriteText text = go.transform.FindChild("Text").GetComponent<SpriteText>();
-                PackedSprite i = m_skillCollect.transform.FindChild(skill.UI_NAME).FindChild("SkillIcon").GetComponent<PackedSprite>();
-                EZScreenPlacement ii = m_skillCollect.transform.FindChild(skill.UI_NAME).FindChild("SkillIcon").GetComponent<EZScreenPlacement>();
+                PackedSprite skillIcon = m_skillCollect.transform.FindChild(skill.UI_NAME).FindChild("SkillIcon").GetComponent<PackedSprite>();
+                EZScreenPlacement skillIconPlace = m_skillCollect.transform.FindChild(skill.UI_NAME).FindChild("SkillIcon").GetComponent<EZScreenPlacement>();
 
                 //locked icon
-                PackedSprite il = m_skillCollect.transform.FindChild("Skill_Locked").GetComponent<PackedSprite>();
-                EZScreenPlacement iil = m_skillCollect.transform.FindChild("Skill_Locked").GetComponent<EZScreenPlacement>();
+                PackedSprite lockedIcon = m_skillCollect.transform.FindChild("Skill_Locked").GetComponent<PackedSprite>();
+                EZScreenPlacement lockedIconPlace = m_skillCollect.transform.FindChild("Skill_Locked").GetComponent<EZScreenPlacement>();
 
                 bg.ButtonStrParam = skillName;
 
@@ -724,10 +724,10 @@ public partial class UIShop : MonoBehaviour
                     bg.controlIsEnabled = false;
                     active.SetHideForScroll(false);
 
-                    if (iconSp.GetUVs() != i.GetUVs())
+                    if (iconSp.GetUVs() != skillIcon.GetUVs())
                     {
-                        iconSp.SetUVs(i.GetUVs());
-                        iconEZ.PositionOnScreen((int)ii.screenPos.x, (int)ii.screenPos.y,
+                        iconSp.SetUVs(skillIcon.GetUVs());
+                        iconEZ.PositionOnScreen((int)skillIconPlace.screenPos.x, (int)skillIconPlace.screenPos.y,
                             (int)iconEZ.screenPos.z);
                     }
                     text.SetHideForScroll(true);
@@ -738,10 +738,10 @@ public partial class UIShop : MonoBehaviour
                     bg.controlIsEnabled = false;
                     active.SetHideForScroll(true);
 
-                    if (iconSp.GetUVs() != il.GetUVs())
+                    if (iconSp.GetUVs() != lockedIcon.GetUVs())
                     {
-                        iconSp.SetUVs(il.GetUVs());
-                        iconEZ.PositionOnScreen((int)iil.screenPos.x, (int)iil.screenPos.y,
+                        iconSp.SetUVs(lockedIcon.GetUVs());
+                        iconEZ.PositionOnScreen((int)lockedIconPlace.screenPos.x, (int)lockedIconPlace.screenPos.y,
                             (int)iconEZ.screenPos.z);
                     }
                     text.SetHideForScroll(false);
@@ -752,10 +752,10 @@ public partial class UIShop : MonoBehaviour
                     bg.controlIsEnabled = true;
                     active.SetHideForScroll(true);
 
-                    if (iconSp.GetUVs() != i.GetUVs())
+                    if (iconSp.GetUVs() != skillIcon.GetUVs())
                     {
-                        iconSp.SetUVs(i.GetUVs());
-                        iconEZ.PositionOnScreen((int)ii.screenPos.x, (int)ii.screenPos.y,
+                        iconSp.SetUVs(skillIcon.GetUVs());
+                        iconEZ.PositionOnScreen((int)skillIconPlace.screenPos.x, (int)skillIconPlace.screenPos.y,
                             (int)iconEZ.screenPos.z);
                     }
                     text.SetHideForScroll(true);
@@ -775,8 +775,8 @@ public partial class UIShop : MonoBehaviour
 
         SpriteText title = m_selectFacilities.transform.FindChild("Title").GetComponent<SpriteText>();
         SpriteText waveText = m_selectFacilities.transform.FindChild("WaveText").GetComponent<SpriteText>();
-        PackedSprite bg3 = m_selectFacilities.transform.FindChild("RIGHT_BG").GetComponent<PackedSprite>();
-        EZScreenPlacement ep3 = m_selectFacilities.transform.FindChild("RIGHT_BG").GetComponent<EZScreenPlacement>();
+        PackedSprite rightBg = m_selectFacilities.transform.FindChild("RIGHT_BG").GetComponent<PackedSprite>();
+        EZScreenPlacement rightBgPlace = m_selectFacilities.transform.FindChild("RIGHT_BG").GetComponent<EZScreenPlacement>();
 
         title.Text = DataTables.GetTextDataByID(68, LanguageType);
         waveText.Text = DataTables.GetTextDataByID(42, LanguageType) + " " + DataCache.CurrentPlayerInfo.GetWaveLevel((int)UICharacterSelect.SelectCharacterType);
@@ -797,7 +797,7 @@ public partial class UIShop : MonoBehaviour
                     continue;
                 }
 
-                GameObject go = FacilitiesManager.Active.GetFacilitiesPerfab(i) as GameObject;
+                GameObject go = FacilitiesManager.Active.GetFacilitiesPerfab(i);
 
                 if (go)
                 {
@@ -827,7 +827,7 @@ public partial class UIShop : MonoBehaviour
                     FacilitiesBase fb = null;
 
                     int index = DataCache.CurrentPlayerInfo.GetFacilitiesPosType(i, (int)UICharacterSelect.SelectCharacterType);
-                    GameObject go = FacilitiesManager.Active.GetFacilitiesPerfab(index) as GameObject;
+                    GameObject go = FacilitiesManager.Active.GetFacilitiesPerfab(index);
 
                     if (go)
                     {
@@ -836,13 +836,13 @@ public partial class UIShop : MonoBehaviour
 
                     UpdateSelectFacilitiesPosButton(fb, posButton, i);
 
-                    EZScreenPlacement ep = tr.GetComponent<EZScreenPlacement>();
-                    EZScreenPlacement ep2 = posButton.GetComponent<EZScreenPlacement>();
+                    EZScreenPlacement slotPlace = tr.GetComponent<EZScreenPlacement>();
+                    EZScreenPlacement posButtonPlace = posButton.GetComponent<EZScreenPlacement>();
 
                     posButton.transform.parent = tr.transform;
-                    ep2.relativeObject = bg3.transform;
+                    posButtonPlace.relativeObject = rightBg.transform;
 
-                    ep2.PositionOnScreen(ep.screenPos);
+                    posButtonPlace.PositionOnScreen(slotPlace.screenPos);
 
                     m_selectPosList.Add(posButton);
                 }
