@@ -212,8 +212,8 @@ public class UICharacterSelect : MonoBehaviour {
 			int ss = (int)(time%60);
 			timeText.Text = DataTables.GetTextDataByID(99,LanguageType)+hour + ":"+min+":"+ss;
 			
-			hpText.Text = DataTables.GetTextDataByID(8,LanguageType)+ actor.GetActorAttr(Attribute.AttributeEnum.MaxHP).ToString();
-			atkText.Text = DataTables.GetTextDataByID(41,LanguageType)+actor.GetActorAttr(Attribute.AttributeEnum.ATTACK_POW).ToString();
+			hpText.Text = DataTables.GetTextDataByID((int)TextDataEnum.HP,LanguageType)+ actor.GetActorAttr(Attribute.AttributeEnum.MaxHP).ToString();
+			atkText.Text = DataTables.GetTextDataByID((int)TextDataEnum.ATTACK,LanguageType)+actor.GetActorAttr(Attribute.AttributeEnum.ATTACK_POW).ToString();
 			WaveText.Text = DataTables.GetTextDataByID(42,LanguageType)+DataCache.CurrentPlayerInfo.GetWaveLevel((int)type).ToString();
 		}
 	}
@@ -1034,11 +1034,11 @@ public class UICharacterSelect : MonoBehaviour {
 			
 			SpriteText noText = m_quieGameSubmenuObj.transform.FindChild("No/Text").GetComponent<SpriteText>();
 			
-			text.Text = DataTables.GetTextDataByID(286,LanguageType);
+			text.Text = DataTables.GetTextDataByID((int)TextDataEnum.QUIT_MSG,LanguageType);
 			
-			yesText.Text = DataTables.GetTextDataByID(287,LanguageType);
+			yesText.Text = DataTables.GetTextDataByID((int)TextDataEnum.YES,LanguageType);
 			
-			noText.Text = DataTables.GetTextDataByID(288,LanguageType);
+			noText.Text = DataTables.GetTextDataByID((int)TextDataEnum.NO,LanguageType);
 		}
 	}
 }

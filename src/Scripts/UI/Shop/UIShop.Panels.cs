@@ -212,13 +212,13 @@ public partial class UIShop : MonoBehaviour
 		m_CharacterLevelUpMoneyIcon = m_CharacterLevelUpCollect.transform.FindChild("Button/MoneyIcon").GetComponent<PackedSprite>();
 		m_CharacterLevelText = m_CharacterLevelUpCollect.transform.FindChild("LevelText").GetComponent<SpriteText>();
 		m_CharacterHpText = m_CharacterLevelUpCollect.transform.FindChild("HpText").GetComponent<SpriteText>();
-		m_CharacterLevelUpUpgradText.Text = DataTables.GetTextDataByID(6, LanguageType);
+		m_CharacterLevelUpUpgradText.Text = DataTables.GetTextDataByID((int)TextDataEnum.UPGRADE, LanguageType);
 		
 		m_characterPanel = m_CharacterLevelUpCollect.GetComponent<UIPanel>();
 
 		int charLv = DataCache.CurrentPlayerInfo.m_charLevel[(int)SelectCharacterType];
 
-		m_CharacterLevelText.Text = DataTables.GetTextDataByID(46, LanguageType) + charLv.ToString();
+		m_CharacterLevelText.Text = DataTables.GetTextDataByID((int)TextDataEnum.LEVEL, LanguageType) + charLv.ToString();
 		CharacterData charData = DataTables.GetCharacterData(SelectCharacterType, charLv + 1);
 		if (charData != null) {
 			m_CharacterLevelUpButton.controlIsEnabled = true;
@@ -243,7 +243,7 @@ public partial class UIShop : MonoBehaviour
 
 		//chracter sub panel
 		m_SimpleLevelUpSubmenuBankText = m_SimpleLevelUpSubmenu.transform.FindChild("BankButton/BankText").GetComponent<SpriteText>();
-		m_SimpleLevelUpSubmenuBankText.Text = DataTables.GetTextDataByID(58, LanguageType) + "\n" + DataTables.GetTextDataByID(59, LanguageType);
+		m_SimpleLevelUpSubmenuBankText.Text = DataTables.GetTextDataByID((int)TextDataEnum.BACK, LanguageType) + "\n" + DataTables.GetTextDataByID((int)TextDataEnum.REFUND, LanguageType);
 		
 		//Light
 		InitSubMenuBgLight(m_SimpleLevelUpSubmenu, ref m_SimpleLevelUpSubmenuBgLight, ref m_SimpleLevelUpSubmenuLightStarV, ref m_SimpleLevelUpSubmenuLightEndV, 10, 12);
@@ -253,7 +253,7 @@ public partial class UIShop : MonoBehaviour
 		m_SimpleLevelUpSubmenuMoneyText = m_SimpleLevelUpSubmenu.transform.FindChild("UpgradButton/MoneyNumText").GetComponent<SpriteText>();
 		m_SimpleLevelUpSubmenuUpgradeButton = m_SimpleLevelUpSubmenu.transform.FindChild("UpgradButton").GetComponent<UIButton>();
 		m_SimpleLevelUpSubmenuUpgradeText = m_SimpleLevelUpSubmenu.transform.FindChild("UpgradButton/UpgradeText").GetComponent<SpriteText>();
-		m_SimpleLevelUpSubmenuUpgradeText.Text = DataTables.GetTextDataByID(6, LanguageType);
+		m_SimpleLevelUpSubmenuUpgradeText.Text = DataTables.GetTextDataByID((int)TextDataEnum.UPGRADE, LanguageType);
 		m_SimpleLevelUpSubmenuUpgradeIcon = m_SimpleLevelUpSubmenu.transform.FindChild("UpgradButton/MoneyIcon").GetComponent<PackedSprite>();
 		
 		m_SimpleLevelUpSubmenu.SetActiveRecursively(false);
@@ -373,7 +373,7 @@ public partial class UIShop : MonoBehaviour
 
 					m_selectCharacter = chaObj;
 					
-					m_CharacterHpText.Text = DataTables.GetTextDataByID(8, LanguageType) + actor.GetActorAttr(Attribute.AttributeEnum.MaxHP).ToString();
+					m_CharacterHpText.Text = DataTables.GetTextDataByID((int)TextDataEnum.HP, LanguageType) + actor.GetActorAttr(Attribute.AttributeEnum.MaxHP).ToString();
 					
 					Vector3 pos = Camera.mainCamera.ScreenToWorldPoint(new Vector3(150f, 50f, 3.6f));
 

@@ -193,7 +193,7 @@ public partial class UIShop : MonoBehaviour {
 			maxAtk += baseAtk;
 			
 			
-			InitSimpleLevelUpSubmenu(nextLevel, DataTables.GetTextDataByID(41, LanguageType),
+			InitSimpleLevelUpSubmenu(nextLevel, DataTables.GetTextDataByID((int)TextDataEnum.ATTACK, LanguageType),
 					minAtk, maxAtk, nextData.m_cost);
 			if (weaponType == Global.WeaponType.Weapon_1) {
 				m_SimpleLevelUpSubmenuLvText.Text = DataTables.GetTextDataByID(251, LanguageType);
@@ -318,7 +318,7 @@ public partial class UIShop : MonoBehaviour {
 		weaponName.Text = DataTables.GetTextDataByID(equip.m_nameTextId, LanguageType);
 		
 		equipAndBuyTest.Text = DataTables.GetTextDataByID(47, LanguageType);
-		infoText.Text = DataTables.GetTextDataByID(58, LanguageType) + '\n' +DataTables.GetTextDataByID(59, LanguageType);
+		infoText.Text = DataTables.GetTextDataByID((int)TextDataEnum.BACK, LanguageType) + '\n' +DataTables.GetTextDataByID((int)TextDataEnum.REFUND, LanguageType);
 		bool buyResult = false;
 		if (equip.m_hardCurrency > 0) {
 			buyNumText.Text = equip.m_hardCurrency.ToString();
@@ -392,7 +392,7 @@ public partial class UIShop : MonoBehaviour {
 			m_weaponPrevieType = Global.WeaponType.Weapon_2;
 		}
 		
-		this.processRecodeShow(recoder, DataTables.GetTextDataByID(41, LanguageType),
+		this.processRecodeShow(recoder, DataTables.GetTextDataByID((int)TextDataEnum.ATTACK, LanguageType),
 				minAtk, maxAtk, false);
 
 		m_weaponPrevieSubMenuBgLight.Hide( true );
@@ -535,7 +535,7 @@ public partial class UIShop : MonoBehaviour {
 				m_outfitesSubmenu.SetActiveRecursively(true);
 				UIButton statusButton = m_outfitesSubmenu.transform.FindChild("BankButton").GetComponent<UIButton>();
 				SpriteText statusText = statusButton.transform.FindChild("BankText").GetComponent<SpriteText>();
-				statusText.Text = DataTables.GetTextDataByID(58, LanguageType) + '\n' +  DataTables.GetTextDataByID(59, LanguageType);
+				statusText.Text = DataTables.GetTextDataByID((int)TextDataEnum.BACK, LanguageType) + '\n' +  DataTables.GetTextDataByID((int)TextDataEnum.REFUND, LanguageType);
 				
 				UIButton buyButton = m_outfitesSubmenu.transform.FindChild("BuyButton").GetComponent<UIButton>();
 				 SpriteText buyButtonText = buyButton.transform.FindChild("BuyText").GetComponent<SpriteText>();
@@ -590,7 +590,7 @@ public partial class UIShop : MonoBehaviour {
 				int outfitsHp = (int)equip.m_hp;
 				int baseMaxHp = (int)m_selectCharacter.GetComponent<Actor>().GetActorAttr(Attribute.AttributeEnum.MaxHP);
 				int maxHp = baseMaxHp + (outfitsHp - baseHp);
-				this.processRecodeShow(recoder, DataTables.GetTextDataByID(8, LanguageType), baseMaxHp, maxHp, false);
+				this.processRecodeShow(recoder, DataTables.GetTextDataByID((int)TextDataEnum.HP, LanguageType), baseMaxHp, maxHp, false);
 				
 				m_outfitesSubMenuBgLight.Hide( true );
 				

@@ -297,9 +297,9 @@ public partial class UIShop : MonoBehaviour {
 				SpriteText upGradeText = go.transform.FindChild("UpGradeText").GetComponent<SpriteText>();
 
 				lockText.Text = DataTables.GetTextDataByID(15, LanguageType);
-				sLV.Text = DataTables.GetTextDataByID(46, LanguageType) + skillLevel.ToString();
+				sLV.Text = DataTables.GetTextDataByID((int)TextDataEnum.LEVEL, LanguageType) + skillLevel.ToString();
 				maxText.Text = DataTables.GetTextDataByID(7, LanguageType);
-				upGradeText.Text = DataTables.GetTextDataByID(6, LanguageType);
+				upGradeText.Text = DataTables.GetTextDataByID((int)TextDataEnum.UPGRADE, LanguageType);
 				lockText1.Text =DataTables.GetTextDataByID(42, LanguageType) + " " + unlockLevel +"\n"+DataTables.GetTextDataByID(43, LanguageType);
 		
 				PackedSprite newBG = go.transform.FindChild("New_BG").GetComponent<PackedSprite>();	
@@ -450,7 +450,7 @@ public partial class UIShop : MonoBehaviour {
 											SpriteText moneyText = go.transform.FindChild("MoneyText").GetComponent<SpriteText>();
 				SpriteText upGradeText = go.transform.FindChild("UpGradeText").GetComponent<SpriteText>();
 				
-				sLV.Text = DataTables.GetTextDataByID(46, LanguageType) + skillLevel.ToString();
+				sLV.Text = DataTables.GetTextDataByID((int)TextDataEnum.LEVEL, LanguageType) + skillLevel.ToString();
 						
 				if(isUnlock == false)
 				{
@@ -615,9 +615,9 @@ public partial class UIShop : MonoBehaviour {
 		FacilitiesData curLevelData = DataTables.GetFacilitiesData(facType, curLevel);
 		FacilitiesData nextLevelData = DataTables.GetFacilitiesData(facType, curLevel + 1);
 	
-		LV_TEXT.Text = DataTables.GetTextDataByID(46, LanguageType) + curLevel.ToString();
+		LV_TEXT.Text = DataTables.GetTextDataByID((int)TextDataEnum.LEVEL, LanguageType) + curLevel.ToString();
 		facilitiesMaxText.Text = DataTables.GetTextDataByID(7, LanguageType);
-		facilitiesUpGradeText.Text = DataTables.GetTextDataByID(6, LanguageType);
+		facilitiesUpGradeText.Text = DataTables.GetTextDataByID((int)TextDataEnum.UPGRADE, LanguageType);
 		facilitiesLockedText.Text = DataTables.GetTextDataByID(15, LanguageType);
 		
 		if(curLevelData != null)
@@ -667,7 +667,7 @@ public partial class UIShop : MonoBehaviour {
 						FacilitiesData curLevelData = DataTables.GetFacilitiesData(type, curLevel);
 						FacilitiesData nextLevelData = DataTables.GetFacilitiesData(type, curLevel + 1);
 
-						LV_TEXT.Text = DataTables.GetTextDataByID(46, LanguageType) +curLevel.ToString();
+						LV_TEXT.Text = DataTables.GetTextDataByID((int)TextDataEnum.LEVEL, LanguageType) +curLevel.ToString();
 						
 						if(curLevelData != null)
 						{

@@ -264,12 +264,12 @@ public partial class UIShop : MonoBehaviour {
             m_Money_num_2.Text = hardCurrency.ToString();
         }
 
-        if (m_CharacterLevelText.Text != DataTables.GetTextDataByID(46, LanguageType) + charLevel.ToString()) {
-            m_CharacterLevelText.Text = DataTables.GetTextDataByID(46, LanguageType) + charLevel.ToString();
+        if (m_CharacterLevelText.Text != DataTables.GetTextDataByID((int)TextDataEnum.LEVEL, LanguageType) + charLevel.ToString()) {
+            m_CharacterLevelText.Text = DataTables.GetTextDataByID((int)TextDataEnum.LEVEL, LanguageType) + charLevel.ToString();
         }
 
-        if (m_CharacterHpText.Text != DataTables.GetTextDataByID(8, LanguageType) + charHp.ToString()) {
-            m_CharacterHpText.Text = DataTables.GetTextDataByID(8, LanguageType) + charHp.ToString();
+        if (m_CharacterHpText.Text != DataTables.GetTextDataByID((int)TextDataEnum.HP, LanguageType) + charHp.ToString()) {
+            m_CharacterHpText.Text = DataTables.GetTextDataByID((int)TextDataEnum.HP, LanguageType) + charHp.ToString();
         }
 
         if (m_CharacterLevelUpMoneyText.Text != nextCharCost.ToString()) {
@@ -278,20 +278,20 @@ public partial class UIShop : MonoBehaviour {
             m_CharacterLevelUpMoneyIcon.GetComponent<EZScreenPlacement>().PositionOnScreen(-newWidth / 2, 0, 0);
         }
 
-        if (m_weaponALevelText.Text != DataTables.GetTextDataByID(46, LanguageType) + weaponALevel.ToString()) {
-            m_weaponALevelText.Text = DataTables.GetTextDataByID(46, LanguageType) + weaponALevel.ToString();
+        if (m_weaponALevelText.Text != DataTables.GetTextDataByID((int)TextDataEnum.LEVEL, LanguageType) + weaponALevel.ToString()) {
+            m_weaponALevelText.Text = DataTables.GetTextDataByID((int)TextDataEnum.LEVEL, LanguageType) + weaponALevel.ToString();
         }
 
-        if (m_weaponBLevelText.Text != DataTables.GetTextDataByID(46, LanguageType) + weaponBLevel.ToString()) {
-            m_weaponBLevelText.Text = DataTables.GetTextDataByID(46, LanguageType) + weaponBLevel.ToString();
+        if (m_weaponBLevelText.Text != DataTables.GetTextDataByID((int)TextDataEnum.LEVEL, LanguageType) + weaponBLevel.ToString()) {
+            m_weaponBLevelText.Text = DataTables.GetTextDataByID((int)TextDataEnum.LEVEL, LanguageType) + weaponBLevel.ToString();
         }
 
-        if (m_weaponAAtkText.Text != DataTables.GetTextDataByID(41, LanguageType) + weaponAAtk.ToString()) {
-            m_weaponAAtkText.Text = DataTables.GetTextDataByID(41, LanguageType) + weaponAAtk.ToString();
+        if (m_weaponAAtkText.Text != DataTables.GetTextDataByID((int)TextDataEnum.ATTACK, LanguageType) + weaponAAtk.ToString()) {
+            m_weaponAAtkText.Text = DataTables.GetTextDataByID((int)TextDataEnum.ATTACK, LanguageType) + weaponAAtk.ToString();
         }
 
-        if (m_weaponBAtkText.Text != DataTables.GetTextDataByID(41, LanguageType) + weaponBAtk.ToString()) {
-            m_weaponBAtkText.Text = DataTables.GetTextDataByID(41, LanguageType) + weaponBAtk.ToString();
+        if (m_weaponBAtkText.Text != DataTables.GetTextDataByID((int)TextDataEnum.ATTACK, LanguageType) + weaponBAtk.ToString()) {
+            m_weaponBAtkText.Text = DataTables.GetTextDataByID((int)TextDataEnum.ATTACK, LanguageType) + weaponBAtk.ToString();
         }
 
         if (m_weaponAMoneyText.Text != nextWeaponACost.ToString()) {
@@ -583,7 +583,7 @@ public partial class UIShop : MonoBehaviour {
             PlayShowSubMenuAnimation(m_SimpleLevelUpSubmenu);
             int hpIncrese = (int)(theNextCharLevelData.m_hp - theCurCharLevelData.m_hp);
             int nextCharHp = curCharHp + hpIncrese;
-            string title = DataTables.GetTextDataByID(8, LanguageType);
+            string title = DataTables.GetTextDataByID((int)TextDataEnum.HP, LanguageType);
 
 
             if (SelectCharacterType == Global.CharIndex.Gunner) {

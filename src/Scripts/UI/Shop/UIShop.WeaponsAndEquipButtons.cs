@@ -39,8 +39,8 @@ public partial class UIShop : MonoBehaviour
 		PackedSprite weaponBIcon=downParentTransform.FindChild("icon").GetComponent<PackedSprite>();
 		m_weaponBMaxText=downParentTransform.FindChild("Max_text").GetComponent<SpriteText>();	
 		
-		m_weaponAUpgradText.Text=DataTables.GetTextDataByID(6,LanguageType);
-		m_weaponBUpgradText.Text=DataTables.GetTextDataByID(6,LanguageType);
+		m_weaponAUpgradText.Text=DataTables.GetTextDataByID((int)TextDataEnum.UPGRADE,LanguageType);
+		m_weaponBUpgradText.Text=DataTables.GetTextDataByID((int)TextDataEnum.UPGRADE,LanguageType);
 		m_weaponAMaxText.Text=DataTables.GetTextDataByID(7,LanguageType);
 		m_weaponBMaxText.Text=DataTables.GetTextDataByID(7,LanguageType);
 		if(SelectCharacterType==Global.CharIndex.Gunner)
@@ -56,8 +56,8 @@ public partial class UIShop : MonoBehaviour
 		int weaponBLevel=DataCache.CurrentPlayerInfo.GetWeaponLevel(SelectCharacterType,Global.WeaponType.Weapon_2);		
 		int weaponAAtk=(int)DataTables.GetWeaponData(SelectCharacterType,Global.WeaponType.Weapon_1,weaponALevel).m_atkPow;
 		int weaponBAtk=(int)DataTables.GetWeaponData(SelectCharacterType,Global.WeaponType.Weapon_2,weaponBLevel).m_atkPow;
-		m_weaponALevelText.Text=DataTables.GetTextDataByID(46,LanguageType)+weaponALevel;
-		m_weaponBLevelText.Text=DataTables.GetTextDataByID(46,LanguageType)+weaponBLevel;
+		m_weaponALevelText.Text=DataTables.GetTextDataByID((int)TextDataEnum.LEVEL,LanguageType)+weaponALevel;
+		m_weaponBLevelText.Text=DataTables.GetTextDataByID((int)TextDataEnum.LEVEL,LanguageType)+weaponBLevel;
 		WeaponData tempWeaponData=DataTables.GetWeaponData(SelectCharacterType,Global.WeaponType.Weapon_1,weaponALevel+1);
 		if(tempWeaponData==null)
 		{
@@ -130,8 +130,8 @@ public partial class UIShop : MonoBehaviour
 				}
 			}
 		}
-		m_weaponAAtkText.Text=DataTables.GetTextDataByID(41,LanguageType)+weaponAAtk;
-		m_weaponBAtkText.Text=DataTables.GetTextDataByID(41,LanguageType)+weaponBAtk;
+		m_weaponAAtkText.Text=DataTables.GetTextDataByID((int)TextDataEnum.ATTACK,LanguageType)+weaponAAtk;
+		m_weaponBAtkText.Text=DataTables.GetTextDataByID((int)TextDataEnum.ATTACK,LanguageType)+weaponBAtk;
 		m_weaponCollect.SetActiveRecursively(false);
 		m_weaponDownScroll.ScrollToItem(0,0);
 		m_weaponDownScroll.PositionItems();
