@@ -358,8 +358,8 @@ public partial class UIShop : MonoBehaviour
 	private void InitCharacter()
 	{
 		if (LevelInfo.Active && LevelInfo.m_createDone) {
-			GameObject[] switchCharsyArray = LevelInfo.Active.m_currentCharObjects.ToArray();
-			foreach (GameObject chaObj in switchCharsyArray)
+			GameObject[] characters = LevelInfo.Active.m_currentCharObjects.ToArray();
+			foreach (GameObject chaObj in characters)
 			{
 				CharacterAi ai = chaObj.GetComponent<CharacterAi>();
 				Actor actor = chaObj.GetComponent<Actor>();
@@ -532,8 +532,8 @@ public partial class UIShop : MonoBehaviour
 			}
 		}
 
-		GameObject[] sArray = LevelInfo.Active.m_currentCharObjects.ToArray();
-		foreach (GameObject go in sArray) {
+		GameObject[] characters = LevelInfo.Active.m_currentCharObjects.ToArray();
+		foreach (GameObject go in characters) {
 			Actor actor = go.GetComponent<Actor>();
 			if (actor) {
 				if (m_playAnimationStats[(int)actor.m_characterType] == 0) {

@@ -106,9 +106,9 @@ public partial class UIShop : MonoBehaviour {
 		if(script == null || go == null)
 			return;
 
-		bool isUnlock = true;
+		bool isLocked = true;
 		if(script.unlockLevel <= DataCache.CurrentPlayerInfo.GetWaveLevel((int)UICharacterSelect.SelectCharacterType))
-			isUnlock = false; 
+			isLocked = false; 
 
 		bool isEquip = DataCache.CurrentPlayerInfo.IsFacilitiesEquip((int)script.m_type, (int)UICharacterSelect.SelectCharacterType);
 
@@ -120,7 +120,7 @@ public partial class UIShop : MonoBehaviour {
 		PackedSprite selectedFB = go.transform.FindChild("Selected").GetComponent<PackedSprite>();
 
 		btn.ButtonParam = (int)script.m_type;
-		if(isUnlock)
+		if(isLocked)
 		{
 			if(icon.GetUVs() != unlockIcon.GetUVs())
 				icon.SetUVs(unlockIcon.GetUVs());
@@ -266,10 +266,10 @@ public partial class UIShop : MonoBehaviour {
 			if(script)
 			{
 				int unlockLevel = script.m_unlockLevel;
-				bool isUnlock = false;
+				bool isLocked = false;
 				if(unlockLevel > DataCache.CurrentPlayerInfo.GetWaveLevel((int)UICharacterSelect.SelectCharacterType))
 				{
-					isUnlock = true;
+					isLocked = true;
 				}
 		
 				int skillLevel = DataCache.CurrentPlayerInfo.GetSkillLevel((int)script.m_skillType, (int)UICharacterSelect.SelectCharacterType);
@@ -314,7 +314,7 @@ public partial class UIShop : MonoBehaviour {
 						isNew = true;	
 				}
 			
-				if(isUnlock == false)
+				if(isLocked == false)
 				{
 					if(nextSkillData != null)
 					{
@@ -421,10 +421,10 @@ public partial class UIShop : MonoBehaviour {
 			if(script && go)
 			{
 				int unlockLevel = script.m_unlockLevel;
-				bool isUnlock = false;
+				bool isLocked = false;
 				if(unlockLevel > DataCache.CurrentPlayerInfo.GetWaveLevel((int)UICharacterSelect.SelectCharacterType))
 				{
-					isUnlock = true;
+					isLocked = true;
 				}
 		
 				int skillLevel = DataCache.CurrentPlayerInfo.GetSkillLevel((int)script.m_skillType, (int)UICharacterSelect.SelectCharacterType);
@@ -452,7 +452,7 @@ public partial class UIShop : MonoBehaviour {
 				
 				sLV.Text = DataTables.GetTextDataByID((int)TextDataEnum.LEVEL, LanguageType) + skillLevel.ToString();
 						
-				if(isUnlock == false)
+				if(isLocked == false)
 				{
 					if(nextSkillData != null)
 					{
@@ -534,12 +534,12 @@ public partial class UIShop : MonoBehaviour {
 		if(Scripte == null || facilitiesButton == null)
 			return;
 
-		bool isUnlock = true;
+		bool isLocked = true;
 		int wave		= DataCache.CurrentPlayerInfo.GetWaveLevel((int)UICharacterSelect.SelectCharacterType);
 		int facType = (int)Scripte.m_type;
 		if(wave >= Scripte.unlockLevel)
 		{
-			isUnlock = false;
+			isLocked = false;
 		}
 
 		UIButton btn = facilitiesButton.transform.FindChild("Button").GetComponent<UIButton>();
@@ -566,7 +566,7 @@ public partial class UIShop : MonoBehaviour {
 			if(newFacilities.Contains((short)Scripte.m_type) == true)
 				isNew = true;	
 		}
-		if(isUnlock == true)
+		if(isLocked == true)
 		{
 			Color btnColor = btn.Color;
 			btnColor.a = 0.5f;
@@ -712,23 +712,23 @@ public partial class UIShop : MonoBehaviour {
 		// 0:上层  1:下层 2:头盔
 		System.Collections.Generic.List<string> upList = new System.Collections.Generic.List<string>();
 		// 头盔
-		System.Collections.Generic.List<string> headList = DataCache.m_stringArmor[(int)SelectCharacterType, 2];
-		System.Collections.Generic.List<string> oneList = DataCache.m_stringArmor[(int)SelectCharacterType, 0];
-		System.Collections.Generic.List<string> twoList = DataCache.m_stringArmor[(int)SelectCharacterType, 1];
+		System.Collections.Generic.List<string> pantsList = DataCache.m_stringArmor[(int)SelectCharacterType, (int)Armor.Category.Pants];
+		System.Collections.Generic.List<string> hatList = DataCache.m_stringArmor[(int)SelectCharacterType, (int)Armor.Category.Hat];
+		System.Collections.Generic.List<string> upperList = DataCache.m_stringArmor[(int)SelectCharacterType, (int)Armor.Category.Upper];
 		
-		int c1 = oneList.Count;
-		int c2 = twoList.Count;
+		int c1 = hatList.Count;
+		int c2 = upperList.Count;
 		int max = c1 > c2 ? c1 : c2;
 		for(int i = 0; i < max; ++i)
 		{
 			if(i < c1)
-				upList.Add(oneList[i]);
+				upList.Add(hatList[i]);
 			if(i < c2)
-				upList.Add(twoList[i]);
+				upList.Add(upperList[i]);
 		}
 
 		InitOutfitsList(upList, m_outfitsUpScroll);
-		InitOutfitsList(headList, m_outfitsDownScroll);
+		InitOutfitsList(pantsList, m_outfitsDownScroll);
 		
 		InitSubMenuBgLight(m_outfitesSubmenu, ref m_outfitesSubMenuBgLight, ref m_outfitesSubMenuLightStarV, ref m_outfitesSubMenuLightEndV, 10, 12);
 		m_outfitesSubmenu.SetActiveRecursively(false);

@@ -340,13 +340,13 @@ public partial class UIShop : MonoBehaviour {
 
         switch (type) {
             case Actor.EquipEnum.Hat:
-                datacasheArray = DataCache.m_stringArmor[(int)SelectCharacterType, 0];
+                datacasheArray = DataCache.m_stringArmor[(int)SelectCharacterType, (int)Armor.Category.Hat];
                 break;
             case Actor.EquipEnum.Pants:
-                datacasheArray = DataCache.m_stringArmor[(int)SelectCharacterType, 2];
+                datacasheArray = DataCache.m_stringArmor[(int)SelectCharacterType, (int)Armor.Category.Pants];
                 break;
             case Actor.EquipEnum.Upper:
-                datacasheArray = DataCache.m_stringArmor[(int)SelectCharacterType, 1];
+                datacasheArray = DataCache.m_stringArmor[(int)SelectCharacterType, (int)Armor.Category.Upper];
                 break;
         }
 
@@ -373,16 +373,16 @@ public partial class UIShop : MonoBehaviour {
 
         switch (equipEnum) {
             case Actor.EquipEnum.Hat:
-                datacasheArray = DataCache.m_stringArmor[(int)SelectCharacterType, 0];
+                datacasheArray = DataCache.m_stringArmor[(int)SelectCharacterType, (int)Armor.Category.Hat];
                 break;
             case Actor.EquipEnum.Trinket:
                 datacasheArray = DataCache.m_stringTrinket;
                 break;
             case Actor.EquipEnum.Pants:
-                datacasheArray = DataCache.m_stringArmor[(int)SelectCharacterType, 2];
+                datacasheArray = DataCache.m_stringArmor[(int)SelectCharacterType, (int)Armor.Category.Pants];
                 break;
             case Actor.EquipEnum.Upper:
-                datacasheArray = DataCache.m_stringArmor[(int)SelectCharacterType, 1];
+                datacasheArray = DataCache.m_stringArmor[(int)SelectCharacterType, (int)Armor.Category.Upper];
                 break;
             case Actor.EquipEnum.Weapon:
                 datacasheArray = DataCache.m_stringWeapon[(int)SelectCharacterType];

@@ -154,8 +154,8 @@ public partial class UIShop : MonoBehaviour
 			return;	
 		}
 		bool bUnlocked=false;
-		int cwl=DataCache.CurrentPlayerInfo.GetWaveLevel((int)UICharacterSelect.SelectCharacterType);
-		if(equipScript.m_unlockLevel<=cwl)
+		int currentWaveLevel=DataCache.CurrentPlayerInfo.GetWaveLevel((int)UICharacterSelect.SelectCharacterType);
+		if(equipScript.m_unlockLevel<=currentWaveLevel)
 		{
 			bUnlocked=true;	
 		}
