@@ -66,8 +66,8 @@ public class UICharacterSelect : MonoBehaviour {
 				NativeCodeListener.CheckAllUserCost();
 			}
 			
-			int lag = DataCache.CurrentPlayerInfo.GetLanguage();
-			if( lag == -1)
+			int language = DataCache.CurrentPlayerInfo.GetLanguage();
+			if( language == -1)
 			{
 				if(Language.GetLanguage() == Language.LanguageId.Chinese)
 				{
@@ -81,7 +81,7 @@ public class UICharacterSelect : MonoBehaviour {
 			}
 			else
 			{
-				LanguageType = (TextDataEnum)lag;
+				LanguageType = (TextDataEnum)language;
 			}
 			DataCache.CurrentPlayerInfo.SetLanguage((int)TextDataEnum.CHINESE);
 			LanguageType = TextDataEnum.CHINESE;
@@ -667,8 +667,8 @@ public class UICharacterSelect : MonoBehaviour {
 
 	private void ChangeLanguageEn()
 	{
-		int lag = DataCache.CurrentPlayerInfo.GetLanguage();
-		if( lag != (int)TextDataEnum.ENGLISH)
+		int language = DataCache.CurrentPlayerInfo.GetLanguage();
+		if( language != (int)TextDataEnum.ENGLISH)
 		{
 			LanguageType = TextDataEnum.ENGLISH;
 			DataCache.CurrentPlayerInfo.SetLanguage((int)LanguageType);
@@ -678,8 +678,8 @@ public class UICharacterSelect : MonoBehaviour {
 
 	private void ChangeLanguageCh()
 	{
-		int lag = DataCache.CurrentPlayerInfo.GetLanguage();
-		if( lag != (int)TextDataEnum.CHINESE)
+		int language = DataCache.CurrentPlayerInfo.GetLanguage();
+		if( language != (int)TextDataEnum.CHINESE)
 		{
 			LanguageType = TextDataEnum.CHINESE;
 			DataCache.CurrentPlayerInfo.SetLanguage((int)LanguageType);

@@ -1252,7 +1252,7 @@ public class UIGameManager : MonoBehaviour
                         {
                             m_mainPlayerTemp[i].Hp = m_playerHpList[i].transform.FindChild("Hp").GetComponent<PackedSprite>();
                         }
-                        PackedSprite aGameObjectHp = m_mainPlayerTemp[i].Hp;
+                        PackedSprite hpSprite = m_mainPlayerTemp[i].Hp;
                         if (m_mainPlayerTemp[i].HpBg == null)
                         {
                             m_mainPlayerTemp[i].HpBg = m_playerHpList[i].transform.FindChild("HpBg").GetComponent<PackedSprite>();
@@ -1269,7 +1269,7 @@ public class UIGameManager : MonoBehaviour
                         {
                             m_mainPlayerTemp[i].HpLittle = m_playerHpList[i].transform.FindChild("HpLittle").GetComponent<PackedSprite>();
                         }
-                        PackedSprite aGameObjectHpLimit = m_mainPlayerTemp[i].HpLittle;
+                        PackedSprite hpLittleSprite = m_mainPlayerTemp[i].HpLittle;
                         if (m_mainPlayerTemp[i].HpscrenPlace == null)
                         {
                             m_mainPlayerTemp[i].HpscrenPlace = m_playerHpList[i].transform.FindChild("Hp").GetComponent<EZScreenPlacement>();
@@ -1304,16 +1304,16 @@ public class UIGameManager : MonoBehaviour
                             hpScale = currHp / maxHp;
                         }
 
-                        if (!aGameObjectHp.IsHidden() && m_mainPlayerTemp[i].lastHpScal != hpScale)
+                        if (!hpSprite.IsHidden() && m_mainPlayerTemp[i].lastHpScal != hpScale)
                         {
                             m_mainPlayerTemp[i].lastHpScal = hpScale;
-                            aGameObjectHp.TruncateRight(hpScale);
+                            hpSprite.TruncateRight(hpScale);
                         }
 
-                        if (!aGameObjectHpLimit.IsHidden() && m_mainPlayerTemp[i].lastHpDyingScal != hpScale)
+                        if (!hpLittleSprite.IsHidden() && m_mainPlayerTemp[i].lastHpDyingScal != hpScale)
                         {
                             m_mainPlayerTemp[i].lastHpDyingScal = hpScale;
-                            aGameObjectHpLimit.TruncateRight(hpScale);
+                            hpLittleSprite.TruncateRight(hpScale);
                         }
 
                         if (currHp <= 0)
@@ -1325,14 +1325,14 @@ public class UIGameManager : MonoBehaviour
                         }
                         else if (hpScale > m_DyingHpScale)
                         {
-                            aGameObjectHpLimit.Hide(true);
-                            aGameObjectHp.Hide(false);
+                            hpLittleSprite.Hide(true);
+                            hpSprite.Hide(false);
                             StopPlayerDiying();
                         }
                         else
                         {
-                            aGameObjectHp.Hide(true);
-                            aGameObjectHpLimit.Hide(false);
+                            hpSprite.Hide(true);
+                            hpLittleSprite.Hide(false);
                             StarPlayerDiying();
                         }
                     }//玩家挂了头像消失
@@ -1601,19 +1601,19 @@ public class UIGameManager : MonoBehaviour
         {
             if (m_playerHpList[index])
             {
-                PackedSprite aGameObjectHp = m_playerHpList[index].transform.FindChild("HpHurtBg").GetComponent<PackedSprite>();
+                PackedSprite hpHurtBg = m_playerHpList[index].transform.FindChild("HpHurtBg").GetComponent<PackedSprite>();
 
-                if (aGameObjectHp.AnimateAlphaFinish)
+                if (hpHurtBg.AnimateAlphaFinish)
                 {
-                    Color c1 = aGameObjectHp.Color;
-                    Color c2 = aGameObjectHp.Color;
+                    Color c1 = hpHurtBg.Color;
+                    Color c2 = hpHurtBg.Color;
                     c1.a = 1;
                     c2.a = 0;
-                    aGameObjectHp.Hide(false);
-                    FadeSprite.Do(aGameObjectHp, EZAnimation.ANIM_MODE.FromTo,
+                    hpHurtBg.Hide(false);
+                    FadeSprite.Do(hpHurtBg, EZAnimation.ANIM_MODE.FromTo,
                         c1,
                        c2, EZAnimation.GetInterpolator(EZAnimation.EASING_TYPE.Linear), 0.5f, 0.0f, null,
-                       aGameObjectHp.AlphaFinish);
+                       hpHurtBg.AlphaFinish);
                 }
             }
         }

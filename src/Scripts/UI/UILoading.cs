@@ -19,7 +19,7 @@ public class UILoading : MonoBehaviour
 	
 	private static int m_lastGunner = -1, m_lastExplode = -1;
 	private float WaitTimer = 2;
-	AsyncOperation LoadingHangarOperation;
+	AsyncOperation LoadingOperation;
 	SpriteText TouchText;
 	
 	void SetLoadNewEnemyLevel(int loadLevel)
@@ -309,10 +309,10 @@ public class UILoading : MonoBehaviour
 	System.Collections.IEnumerator StartLoading()
 	{
 		
-		LoadingHangarOperation = Application.LoadLevelAsync(LOAD_SCENE);
+		LoadingOperation = Application.LoadLevelAsync(LOAD_SCENE);
 	
-		if(LoadingHangarOperation != null)
-			while (!LoadingHangarOperation.isDone) 
+		if(LoadingOperation != null)
+			while (!LoadingOperation.isDone) 
 			{
 				yield return 0;
 			}
