@@ -161,8 +161,8 @@ public partial class UIShop : MonoBehaviour
 		}
 		PlayerInfo.EquipmentStatus es=DataCache.CurrentPlayerInfo.GetEquipStatus(equipName);
 		
-		UIButton buyButton=go.transform.FindChild("EquipButton").GetComponent<UIButton>();
-		SpriteText buyButtonText=go.transform.FindChild("EquipButtonText").GetComponent<SpriteText>();
+		UIButton equipButton=go.transform.FindChild("EquipButton").GetComponent<UIButton>();
+		SpriteText equipButtonText=go.transform.FindChild("EquipButtonText").GetComponent<SpriteText>();
 		UIButton equipedButton=go.transform.FindChild("EquipedButton").GetComponent<UIButton>();
 		SpriteText equipedButtonText=go.transform.FindChild("EquipedButtonText").GetComponent<SpriteText>();
 		UIButton lockButton=go.transform.FindChild("LockButton").GetComponent<UIButton>();
@@ -177,7 +177,7 @@ public partial class UIShop : MonoBehaviour
 		PackedSprite hardMoneyIcon=go.transform.FindChild("HardMoneyIcon").GetComponent<PackedSprite>();
 		PackedSprite softMoneyIcon=go.transform.FindChild("MoneyIcon").GetComponent<PackedSprite>();
 		
-		buyButtonText.Text=DataTables.GetTextDataByID(13,LanguageType);
+		equipButtonText.Text=DataTables.GetTextDataByID(13,LanguageType);
 		equipedButtonText.Text=DataTables.GetTextDataByID(14,LanguageType);
 		lockButtonText.Text=DataTables.GetTextDataByID(15,LanguageType);
 		
@@ -244,7 +244,7 @@ public partial class UIShop : MonoBehaviour
 		ownEffectText.Text=DataTables.GetTextDataByID(45,LanguageType);
 		
 		previewButton.ButtonStrParam=equipName;
-		buyButton.ButtonStrParam=equipName;
+		equipButton.ButtonStrParam=equipName;
 		equipedButton.ButtonStrParam=equipName;
 		equipIcon.SetUVs(uvIconPS.GetUVs());
 		
@@ -291,10 +291,10 @@ public partial class UIShop : MonoBehaviour
 		{
 		case PlayerInfo.EquipmentStatus.Equipped:
 		case PlayerInfo.EquipmentStatus.Prepared:
-			buyButton.Hide(true);
-			buyButton.IsNeedAlwayHide=true;
-			buyButtonText.Hide(true);
-			buyButtonText.IsNeedAlwayHide=true;
+			equipButton.Hide(true);
+			equipButton.IsNeedAlwayHide=true;
+			equipButtonText.Hide(true);
+			equipButtonText.IsNeedAlwayHide=true;
 			lockButton.Hide(true);
 			lockButton.IsNeedAlwayHide=true;
 			lockButtonText.Hide(true);
@@ -323,18 +323,18 @@ public partial class UIShop : MonoBehaviour
 			equipedButtonText.Hide(true);
 			equipedButtonText.IsNeedAlwayHide=true;
 			
-			buyButton.IsNeedAlwayHide=false;
-			buyButton.Hide(false);
-			buyButtonText.IsNeedAlwayHide=false;
-			buyButtonText.Hide(false);
+			equipButton.IsNeedAlwayHide=false;
+			equipButton.Hide(false);
+			equipButtonText.IsNeedAlwayHide=false;
+			equipButtonText.Hide(false);
 			break;
 		default:
 			if(bUnlocked==true)
 			{
-				buyButton.Hide(true);
-				buyButton.IsNeedAlwayHide=true;
-				buyButtonText.Hide(true);
-				buyButtonText.IsNeedAlwayHide=true;
+				equipButton.Hide(true);
+				equipButton.IsNeedAlwayHide=true;
+				equipButtonText.Hide(true);
+				equipButtonText.IsNeedAlwayHide=true;
 				lockButton.Hide(true);
 				lockButton.IsNeedAlwayHide=true;
 				lockButtonText.Hide(true);
@@ -351,10 +351,10 @@ public partial class UIShop : MonoBehaviour
 			}
 			else{
 				
-				buyButton.Hide(true);
-				buyButton.IsNeedAlwayHide=true;
-				buyButtonText.Hide(true);
-				buyButtonText.IsNeedAlwayHide=true;
+				equipButton.Hide(true);
+				equipButton.IsNeedAlwayHide=true;
+				equipButtonText.Hide(true);
+				equipButtonText.IsNeedAlwayHide=true;
 				previewButton.Hide(true);
 				previewButton.IsNeedAlwayHide=true;
 				previewButtonText.Hide(true);
@@ -412,8 +412,8 @@ public partial class UIShop : MonoBehaviour
 		}
 		PlayerInfo.EquipmentStatus es=DataCache.CurrentPlayerInfo.GetEquipStatus(equipName);
 		
-		UIButton buyButton=go.transform.FindChild("EquipButton").GetComponent<UIButton>();
-		SpriteText buyButtonText=go.transform.FindChild("EquipButtonText").GetComponent<SpriteText>();
+		UIButton equipButton=go.transform.FindChild("EquipButton").GetComponent<UIButton>();
+		SpriteText equipButtonText=go.transform.FindChild("EquipButtonText").GetComponent<SpriteText>();
 		UIButton equipedButton=go.transform.FindChild("EquipedButton").GetComponent<UIButton>();
 		SpriteText equipedButtonText=go.transform.FindChild("EquipedButtonText").GetComponent<SpriteText>();
 		UIButton lockButton=go.transform.FindChild("LockButton").GetComponent<UIButton>();
@@ -476,10 +476,10 @@ public partial class UIShop : MonoBehaviour
 		{
 		case PlayerInfo.EquipmentStatus.Equipped:
 		case PlayerInfo.EquipmentStatus.Prepared:
-			buyButton.Hide(true);
-			buyButton.IsNeedAlwayHide=true;
-			buyButtonText.Hide(true);
-			buyButtonText.IsNeedAlwayHide=true;
+			equipButton.Hide(true);
+			equipButton.IsNeedAlwayHide=true;
+			equipButtonText.Hide(true);
+			equipButtonText.IsNeedAlwayHide=true;
 			lockButton.Hide(true);
 			lockButton.IsNeedAlwayHide=true;
 			lockButtonText.Hide(true);
@@ -508,18 +508,18 @@ public partial class UIShop : MonoBehaviour
 			equipedButtonText.Hide(true);
 			equipedButtonText.IsNeedAlwayHide=true;
 			
-			buyButton.IsNeedAlwayHide=false;
-			buyButton.Hide(false);
-			buyButtonText.IsNeedAlwayHide=false;
-			buyButtonText.Hide(false);
+			equipButton.IsNeedAlwayHide=false;
+			equipButton.Hide(false);
+			equipButtonText.IsNeedAlwayHide=false;
+			equipButtonText.Hide(false);
 			break;
 		default:
 			if(bUnlocked==true)
 			{
-				buyButton.Hide(true);
-				buyButton.IsNeedAlwayHide=true;
-				buyButtonText.Hide(true);
-				buyButtonText.IsNeedAlwayHide=true;
+				equipButton.Hide(true);
+				equipButton.IsNeedAlwayHide=true;
+				equipButtonText.Hide(true);
+				equipButtonText.IsNeedAlwayHide=true;
 				
 				lockButton.Hide(true);
 				lockButton.IsNeedAlwayHide=true;
@@ -537,10 +537,10 @@ public partial class UIShop : MonoBehaviour
 			}
 			else{
 				
-				buyButton.Hide(true);
-				buyButton.IsNeedAlwayHide=true;
-				buyButtonText.Hide(true);
-				buyButtonText.IsNeedAlwayHide=true;
+				equipButton.Hide(true);
+				equipButton.IsNeedAlwayHide=true;
+				equipButtonText.Hide(true);
+				equipButtonText.IsNeedAlwayHide=true;
 				previewButton.Hide(true);
 				previewButton.IsNeedAlwayHide=true;
 				previewButtonText.Hide(true);
