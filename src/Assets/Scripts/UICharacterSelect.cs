@@ -66,8 +66,8 @@ public class UICharacterSelect : MonoBehaviour {
 				NativeCodeListener.CheckAllUserCost();
 			}
 			
-			int lag = DataCache.CurrentPlayerInfo.GetLanguage();
-			if( lag == -1)
+			int language = DataCache.CurrentPlayerInfo.GetLanguage();
+			if( language == -1)
 			{
 				if(Language.GetLanguage() == Language.LanguageId.Chinese)
 				{
@@ -81,7 +81,7 @@ public class UICharacterSelect : MonoBehaviour {
 			}
 			else
 			{
-				LanguageType = (TextDataEnum)lag;
+				LanguageType = (TextDataEnum)language;
 			}
 			DataCache.CurrentPlayerInfo.SetLanguage((int)TextDataEnum.CHINESE);
 			LanguageType = TextDataEnum.CHINESE;
@@ -212,8 +212,8 @@ public class UICharacterSelect : MonoBehaviour {
 			int ss = (int)(time%60);
 			timeText.Text = DataTables.GetTextDataByID(99,LanguageType)+hour + ":"+min+":"+ss;
 			
-			hpText.Text = DataTables.GetTextDataByID(8,LanguageType)+ actor.GetActorAttr(Attribute.AttributeEnum.MaxHP).ToString();
-			atkText.Text = DataTables.GetTextDataByID(41,LanguageType)+actor.GetActorAttr(Attribute.AttributeEnum.ATTACK_POW).ToString();
+			hpText.Text = DataTables.GetTextDataByID((int)TextDataEnum.HP,LanguageType)+ actor.GetActorAttr(Attribute.AttributeEnum.MaxHP).ToString();
+			atkText.Text = DataTables.GetTextDataByID((int)TextDataEnum.ATTACK,LanguageType)+actor.GetActorAttr(Attribute.AttributeEnum.ATTACK_POW).ToString();
 			WaveText.Text = DataTables.GetTextDataByID(42,LanguageType)+DataCache.CurrentPlayerInfo.GetWaveLevel((int)type).ToString();
 		}
 	}
@@ -287,7 +287,7 @@ public class UICharacterSelect : MonoBehaviour {
 			UpdateCharacter();
 			if(m_showPlayHaven == false)
 			{
-				if(PlayHavenManager.Active&&DataCache.CurrentPlayerInfo.m_shopGuideStatus[0] == true)
+				if(PlayHavenManager.Active&&DataCache.CurrentPlayerInfo.m_shopGuideStatus[(int)ShopGuideManager.ShopGuideIndex.ShopGuide_General] == true)
 				{
 					PlayHavenManager.Active.RequestContent("main_menu");
 				}
@@ -667,8 +667,8 @@ public class UICharacterSelect : MonoBehaviour {
 
 	private void ChangeLanguageEn()
 	{
-		int lag = DataCache.CurrentPlayerInfo.GetLanguage();
-		if( lag != (int)TextDataEnum.ENGLISH)
+		int language = DataCache.CurrentPlayerInfo.GetLanguage();
+		if( language != (int)TextDataEnum.ENGLISH)
 		{
 			LanguageType = TextDataEnum.ENGLISH;
 			DataCache.CurrentPlayerInfo.SetLanguage((int)LanguageType);
@@ -678,8 +678,8 @@ public class UICharacterSelect : MonoBehaviour {
 
 	private void ChangeLanguageCh()
 	{
-		int lag = DataCache.CurrentPlayerInfo.GetLanguage();
-		if( lag != (int)TextDataEnum.CHINESE)
+		int language = DataCache.CurrentPlayerInfo.GetLanguage();
+		if( language != (int)TextDataEnum.CHINESE)
 		{
 			LanguageType = TextDataEnum.CHINESE;
 			DataCache.CurrentPlayerInfo.SetLanguage((int)LanguageType);
@@ -929,7 +929,7 @@ public class UICharacterSelect : MonoBehaviour {
 		if(m_AboutIsShow && GameInput.OnPressed(0))
 		{
 			m_AboutStop = true;
-			m_PressMousPoint = (Vector3)GameInput.GetMousePoint(0);
+			m_PressMousPoint = GameInput.GetMousePoint(0);
 		}
 	}
 
@@ -1034,11 +1034,11 @@ public class UICharacterSelect : MonoBehaviour {
 			
 			SpriteText noText = m_quieGameSubmenuObj.transform.FindChild("No/Text").GetComponent<SpriteText>();
 			
-			text.Text = DataTables.GetTextDataByID(286,LanguageType);
+			text.Text = DataTables.GetTextDataByID((int)TextDataEnum.QUIT_MSG,LanguageType);
 			
-			yesText.Text = DataTables.GetTextDataByID(287,LanguageType);
+			yesText.Text = DataTables.GetTextDataByID((int)TextDataEnum.YES,LanguageType);
 			
-			noText.Text = DataTables.GetTextDataByID(288,LanguageType);
+			noText.Text = DataTables.GetTextDataByID((int)TextDataEnum.NO,LanguageType);
 		}
 	}
 }

@@ -39,8 +39,8 @@ public partial class UIShop : MonoBehaviour
 		PackedSprite weaponBIcon=downParentTransform.FindChild("icon").GetComponent<PackedSprite>();
 		m_weaponBMaxText=downParentTransform.FindChild("Max_text").GetComponent<SpriteText>();	
 		
-		m_weaponAUpgradText.Text=DataTables.GetTextDataByID(6,LanguageType);
-		m_weaponBUpgradText.Text=DataTables.GetTextDataByID(6,LanguageType);
+		m_weaponAUpgradText.Text=DataTables.GetTextDataByID((int)TextDataEnum.UPGRADE,LanguageType);
+		m_weaponBUpgradText.Text=DataTables.GetTextDataByID((int)TextDataEnum.UPGRADE,LanguageType);
 		m_weaponAMaxText.Text=DataTables.GetTextDataByID(7,LanguageType);
 		m_weaponBMaxText.Text=DataTables.GetTextDataByID(7,LanguageType);
 		if(SelectCharacterType==Global.CharIndex.Gunner)
@@ -56,8 +56,8 @@ public partial class UIShop : MonoBehaviour
 		int weaponBLevel=DataCache.CurrentPlayerInfo.GetWeaponLevel(SelectCharacterType,Global.WeaponType.Weapon_2);		
 		int weaponAAtk=(int)DataTables.GetWeaponData(SelectCharacterType,Global.WeaponType.Weapon_1,weaponALevel).m_atkPow;
 		int weaponBAtk=(int)DataTables.GetWeaponData(SelectCharacterType,Global.WeaponType.Weapon_2,weaponBLevel).m_atkPow;
-		m_weaponALevelText.Text=DataTables.GetTextDataByID(46,LanguageType)+weaponALevel;
-		m_weaponBLevelText.Text=DataTables.GetTextDataByID(46,LanguageType)+weaponBLevel;
+		m_weaponALevelText.Text=DataTables.GetTextDataByID((int)TextDataEnum.LEVEL,LanguageType)+weaponALevel;
+		m_weaponBLevelText.Text=DataTables.GetTextDataByID((int)TextDataEnum.LEVEL,LanguageType)+weaponBLevel;
 		WeaponData tempWeaponData=DataTables.GetWeaponData(SelectCharacterType,Global.WeaponType.Weapon_1,weaponALevel+1);
 		if(tempWeaponData==null)
 		{
@@ -130,8 +130,8 @@ public partial class UIShop : MonoBehaviour
 				}
 			}
 		}
-		m_weaponAAtkText.Text=DataTables.GetTextDataByID(41,LanguageType)+weaponAAtk;
-		m_weaponBAtkText.Text=DataTables.GetTextDataByID(41,LanguageType)+weaponBAtk;
+		m_weaponAAtkText.Text=DataTables.GetTextDataByID((int)TextDataEnum.ATTACK,LanguageType)+weaponAAtk;
+		m_weaponBAtkText.Text=DataTables.GetTextDataByID((int)TextDataEnum.ATTACK,LanguageType)+weaponBAtk;
 		m_weaponCollect.SetActiveRecursively(false);
 		m_weaponDownScroll.ScrollToItem(0,0);
 		m_weaponDownScroll.PositionItems();
@@ -154,15 +154,15 @@ public partial class UIShop : MonoBehaviour
 			return;	
 		}
 		bool bUnlocked=false;
-		int cwl=DataCache.CurrentPlayerInfo.GetWaveLevel((int)UICharacterSelect.SelectCharacterType);
-		if(equipScript.m_unlockLevel<=cwl)
+		int currentWaveLevel=DataCache.CurrentPlayerInfo.GetWaveLevel((int)UICharacterSelect.SelectCharacterType);
+		if(equipScript.m_unlockLevel<=currentWaveLevel)
 		{
 			bUnlocked=true;	
 		}
 		PlayerInfo.EquipmentStatus es=DataCache.CurrentPlayerInfo.GetEquipStatus(equipName);
 		
-		UIButton buyButton=go.transform.FindChild("EquipButton").GetComponent<UIButton>();
-		SpriteText buyButtonText=go.transform.FindChild("EquipButtonText").GetComponent<SpriteText>();
+		UIButton equipButton=go.transform.FindChild("EquipButton").GetComponent<UIButton>();
+		SpriteText equipButtonText=go.transform.FindChild("EquipButtonText").GetComponent<SpriteText>();
 		UIButton equipedButton=go.transform.FindChild("EquipedButton").GetComponent<UIButton>();
 		SpriteText equipedButtonText=go.transform.FindChild("EquipedButtonText").GetComponent<SpriteText>();
 		UIButton lockButton=go.transform.FindChild("LockButton").GetComponent<UIButton>();
@@ -177,7 +177,7 @@ public partial class UIShop : MonoBehaviour
 		PackedSprite hardMoneyIcon=go.transform.FindChild("HardMoneyIcon").GetComponent<PackedSprite>();
 		PackedSprite softMoneyIcon=go.transform.FindChild("MoneyIcon").GetComponent<PackedSprite>();
 		
-		buyButtonText.Text=DataTables.GetTextDataByID(13,LanguageType);
+		equipButtonText.Text=DataTables.GetTextDataByID(13,LanguageType);
 		equipedButtonText.Text=DataTables.GetTextDataByID(14,LanguageType);
 		lockButtonText.Text=DataTables.GetTextDataByID(15,LanguageType);
 		
@@ -244,7 +244,7 @@ public partial class UIShop : MonoBehaviour
 		ownEffectText.Text=DataTables.GetTextDataByID(45,LanguageType);
 		
 		previewButton.ButtonStrParam=equipName;
-		buyButton.ButtonStrParam=equipName;
+		equipButton.ButtonStrParam=equipName;
 		equipedButton.ButtonStrParam=equipName;
 		equipIcon.SetUVs(uvIconPS.GetUVs());
 		
@@ -291,10 +291,10 @@ public partial class UIShop : MonoBehaviour
 		{
 		case PlayerInfo.EquipmentStatus.Equipped:
 		case PlayerInfo.EquipmentStatus.Prepared:
-			buyButton.Hide(true);
-			buyButton.IsNeedAlwayHide=true;
-			buyButtonText.Hide(true);
-			buyButtonText.IsNeedAlwayHide=true;
+			equipButton.Hide(true);
+			equipButton.IsNeedAlwayHide=true;
+			equipButtonText.Hide(true);
+			equipButtonText.IsNeedAlwayHide=true;
 			lockButton.Hide(true);
 			lockButton.IsNeedAlwayHide=true;
 			lockButtonText.Hide(true);
@@ -323,18 +323,18 @@ public partial class UIShop : MonoBehaviour
 			equipedButtonText.Hide(true);
 			equipedButtonText.IsNeedAlwayHide=true;
 			
-			buyButton.IsNeedAlwayHide=false;
-			buyButton.Hide(false);
-			buyButtonText.IsNeedAlwayHide=false;
-			buyButtonText.Hide(false);
+			equipButton.IsNeedAlwayHide=false;
+			equipButton.Hide(false);
+			equipButtonText.IsNeedAlwayHide=false;
+			equipButtonText.Hide(false);
 			break;
 		default:
 			if(bUnlocked==true)
 			{
-				buyButton.Hide(true);
-				buyButton.IsNeedAlwayHide=true;
-				buyButtonText.Hide(true);
-				buyButtonText.IsNeedAlwayHide=true;
+				equipButton.Hide(true);
+				equipButton.IsNeedAlwayHide=true;
+				equipButtonText.Hide(true);
+				equipButtonText.IsNeedAlwayHide=true;
 				lockButton.Hide(true);
 				lockButton.IsNeedAlwayHide=true;
 				lockButtonText.Hide(true);
@@ -351,10 +351,10 @@ public partial class UIShop : MonoBehaviour
 			}
 			else{
 				
-				buyButton.Hide(true);
-				buyButton.IsNeedAlwayHide=true;
-				buyButtonText.Hide(true);
-				buyButtonText.IsNeedAlwayHide=true;
+				equipButton.Hide(true);
+				equipButton.IsNeedAlwayHide=true;
+				equipButtonText.Hide(true);
+				equipButtonText.IsNeedAlwayHide=true;
 				previewButton.Hide(true);
 				previewButton.IsNeedAlwayHide=true;
 				previewButtonText.Hide(true);
@@ -412,8 +412,8 @@ public partial class UIShop : MonoBehaviour
 		}
 		PlayerInfo.EquipmentStatus es=DataCache.CurrentPlayerInfo.GetEquipStatus(equipName);
 		
-		UIButton buyButton=go.transform.FindChild("EquipButton").GetComponent<UIButton>();
-		SpriteText buyButtonText=go.transform.FindChild("EquipButtonText").GetComponent<SpriteText>();
+		UIButton equipButton=go.transform.FindChild("EquipButton").GetComponent<UIButton>();
+		SpriteText equipButtonText=go.transform.FindChild("EquipButtonText").GetComponent<SpriteText>();
 		UIButton equipedButton=go.transform.FindChild("EquipedButton").GetComponent<UIButton>();
 		SpriteText equipedButtonText=go.transform.FindChild("EquipedButtonText").GetComponent<SpriteText>();
 		UIButton lockButton=go.transform.FindChild("LockButton").GetComponent<UIButton>();
@@ -476,10 +476,10 @@ public partial class UIShop : MonoBehaviour
 		{
 		case PlayerInfo.EquipmentStatus.Equipped:
 		case PlayerInfo.EquipmentStatus.Prepared:
-			buyButton.Hide(true);
-			buyButton.IsNeedAlwayHide=true;
-			buyButtonText.Hide(true);
-			buyButtonText.IsNeedAlwayHide=true;
+			equipButton.Hide(true);
+			equipButton.IsNeedAlwayHide=true;
+			equipButtonText.Hide(true);
+			equipButtonText.IsNeedAlwayHide=true;
 			lockButton.Hide(true);
 			lockButton.IsNeedAlwayHide=true;
 			lockButtonText.Hide(true);
@@ -508,18 +508,18 @@ public partial class UIShop : MonoBehaviour
 			equipedButtonText.Hide(true);
 			equipedButtonText.IsNeedAlwayHide=true;
 			
-			buyButton.IsNeedAlwayHide=false;
-			buyButton.Hide(false);
-			buyButtonText.IsNeedAlwayHide=false;
-			buyButtonText.Hide(false);
+			equipButton.IsNeedAlwayHide=false;
+			equipButton.Hide(false);
+			equipButtonText.IsNeedAlwayHide=false;
+			equipButtonText.Hide(false);
 			break;
 		default:
 			if(bUnlocked==true)
 			{
-				buyButton.Hide(true);
-				buyButton.IsNeedAlwayHide=true;
-				buyButtonText.Hide(true);
-				buyButtonText.IsNeedAlwayHide=true;
+				equipButton.Hide(true);
+				equipButton.IsNeedAlwayHide=true;
+				equipButtonText.Hide(true);
+				equipButtonText.IsNeedAlwayHide=true;
 				
 				lockButton.Hide(true);
 				lockButton.IsNeedAlwayHide=true;
@@ -537,10 +537,10 @@ public partial class UIShop : MonoBehaviour
 			}
 			else{
 				
-				buyButton.Hide(true);
-				buyButton.IsNeedAlwayHide=true;
-				buyButtonText.Hide(true);
-				buyButtonText.IsNeedAlwayHide=true;
+				equipButton.Hide(true);
+				equipButton.IsNeedAlwayHide=true;
+				equipButtonText.Hide(true);
+				equipButtonText.IsNeedAlwayHide=true;
 				previewButton.Hide(true);
 				previewButton.IsNeedAlwayHide=true;
 				previewButtonText.Hide(true);
